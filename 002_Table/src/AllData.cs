@@ -1,7 +1,5 @@
 using UnityEngine;
 
-public enum BuildingLocState { inBuilding, bag, overlap , able , dropout};
-
 public class BuildingData {
 
     public bool isInstantiate;

@@ -30,8 +30,4 @@ public class BattleRoleBase : PMonoBase
 
 
 
-public enum EBattleRoleType
-{
-    ERT_Main, //玩家
-    ERT_Mob, //怪物
-}
+

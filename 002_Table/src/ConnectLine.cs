@@ -1,10 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DHQC;
 using DG.Tweening;
-using DHQL;
-using Protocol;
 
 /// <summary>
 /// Draws a finished arched link between two stations from mLineDate, which must be assigned before
@@ -34,7 +31,7 @@ public class ConnectLine : PMonoBase
     Vector3 mTStartPos;
     Vector3 mTEndPos;
 
-    public stLinesInfo mLineDate = null;
+    public stLinesInfo mLineDate;
 
     bool mIsReseting = false;
 

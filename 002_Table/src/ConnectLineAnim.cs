@@ -1,7 +1,4 @@
 using UnityEngine;
-using DHQC;
-using DHQL;
-using Protocol;
 
 /// <summary>
 /// Plays the creation animation: the link grows flat along the ground for mLengthTime seconds, then
@@ -10,7 +7,7 @@ using Protocol;
 public class ConnectLineAnim : PMonoBase
 {
 
-    public stLinesInfo mLineDate = null;
+    public stLinesInfo mLineDate;
 
     float mLineHeight = 8f;
     float mLineWidth = 5f;

@@ -1,6 +1,4 @@
 using UnityEngine;
-using DHClientLib;
-using Net;
 using BestHTTP;
 using System;
 
@@ -183,7 +181,7 @@ public class GameClient : PCompSingleTon<GameClient>
     /// The wait indicator is keyed by cmdId. OnHttpReqFinished closes it with the same id when the
     /// reply succeeds.
     /// </summary>
-    public void SendHttpReq(int cmdId,LitJson.JsonData obj,object tag)
+    public void SendHttpReq(int cmdId,LitJson.JsonData obj,object tag = null)
     {
         mClient.SendHttpReq(cmdId, obj, tag);
         PUISingleTon<UI_WaitNetConnet>.GetIns.StartCheck(cmdId);

@@ -1,6 +1,5 @@
 using DG.Tweening;
-using JaldeLio;
-using JaldeLio.Table;
+using Table;
 using LitJson;
 using System;
 using System.Collections;

@@ -1,4 +1,4 @@
-using GameClientProto;
+using Games.UI;
 using System.Collections;
 using System.IO;
 using Table;

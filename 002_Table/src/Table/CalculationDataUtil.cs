@@ -65,6 +65,7 @@ public enum EChatPanelType
 {
     PublicChat = 0,             //公共聊天面板
     PrivateChat = 1,            //私聊面板
+    MsgList = PublicChat,
 }
 
 public enum ESeversChatChannelType//服务器所使用的频道
@@ -96,14 +97,16 @@ public enum EPublicChatChannelType
 public enum EPrivateChatType
 {
     ChatList,
-    SingleChat
+    SingleChat,
+    ConversationList = ChatList
 }
 
 public enum EForwardState
 {
 	Forward,
     North,
-    Free
+    Free,
+    Up
 }
 
 public enum EInputType
@@ -166,6 +169,7 @@ public enum EStationCopyType
     CampFortress = 1,
     EnemyFortress = 2,
     NoneFortress = 3,
+    NpcFortress = SelfFortress,
 }
 
 public enum ECopyBuildingState
@@ -219,12 +223,15 @@ public enum ETermianlItemType
 	//全部
 	TermianBuff,
     AllTermianlItem,
+    // The AR equipment bar slots that UseTerminalEquip names.
+    ARSpecial1 = 3, ARSpecial2 = 4, ARCureSpecial = 5, ARBuffSpecial = 6,
 }
 public enum EStrengthenWindowTpye
 {
 	AREquipWindow,
 	TerminalEquipWindow,
 	CopyEquipWindow,
+	ARSiteWindow = AREquipWindow,
 }
 public interface ITableManager
 {
@@ -369,6 +376,10 @@ public enum ECampType
     CampGreen = 1,          //绿方阵营
     CampSingle = 0,         //个人阵营
     CampNone = 3,           //无阵营
+    // The same camps under the names other files use: no camp is none.
+    CampWhite = CampNone, CampNeutral = CampNone, CampGrey = CampNone, NotJoin = CampNone,
+    ECamp_None = CampNone, ECamp_Blue = CampBlue, ECamp_Green = CampGreen,
+    PCAMP_TYPE_Null = CampNone, PCAMP_TYPE_Nerual = CampBlue, PCAMP_TYPE_Voord = CampGreen,
 }
 
 public enum ECampAreaProgress
@@ -705,6 +716,7 @@ public struct stAreasInfo
 public enum EMSGTOOLTIPType
 {
     CheckStationPercent,        //基站查看进度
+    TeamLoading = CheckStationPercent,
 }
 
 public enum EMSGBOX_CONTENT

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Top.Protocol;
 using ProtoBuf;
 
 [ProtoContract]
@@ -225,6 +224,8 @@ public class RecordInfo : ICommand
 [ProtoContract()]
 public class StationData : ICommand
 {
+    public enum ECamp { Red = 1, Neutral = 3 }
+
     [ProtoMember(1)]
     public SmartInt id { get; set; }
     [ProtoMember(2)]

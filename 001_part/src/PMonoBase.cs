@@ -1,0 +1,141 @@
+using System.Collections;
+using System.Collections.Generic;
+
+using UnityEngine;
+using UnityEngine.Events;
+
+/// <summary>
+/// Base of the project's MonoBehaviours. Wraps the engine messages in callbacks that subclasses
+/// override, and adds the child lookups and the delegate forms of Invoke.
+/// </summary>
+public class PMonoBase : MonoBehaviour
+{
+    class InvokeEntry
+    {
+        public UnityAction action;
+        public bool cancelled;
+    }
+
+    List<InvokeEntry> mInvokes = new List<InvokeEntry>();
+
+    void Awake()
+    {
+        AwakeCallback();
+    }
+
+    void Start()
+    {
+        StartCallback();
+    }
+
+    void Update()
+    {
+        UpdateCallback();
+    }
+
+    void OnDestroy()
+    {
+        OnDestroyCallback();
+        OnDestroyCallbackLate();
+    }
+
+    protected virtual void AwakeCallback() { }
+
+    protected virtual void StartCallback() { }
+
+    protected virtual void UpdateCallback() { }
+
+    protected virtual void OnDestroyCallback() { }
+
+    protected virtual void OnDestroyCallbackLate() { }
+
+    /// <summary>
+    /// First object named name under root, depth first, root itself included; null if none.
+    /// </summary>
+    public GameObject PGetChild(GameObject root, string name, bool includeInactive = true)
+    {
+        if (root == null)
+        {
+            return null;
+        }
+
+        return root.GetChild(name, includeInactive);
+    }
+
+    public void PSetActive(GameObject obj, bool isActive)
+    {
+        obj.GSetActive(isActive);
+    }
+
+    public T PAddComponentOnce<T>(GameObject obj) where T : Component
+    {
+        return obj.DOAddComponentOnce<T>();
+    }
+
+    public void PSetLayerChildAll(GameObject obj, int layer)
+    {
+        Transform[] all = obj.GetComponentsInChildren<Transform>(true);
+        for (int i = 0; i < all.Length; ++i)
+        {
+            all[i].gameObject.layer = layer;
+        }
+    }
+
+    public void Invoke(UnityAction action, float time)
+    {
+        StartInvoke(action, time, -1);
+    }
+
+    public void InvokeRepeating(UnityAction action, float time, float repeatRate)
+    {
+        StartInvoke(action, time, repeatRate);
+    }
+
+    /// <summary>
+    /// Stops every pending call of this delegate (same method on the same object).
+    /// </summary>
+    public void CancelInvoke(UnityAction action)
+    {
+        for (int i = mInvokes.Count - 1; i >= 0; --i)
+        {
+            if (mInvokes[i].action.Equals(action))
+            {
+                mInvokes[i].cancelled = true;
+                mInvokes.RemoveAt(i);
+            }
+        }
+    }
+
+    void StartInvoke(UnityAction action, float time, float repeatRate)
+    {
+        InvokeEntry entry = new InvokeEntry();
+        entry.action = action;
+        mInvokes.Add(entry);
+        StartCoroutine(RunInvoke(entry, time, repeatRate));
+    }
+
+    IEnumerator RunInvoke(InvokeEntry entry, float time, float repeatRate)
+    {
+        if (time > 0)
+        {
+            yield return new WaitForSeconds(time);
+        }
+        else
+        {
+            yield return null;
+        }
+
+        while (!entry.cancelled)
+        {
+            if (repeatRate < 0)
+            {
+                mInvokes.Remove(entry);
+                entry.action();
+                yield break;
+            }
+
+            entry.action();
+            yield return new WaitForSeconds(repeatRate);
+        }
+    }
+}

@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+
+using UnityEngine;
+
+/// <summary>
+/// The start: does the engine's part of loading the game's scene, and no more. It points the
+/// engine stand-in at Resources/ and StreamingAssets/, creates the scene's objects (the Main object
+/// and what the code finds by name), and runs frames until Application.Quit.
+/// </summary>
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        string root = FindRoot(AppContext.BaseDirectory);
+        string persistent = args.Length > 0 ? args[0] : Path.Combine(root, ".persistent");
+        LoadScene(root, persistent);
+        EngineHost.RunUntilQuit();
+        return 0;
+    }
+
+    /// <summary>
+    /// The scene: Canvas, Camera2D, the main camera, and Main, whose Awake starts the game.
+    /// </summary>
+    public static Main LoadScene(string root, string persistent)
+    {
+        Directory.CreateDirectory(persistent);
+        EngineHost.Init(Path.Combine(root, "Resources"), Path.Combine(root, "StreamingAssets"), persistent);
+
+        new GameObject("Canvas").AddComponent<RectTransform>();
+        new GameObject("Camera2D").AddComponent<Camera>().orthographic = true;
+        GameObject mainCamera = new GameObject("Main Camera");
+        mainCamera.tag = "MainCamera";
+        mainCamera.AddComponent<Camera>();
+        mainCamera.AddComponent<AudioListener>();
+        return new GameObject("Main").AddComponent<Main>();
+    }
+
+    /// <summary>
+    /// The folder that holds Assembly-CSharp.csproj, searched upwards from dir.
+    /// </summary>
+    public static string FindRoot(string dir)
+    {
+        while (dir != null && !File.Exists(Path.Combine(dir, "Assembly-CSharp.csproj")))
+        {
+            dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
+        }
+
+        return dir;
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using System.IO;
+
+using UnityEngine;
+
+/// <summary>
+/// Starts the engine stand-in on the shipped Resources/ and StreamingAssets/ with a fresh
+/// persistent folder, as host/ does.
+/// </summary>
+static class Engine
+{
+    public static readonly string Root = Program.FindRoot(AppContext.BaseDirectory);
+
+    public static string NewPersistent()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    public static string Init()
+    {
+        string persistent = NewPersistent();
+        EngineHost.Init(Path.Combine(Root, "Resources"), Path.Combine(Root, "StreamingAssets"), persistent);
+        return persistent;
+    }
+}
