@@ -1,6 +1,4 @@
 using BestHTTP.WebSocket;
-using DarkHorse;
-using PureMVC.Interfaces;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -6,8 +6,6 @@ using UnityEngine.Events;
 using DG.Tweening;
 using DG.Tweening.Core;
 using Table;
-using DHC;
-using ProtoTable;
 
 /// <summary>
 /// A map chest tied to the player's position: it expires after mChestActiveTime unless chosen,

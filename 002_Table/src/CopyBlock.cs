@@ -1,7 +1,4 @@
 using UnityEngine;
-using DHQC;
-using Protocol;
-using DHQL;
 
 /// <summary>
 /// One grid tile holding two 3D UI markers: available, and has a building.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using DH;
 using Table;
 
 /// <summary>

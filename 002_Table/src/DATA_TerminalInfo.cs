@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Table;
-using DHClientLibProject.Msg;
-using DHClientLibProject;
 
 /// <summary>
 /// Singleton data holder for the terminal and bag screens. It reads the player's pack from

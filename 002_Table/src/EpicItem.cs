@@ -1,6 +1,3 @@
-using DHGame;
-using LuaInterface;
-using Network;
 using ProtoBuf;
 
 /// <summary>

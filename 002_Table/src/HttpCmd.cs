@@ -1,4 +1,3 @@
-using DHClientLib;
 using UnityEngine;
 
 

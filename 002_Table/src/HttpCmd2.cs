@@ -1,4 +1,3 @@
-using DHClientLib;
 using ProtoBuf;
 using System.IO;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PelnoVel;
 using Table;
 using UnityEngine;
 using LitJson;

@@ -2,9 +2,7 @@ using UnityEngine;
 using SystemAction = System.Action;
 using System.Collections;
 using System.Collections.Generic;
-using DHGame;
 using Table;
-using Robot;
 
 /// <summary>
 /// Singleton that keeps the map's monsters and AR copy entrances, schedules their respawn and hands

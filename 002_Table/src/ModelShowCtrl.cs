@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using DHGame;
 using Table;
 using UnityEngine.UI;
 

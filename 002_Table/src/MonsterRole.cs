@@ -1,6 +1,4 @@
-using DHQSystem;
 using DG.Tweening;
-using DHClientLibProject;
 using System;
 using System.Collections;
 using System.Collections.Generic;

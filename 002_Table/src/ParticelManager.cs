@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Pathfinding;
-using DHGame;
 
 /// <summary>
 /// Keeps a PoolManager SpawnPool for particle prefabs and adds a prefab pool the first time a name

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Supper.Model;
 using UnityEngine.UI;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Supper.Model;
 
 /// <summary>
 /// A nearby fortress instance laid out on a square grid of cells centred on the fortress, with

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using System.Collections;
-using DarkHorse;
 using LitJson;
 using ProtoBuf;
 

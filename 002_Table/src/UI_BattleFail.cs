@@ -1,8 +1,5 @@
 using UnityEngine;
 
-using DUIControll;
-using DarkRiftNamespace;
-using GameProtocol;
 using UnityEngine.UI;
 
 public class UI_BattleFail : PUISingleTon<UI_BattleFail> 

@@ -1,4 +1,3 @@
-using GameClientProto;
 using System.Collections.Generic;
 using Table;
 using UnityEngine;

@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using LitJson;
 using Table;
-using PEMTool;
-using AppDialog;
 using DG.Tweening;
 
 /// <summary>

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using LitJson;
 using System.Collections.Generic;
 using Table;
-using AppDialog;
 
 
 /// <summary>

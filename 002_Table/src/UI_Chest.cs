@@ -2,9 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Table;
-using DAE0101;
 using LitJson;
-using Kit;
 
 /// <summary>
 /// 描述:MapCopy子模块，宝箱UI部分

@@ -1,9 +1,3 @@
-using DHClientLibProject;
-using DH.ToClient;
-using DunGenText;
-using DH.FataBase;
-using DynamicMesh;
-using GGUIProject;
 using System;
 using System.Collections.Generic;
 using Table;
@@ -11,7 +5,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.Video;
-using mzPack;
 
 /// <summary>
 /// Dialog that reveals a chest's rewards one at a time, each with its name, level, description,

@@ -4,12 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using LitJson;
 using System.IO;
-using DunGenText;
-using DH.FataBase;
-using DHClientLibProject;
-using DH.ToClient;
 using Holoville.HOTween;
-using GGUIProject;
 using Table;
 
 /// <summary>

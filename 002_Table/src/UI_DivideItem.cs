@@ -1,4 +1,3 @@
-using PVP;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;

@@ -1,7 +1,4 @@
-using DHAS;
-using DHAS.Table;
 using System.Collections.Generic;
-using DHClient.Entity;
 using UnityEngine.UI;
 using System.Collections;
 using UnityEngine.EventSystems;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using TALRORO.Data;
 using LitJson;
 using UnityEngine.Events;
 using DG.Tweening;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ObviDor;
 using DG.Tweening;
 /// <summary>
 /// Download progress screen; polls the update manager every frame.

@@ -1,18 +1,11 @@
-using DHClientLibProject;
-using DunGenText;
-using DynamicMesh;
-using GGUIProject;
 using System;
 
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.Video;
-using mzPack;
-using DH.FataBase;
 using Table;
 using Holoville.HOTween;
-using DH.ToClient;
 
 /// <summary>
 /// Renders the 3D model of an item or equipment into a RenderTexture and shows it in a RawImage.

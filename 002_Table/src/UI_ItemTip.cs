@@ -1,9 +1,3 @@
-using DHClientLibProject;
-using DH.ToClient;
-using DunGenText;
-using DH.FataBase;
-using DynamicMesh;
-using GGUIProject;
 using System.Collections.Generic;
 using Table;
 
@@ -11,9 +5,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.Video;
-using mzPack;
 using Holoville.HOTween;
-using DHClientLibProject.SDKMgr;
 using LitJson;
 
 /// <summary>

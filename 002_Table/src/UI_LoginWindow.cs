@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Message.Winport;
-using DHClientLibProject;
 
 public class UI_LoginWindow : PUISingleTon<UI_LoginWindow>
 {

@@ -1,16 +1,9 @@
-using DHClientLibProject;
-using DH.ToClient;
-using DunGenText;
-using DH.FataBase;
-using DynamicMesh;
-using GGUIProject;
 using Table;
 
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.Video;
-using mzPack;
 using Holoville.HOTween;
 
 /// <summary>

@@ -1,13 +1,9 @@
 using Table;
-using DHClientLibProject;
 
 using UnityEngine;
 using UnityEngine.UI;
 using Holoville.HOTween;
-using DH.ToClient;
 using LitJson;
-using GGUIProject;
-using mzPack;
 
 /// <summary>
 /// Shared confirmation dialog with an energy-warning layout, a one-button layout or a two-button

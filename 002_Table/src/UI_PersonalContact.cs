@@ -1,10 +1,8 @@
-using DashFire;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
 using UnityEngine.UI;
-using EventSystem;
 using Table;
 
 public class UI_PersonalContact : PUIBase

@@ -1,5 +1,4 @@
 using LitJson;
-using Mono.Xml;
 using System;
 using System.Collections.Generic;
 using Table;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using DHClientLibrary;
 using System.IO;
 using BestHTTP;
 using UnityEngine.Networking;
@@ -374,6 +373,16 @@ public class UpdateResManager : PCompSingleTon<UpdateResManager>
 
     }
 
+
+    protected override void UpdateCallback()
+    {
+        // GAME_LoadRes: once every bundle download has finished, hand on to OnDownloadDone.
+        if (Global.GameState == EGameState.GAME_LoadRes && checkDownLoadState())
+        {
+            mIsStart = false;
+            OnResLoadDone();
+        }
+    }
 
     bool checkDownLoadState()
     {

@@ -1,6 +1,5 @@
 namespace Games.UI
 {
-    using ObviDor;
     using LitJson;
     using UnityEngine;
     using UnityEngine.UI;
