@@ -80,6 +80,8 @@ public static class PGameObjectExtend {
         }
     }
 
+    public static void PSetActive(this GameObject obj, bool active) { obj.GSetActive(active); }
+
     public static void GsetActiveInverse(this GameObject obj) {
         obj.SetActive(!obj.activeSelf);
     }

@@ -203,6 +203,6 @@ public static class StationDefine
 
     public enum StationCoyType
     {
-        BossExtra = 4,
+        BossExtra = 0,
     }
 }

@@ -52,7 +52,7 @@ public class Response : ICommand
     {
         if (msgType == 0)
         {
-            return LitJson.JsonMapper.ToObject<T>(dataStr, false);
+            return LitJson.JsonMapper.ToObject<T>(dataStr);
         }
         else
         {

@@ -18,7 +18,7 @@ public class HttpHandler : PCompSingleTon<HttpHandler>
     /// </summary>
     public T Parse<T>(string data)
     {
-        return JsonMapper.ToObject<T>(data, false);
+        return JsonMapper.ToObject<T>(data);
     }
 
     //cmid == 1 绑定角色
@@ -2512,7 +2512,7 @@ public class HttpHandler : PCompSingleTon<HttpHandler>
             PCompSingleTon<StationCopyCtrl>.GetIns.UpDateBuildsLevel(tempIndex, level, curHp);
             // The upgrade state is written onto the building the player selected, not the one
             // found by position.
-            FortressBuildCopyBase uptempBuild = PCompSingleTon<DATA_StationCopyInfo>.GetIns.mChosedCopyBuild;
+            CopyBuildBase uptempBuild = PCompSingleTon<DATA_StationCopyInfo>.GetIns.mChosedCopyBuild;
             uptempBuild.mBuildInfo.timeStamp = jsonData["timeStamp"].ToInt();
             uptempBuild.mBuildInfo.buildStatus = jsonData["buildStatus"].ToInt();
             uptempBuild.mCopyBuildState = ECopyBuildingState.Upgrading;

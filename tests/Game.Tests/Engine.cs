@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 
 using UnityEngine;
 
@@ -9,7 +10,12 @@ using UnityEngine;
 /// </summary>
 static class Engine
 {
-    public static readonly string Root = Program.FindRoot(AppContext.BaseDirectory);
+    public static readonly string Root = Program.FindRoot(SourceDir());
+
+    static string SourceDir([CallerFilePath] string path = null)
+    {
+        return Path.GetDirectoryName(path);
+    }
 
     public static string NewPersistent()
     {

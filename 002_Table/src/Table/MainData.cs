@@ -108,7 +108,7 @@ public class PackItem : ICommand
     public double longitude { get; set; }
     [ProtoMember(5)]
     public SmartInt fortressId { get; set; }
-    [ProtoMember(6)]
+    [ProtoMember(8)]
     public string fortressName { get; set; }
 }
 

@@ -1,0 +1,1571 @@
+// Stand-in for the game's HTTP server commands: GET /g/<cmd> with a JSON body, answered with
+// {status, info}; info holds the fields the client's reply handler for that command reads, with the JSON
+// types it reads them as. Pushes caused by a command go out through the push socket stand-in.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    /// <summary>A request that cannot be met with an "info" the handler reads: answered {status, info:{}}.</summary>
+    public class Fail : Exception
+    {
+        public int Status;
+
+        public Fail(int status)
+        {
+            Status = status;
+        }
+    }
+
+    public class Commands
+    {
+        /// <summary>Commands whose body carries the login token; every other one is told by header, cookie or the last login.</summary>
+        public static readonly int[] TokenCmds = { 1, 101, 102, 103, 104, 105 };
+
+        readonly ServerState S;
+        readonly PushHub Hub;
+
+        public Commands(ServerState state, PushHub hub)
+        {
+            S = state;
+            Hub = hub;
+        }
+
+        /// <summary>Runs one command for player p (null if unknown); call with the state lock held.</summary>
+        public JsonObject Run(int cmd, Player p, JsonObject q)
+        {
+            if (cmd == 101)
+            {
+                return TryEnter(p);
+            }
+            if (p == null)
+            {
+                throw new Fail(cmd == 1 ? 10 : 4);
+            }
+            switch (cmd)
+            {
+                case 1: return Enter(p, q);
+                case 2: return UpPos(p, q);
+                case 3: return new JsonObject { ["token"] = "put-" + p.Token, ["key"] = NewHeadKey(p) };
+                case 5: return ChangeName(p, q);
+                case 6: p.MessageBoard = Str(q, "messageBord"); return new JsonObject();
+                case 9: return PublicChat(p, q);
+                case 10: return CreateFortress(p, q);
+                case 17: return PackageJson(p);
+                case 20: return DeleteNoStack(p, q);
+                case 21: return DeleteStack(p, q);
+                case 27: return new JsonObject { ["terminalInfo"] = TerminalJson(p) };
+                case 28: return new JsonObject { ["detectStatus"] = 200, ["energy"] = p.Energy, ["data"] = new JsonObject { ["energy"] = p.Energy, ["items"] = new JsonArray() } };
+                case 30:
+                case 97: return Recharge(p, q);
+                case 32: return new JsonObject { ["money"] = p.Money };
+                case 33: return new JsonObject { ["rechargeStatus"] = 1, ["terminalEnergy"] = p.Energy };
+                case 34: return ChooseCamp(p, q);
+                case 36: return new JsonObject { ["fortress"] = StationJson(Fortress(q)) };
+                case 37: return Around(p, q);
+                case 39: return UseItem(p, q);
+                case 41: p.BattleFlag = ServerState.Now().ToString(); return new JsonObject { ["battleStatus"] = 200, ["arBattleFlag"] = p.BattleFlag };
+                case 42: return LeaveBattle(p, q);
+                case 46: return Link(p, q);
+                case 50: return Occupy(p, q);
+                case 51: return PickUp(p, q);
+                case 52: return TerminalUp(p);
+                case 54: return new JsonObject { ["token"] = p.Token };
+                case 55: return PrivateChat(p, q);
+                case 56: return ApplyFriend(p, q);
+                case 57: p.Applicants.Remove(Int(q, "applyPlayerId")); return new JsonObject();
+                case 58: return AcceptFriend(p, q);
+                case 59: return new JsonObject { ["applyFriendList"] = new JsonArray(p.Applicants.Select(id => S.FindById(id)).Where(o => o != null).Select(ContactJson).ToArray()) };
+                case 60: return new JsonObject { ["friendList"] = new JsonArray(p.Friends.Select(id => S.FindById(id)).Where(o => o != null).Select(ContactJson).ToArray()) };
+                case 61: return Collect(p, q);
+                case 62: return EnterCopy(p, q);
+                case 63: return Build(p, q);
+                case 65: return CopyResult(p, q);
+                case 66: return UpgradeBuilding(p, q);
+                case 67: return RepairBuilding(p, q);
+                case 68: S.AddItem(p, Int(q, "itemId"), Math.Max(1, Int(q, "itemNum"))); return new JsonObject();
+                case 69:
+                case 119: return CarryEquip(cmd, p, q);
+                case 70: return TakeOffEquip(p, q);
+                case 71: return CarryStrengthen(p, q);
+                case 72: return TakeOffStrengthen(p, q);
+                case 73: return LearnRecipe(p, q);
+                case 74: return Synthesize(p, q);
+                case 75: return new JsonObject { ["synList"] = new JsonArray(p.Recipes.Select(r => (JsonNode)r).ToArray()) };
+                case 76: return AskTrade(p, q);
+                case 77: return AcceptTrade(p, q);
+                case 78: return LockTrade(p, q);
+                case 79: return ConfirmTrade(p);
+                case 80: return CloseTrade(p);
+                case 81: return new JsonObject { ["treatmentStatus"] = 200, ["termianlEnergy"] = p.Energy };
+                case 82: return new JsonObject { ["useStatus"] = 200 };
+                case 83: p.Energy = Math.Max(0, Int(q, "terminalEnergy")); return new JsonObject { ["terminalEnergy"] = p.Energy };
+                case 84: return OtherInfo(q);
+                case 85: return ConnectKeys(p, q);
+                case 86: return RefuseTrade(p, q);
+                case 88: { Fortress f = Fortress(q); return new JsonObject { ["fortressId"] = f.Id, ["level"] = f.Level }; }
+                case 89: return new JsonObject { ["recordInfo"] = RecordJson(p) };
+                case 90: return Ranks(p);
+                case 91: return RankList(q);
+                case 93: return new JsonObject { ["terminalEnergy"] = p.Energy };
+                case 94: return DestroyEnemyBuilding(p, q);
+                case 95: Fortress(q); return new JsonObject { ["buildAVS"] = AvsJson() };
+                case 96: return ExtractKeys(p, q);
+                case 98: return StoredMsgs(p, q);
+                case 99: { Fortress f = Fortress(q); return new JsonObject { ["fortress"] = StationJson(f), ["buildInfo"] = CopyJson(f) }; }
+                case 100: return AddCore(p, q);
+                case 102: return FirstName(p, q);
+                case 103: return new JsonObject { ["createStatus"] = 200, ["token"] = "put-" + p.Token, ["key"] = NewHeadKey(p) };
+                case 104: return FirstCamp(p, q);
+                case 105: return FirstPhotoBack(p);
+                case 106: S.AddItem(p, ServerState.CrystalItem, 1); return new JsonObject { ["openStatus"] = 200, ["openChestInfo"] = new JsonObject { ["itemArr"] = new JsonArray(new JsonObject { ["itemId"] = ServerState.CrystalItem, ["num"] = 1 }) } };
+                case 107: return SpeedUp(p, q);
+                case 108: return BuildingDone(p, q);
+                case 109: p.Money += Int(q, "addMoney"); return new JsonObject { ["money"] = p.Money };
+                case 110: p.Exp += Int(q, "addExp"); return new JsonObject { ["currentExperience"] = p.Exp };
+                case 111: p.Energy = Math.Max(0, p.Energy - Math.Abs(Int(q, "lessEnergy"))); return new JsonObject { ["electricEnergy"] = p.Energy };
+                case 112: return new JsonObject { ["address"] = string.Format(CultureInfo.InvariantCulture, "{0:0.0000},{1:0.0000}", Dbl(q, "latitude"), Dbl(q, "longitude")) };
+                case 113: return CloudCrack(p, q);
+                case 114: return new JsonObject { ["campInfo"] = CampAreas() };
+                case 115: return CheckCollect(q);
+                case 116: return CheckOccupy(q);
+                case 118: return RemoveBuilding(p, q);
+                case 120: return new JsonObject { ["resourceNum"] = Fortress(q).ResourceNum };
+                case 121: return CheckAddCore(p, q);
+                case 122: p.Exp += Int(q, "exp"); return new JsonObject { ["exp"] = p.Exp };
+                case 123: p.Money += Int(q, "money"); return new JsonObject { ["money"] = p.Money };
+                case 124: return new JsonObject { ["applyStatus"] = 200, ["key"] = "review" + (S.NextUid++), ["putToken"] = "put-" + p.Token, ["infoToken"] = "info-" + p.Token };
+                case 125: S.StationReviews.Add(q.ToJsonString()); return new JsonObject { ["applyStatus"] = 200 };
+                default: return new JsonObject();
+            }
+        }
+
+        // ---------------------------------------------------------------- login and creation
+
+        JsonObject TryEnter(Player p)
+        {
+            if (p == null)
+            {
+                return new JsonObject { ["tryEntryStatus"] = 2 };
+            }
+            return new JsonObject
+            {
+                ["tryEntryStatus"] = 200,
+                ["playerLoginStatusInfo"] = new JsonObject
+                {
+                    ["whetherHaveName"] = p.Name.Length > 0 ? 1 : 0,
+                    ["whetherHaveHeadImage"] = p.HasHead ? 1 : 0,
+                    ["whetherHaveCamp"] = p.Camp != 0 ? 1 : 0,
+                    ["campInfo"] = new JsonObject
+                    {
+                        ["GuardianNum"] = S.Players.Count(o => o.Camp == 1),
+                        ["PioneerNum"] = S.Players.Count(o => o.Camp == 2),
+                        ["GuardianAreaSize"] = S.Areas.Count(a => a.Camp == 1),
+                        ["PioneerAreaSize"] = S.Areas.Count(a => a.Camp == 2),
+                    },
+                    ["playerId"] = p.Id,
+                    ["playerName"] = p.Name,
+                    ["playerCamp"] = p.Camp,
+                    ["registrationTime"] = p.RegistrationTime,
+                    ["headImage"] = p.HeadImage,
+                    ["headImageVersion"] = p.HeadVersion,
+                },
+            };
+        }
+
+        JsonObject FirstName(Player p, JsonObject q)
+        {
+            string name = Str(q, "name");
+            if (S.Players.Any(o => o != p && o.Name == name))
+            {
+                return new JsonObject { ["createStatus"] = 3 };
+            }
+            if (name.Length == 0 || name.Length > 12)
+            {
+                return new JsonObject { ["createStatus"] = 4 };
+            }
+            p.Name = name;
+            return new JsonObject { ["createStatus"] = 200, ["playerName"] = p.Name, ["whetherHaveName"] = 1 };
+        }
+
+        JsonObject FirstCamp(Player p, JsonObject q)
+        {
+            int camp = Int(q, "camp");
+            if (camp != 1 && camp != 2)
+            {
+                return new JsonObject { ["createStatus"] = 1 };
+            }
+            p.Camp = camp;
+            return new JsonObject { ["createStatus"] = 200, ["camp"] = p.Camp, ["whetherHaveCamp"] = 1 };
+        }
+
+        /// <summary>The head counts as made once a picture was stored under the key handed out by 103.</summary>
+        JsonObject FirstPhotoBack(Player p)
+        {
+            if (p.HeadKey.Length > 0 && GameServerHost.HasPicture(p.HeadKey))
+            {
+                p.HasHead = true;
+                p.HeadImage = p.HeadKey;
+                p.HeadVersion = 0;
+            }
+            return new JsonObject { ["createStatus"] = 200, ["whetherHaveHeadImage"] = p.HasHead ? 1 : 0 };
+        }
+
+        string NewHeadKey(Player p)
+        {
+            p.HeadKey = "h" + p.Id + "_" + (++p.HeadKeyCount);
+            return p.HeadKey;
+        }
+
+        JsonObject Enter(Player p, JsonObject q)
+        {
+            p.Lat = Dbl(q, "latitude");
+            p.Lng = Dbl(q, "longitude");
+            S.SeedWorld(p.Lat, p.Lng);
+            return new JsonObject { ["playerInfo"] = PlayerDataJson(p) };
+        }
+
+        // ---------------------------------------------------------------- map
+
+        JsonObject UpPos(Player p, JsonObject q)
+        {
+            p.Lat = Dbl(q, "latitude");
+            p.Lng = Dbl(q, "longitude");
+            int version = Int(q, "headImageVersion");
+            if (version != p.HeadVersion && p.HeadKey.Length > 0 && GameServerHost.HasPicture(p.HeadKey))
+            {
+                p.HasHead = true;
+                p.HeadImage = p.HeadKey;
+                p.HeadVersion = version;
+                Hub.SendAll(1024, new JsonObject { ["playerId"] = p.Id, ["playerHeadImage"] = p.HeadImage, ["headImageVersion"] = p.HeadVersion }, p.Id);
+            }
+            string area = string.Format(CultureInfo.InvariantCulture, "{0}_{1}", Math.Floor(p.Lat * 100), Math.Floor(p.Lng * 100));
+            bool changed = area != p.AreaKey;
+            p.AreaKey = area;
+            JsonObject move = new JsonObject
+            {
+                ["playerId"] = p.Id,
+                ["playerHeadImage"] = p.HeadImage,
+                ["latitude"] = p.Lat,
+                ["longitude"] = p.Lng,
+                ["camp"] = p.Camp,
+                ["headImageVersion"] = p.HeadVersion,
+            };
+            Hub.SendAll(changed ? 1005 : 1004, move, p.Id);
+            return new JsonObject { ["isChangeArea"] = changed, ["posStr"] = area };
+        }
+
+        JsonObject Around(Player p, JsonObject q)
+        {
+            JsonArray lines = new JsonArray();
+            foreach (Line l in S.Lines)
+            {
+                lines.Add(new JsonObject { ["start"] = Point(S.FindFortress(l.S), "id"), ["end"] = Point(S.FindFortress(l.E), "id"), ["camp"] = l.Camp });
+            }
+            JsonArray areas = new JsonArray();
+            foreach (Area a in S.Areas)
+            {
+                areas.Add(AreaJson(a, "id"));
+            }
+            JsonArray objs = new JsonArray();
+            foreach (Fortress f in S.Fortresses)
+            {
+                objs.Add(new JsonObject { ["type"] = 2, ["id"] = f.Id, ["latitude"] = f.Lat, ["longitude"] = f.Lng, ["camp"] = f.Camp });
+            }
+            foreach (MapObj o in S.MapObjects)
+            {
+                objs.Add(new JsonObject
+                {
+                    ["type"] = o.Type,
+                    ["id"] = o.Id,
+                    ["latitude"] = o.Lat,
+                    ["longitude"] = o.Lng,
+                    ["detectionIndex"] = o.DetectionIndex,
+                    ["posIndex"] = o.PosIndex,
+                    ["timeStamp"] = "0",
+                    ["fortressId"] = o.FortressId,
+                });
+            }
+            return new JsonObject { ["lines"] = lines, ["areas"] = areas, ["objs"] = objs };
+        }
+
+        JsonObject PickUp(Player p, JsonObject q)
+        {
+            int detection = Int(q, "detectionIndex");
+            int pos = Int(q, "posIndex");
+            MapObj o = S.MapObjects.FirstOrDefault(m => m.DetectionIndex == detection && m.PosIndex == pos && m.Id == Int(q, "itemId"));
+            if (o == null)
+            {
+                return new JsonObject { ["pickStatus"] = 1, ["addEnergy"] = 0, ["addMoney"] = 0 };
+            }
+            S.MapObjects.Remove(o);
+            int addEnergy = 0;
+            int addMoney = 0;
+            if (o.Type == 6)
+            {
+                S.AddKey(p, S.FindFortress(o.FortressId), 1);
+            }
+            else if (o.Id == ServerState.GoldItem)
+            {
+                addMoney = 10;
+            }
+            else if (o.Id == ServerState.EnergyFragmentItem)
+            {
+                addEnergy = Math.Min(20, Math.Max(0, ServerState.MaxEnergy(p.Level) - p.Energy));
+            }
+            else
+            {
+                S.AddItem(p, o.Id, 1);
+            }
+            p.Money += addMoney;
+            p.Energy += addEnergy;
+            return new JsonObject { ["pickStatus"] = 200, ["addEnergy"] = addEnergy, ["addMoney"] = addMoney };
+        }
+
+        JsonObject LeaveBattle(Player p, JsonObject q)
+        {
+            if (Int(q, "settlementStatusCode") != 1)
+            {
+                return new JsonObject { ["settlementStatus"] = 2 };
+            }
+            if (Int(q, "copyType") == 1)
+            {
+                S.MapObjects.RemoveAll(m => m.Type == 7 && m.DetectionIndex == Int(q, "detectionIndex") && m.PosIndex == Int(q, "posIndex"));
+            }
+            p.Money += 10;
+            p.Exp += 10;
+            S.AddItem(p, ServerState.CrystalItem, 2);
+            return new JsonObject
+            {
+                ["settlementStatus"] = 200,
+                ["timeStamp"] = ServerState.Now(),
+                ["settlement"] = 4,
+                ["addMoney"] = 10,
+                ["addExp"] = 10,
+                ["itemArr"] = new JsonArray((JsonNode)ServerState.CrystalItem),
+                ["settlementItemArr"] = new JsonArray((JsonNode)ServerState.CrystalItem),
+            };
+        }
+
+        // ---------------------------------------------------------------- fortresses
+
+        Fortress Fortress(JsonObject q)
+        {
+            Fortress f = S.FindFortress(Int(q, "fortressId"));
+            if (f == null)
+            {
+                throw new Fail(1);
+            }
+            return f;
+        }
+
+        JsonObject CreateFortress(Player p, JsonObject q)
+        {
+            int core = q["bagItemId"] != null ? Int(q, "bagItemId") : ServerState.FortressCoreItem;
+            if (!S.TakeItem(p, core, 1))
+            {
+                return new JsonObject { ["createStatus"] = 5 };
+            }
+            Fortress f = new Fortress
+            {
+                Id = S.NextFortressId++,
+                Name = Str(q, "fortressName"),
+                Description = Str(q, "description"),
+                RequestInfo = Str(q, "requestInfo"),
+                Creator = p.Id,
+                Controller = p.Id,
+                CreatorName = p.Name,
+                ControllerName = p.Name,
+                CreatorCamp = p.Camp,
+                Energy = 100,
+                Lat = Dbl(q, "latitude"),
+                Lng = Dbl(q, "longitude"),
+                Camp = p.Camp,
+                TimeStamp = ServerState.Now(),
+                ControlTimeStamp = ServerState.Now(),
+            };
+            f.Image = "f" + f.Id;
+            S.Fortresses.Add(f);
+            S.AddKey(p, f, 1);
+            p.Exp += 10;
+            p.Records["createFortressNum"]++;
+            p.Records["controlFortressNum"]++;
+            Hub.SendAll(1008, new JsonObject
+            {
+                ["type"] = 2,
+                ["id"] = f.Id,
+                ["latitude"] = f.Lat,
+                ["longitude"] = f.Lng,
+                ["fortressImage"] = f.Image,
+                ["camp"] = f.Camp,
+                ["playerId"] = p.Id,
+            }, p.Id);
+            return new JsonObject { ["createStatus"] = 200, ["fortressInfo"] = StationJson(f), ["key"] = f.Image, ["token"] = "put-" + p.Token, ["addTerminalExp"] = 10 };
+        }
+
+        JsonObject Recharge(Player p, JsonObject q)
+        {
+            Fortress f = S.FindFortress(Int(q, "fortressId"));
+            if (f == null)
+            {
+                return new JsonObject { ["rechargeStatus"] = 2, ["terminalEnergy"] = p.Energy };
+            }
+            if (p.Energy <= 0)
+            {
+                return new JsonObject { ["rechargeStatus"] = 3, ["terminalEnergy"] = p.Energy };
+            }
+            int amount = Math.Min(10, p.Energy);
+            p.Energy -= amount;
+            f.Energy += amount;
+            p.Records["energyTotal"] += amount;
+            return new JsonObject { ["rechargeStatus"] = 200, ["terminalEnergy"] = p.Energy };
+        }
+
+        JsonObject CheckCollect(JsonObject q)
+        {
+            Fortress f = S.FindFortress(Int(q, "fortressId"));
+            int status = f == null ? 1 : f.Camp == 3 ? 5 : 200;
+            return new JsonObject { ["checkStatus"] = status, ["timeStamp"] = 0 };
+        }
+
+        JsonObject Collect(Player p, JsonObject q)
+        {
+            Fortress f = S.FindFortress(Int(q, "fortressId"));
+            if (f == null || f.Camp == 3)
+            {
+                return new JsonObject { ["collectStatus"] = f == null ? 1 : 2, ["timeStamp"] = 0 };
+            }
+            S.AddKey(p, f, 1);
+            S.AddItem(p, ServerState.CrystalItem, 1);
+            return new JsonObject
+            {
+                ["collectStatus"] = 200,
+                ["timeStamp"] = ServerState.Now(),
+                ["percentage"] = 100,
+                ["collectInfo"] = new JsonArray(
+                    new JsonObject { ["itemId"] = ServerState.KeyItem, ["itemNum"] = 1 },
+                    new JsonObject { ["itemId"] = ServerState.CrystalItem, ["itemNum"] = 1 }),
+            };
+        }
+
+        JsonObject CheckOccupy(JsonObject q)
+        {
+            Fortress f = S.FindFortress(Int(q, "fortressId"));
+            return new JsonObject { ["checkStatus"] = f == null ? 2 : f.Camp != 3 ? 20 : 200 };
+        }
+
+        JsonObject Occupy(Player p, JsonObject q)
+        {
+            Fortress f = S.FindFortress(Int(q, "fortressId"));
+            if (f == null)
+            {
+                return new JsonObject { ["occupationStatus"] = 2 };
+            }
+            if (f.Camp != 3)
+            {
+                return new JsonObject { ["occupationStatus"] = 20 };
+            }
+            f.Camp = p.Camp;
+            f.Controller = p.Id;
+            f.ControllerName = p.Name;
+            f.ControlTimeStamp = ServerState.Now();
+            S.AddKey(p, f, 1);
+            p.Exp += 10;
+            p.Records["controlFortressNum"]++;
+            Hub.SendAll(1021, new JsonObject { ["fortressId"] = f.Id, ["camp"] = f.Camp, ["playerId"] = p.Id }, p.Id);
+            Action(1027, 254, p, f, f, string.Join("|", p.Name, f.Name, f.Level));
+            return new JsonObject { ["occupationStatus"] = 200, ["createFortressEXP"] = 10, ["fortressId"] = f.Id };
+        }
+
+        JsonObject CheckAddCore(Player p, JsonObject q)
+        {
+            Fortress f = S.FindFortress(Int(q, "fortressId"));
+            int status = f == null ? 1 : S.Count(p, ServerState.AddCoreItem) == 0 ? 1 : f.Level >= ServerState.MaxFortressLevel ? 4 : 200;
+            return new JsonObject { ["checkStatus"] = status };
+        }
+
+        JsonObject AddCore(Player p, JsonObject q)
+        {
+            Fortress f = S.FindFortress(Int(q, "fortressId"));
+            if (f == null || f.Level >= ServerState.MaxFortressLevel || !S.TakeItem(p, ServerState.AddCoreItem, 1))
+            {
+                return new JsonObject { ["addStatus"] = f == null || f.Level < ServerState.MaxFortressLevel ? 1 : 4, ["fortressLevel"] = f == null ? 0 : f.Level, ["itemId"] = ServerState.AddCoreItem };
+            }
+            f.Level++;
+            f.AddCorePlayers.Add(p.Id);
+            Hub.SendAll(1035, new JsonObject { ["fortressId"] = f.Id, ["fortressLevel"] = f.Level, ["playerId"] = p.Id }, p.Id);
+            return new JsonObject { ["addStatus"] = 200, ["fortressLevel"] = f.Level, ["itemId"] = ServerState.AddCoreItem };
+        }
+
+        JsonObject Link(Player p, JsonObject q)
+        {
+            Fortress s = S.FindFortress(Int(q, "sFortressId"));
+            Fortress e = S.FindFortress(Int(q, "eFortressId"));
+            if (s == null || e == null || s == e)
+            {
+                return new JsonObject { ["linkStatus"] = 1 };
+            }
+            if (S.HasLine(s.Id, e.Id))
+            {
+                return new JsonObject { ["linkStatus"] = 12 };
+            }
+            if (!S.TakeKey(p, e.Id, 1))
+            {
+                return new JsonObject { ["linkStatus"] = 4 };
+            }
+            S.Lines.Add(new Line { S = s.Id, E = e.Id, Camp = p.Camp });
+            List<Area> made = new List<Area>();
+            foreach (Fortress c in S.Fortresses)
+            {
+                if (c != s && c != e && S.HasLine(s.Id, c.Id) && S.HasLine(e.Id, c.Id))
+                {
+                    Area a = new Area { A = s.Id, B = e.Id, C = c.Id, Camp = p.Camp };
+                    S.Areas.Add(a);
+                    made.Add(a);
+                }
+            }
+            int linkExp = 10;
+            int areaExp = 20 * made.Count;
+            p.Exp += linkExp + areaExp;
+            p.Records["createLinkNum"]++;
+            p.Records["createAreaNum"] += made.Count;
+            JsonArray pushAreas = new JsonArray();
+            foreach (Area a in made)
+            {
+                pushAreas.Add(AreaJson(a, "fortressId"));
+            }
+            Hub.SendAll(1009, new JsonObject
+            {
+                ["sFortress"] = Point(s, "fortressId"),
+                ["eFortress"] = Point(e, "fortressId"),
+                ["areas"] = pushAreas,
+                ["playerId"] = p.Id,
+                ["camp"] = p.Camp,
+            }, p.Id);
+            Action(1028, 255, p, s, e, string.Join("|", p.Name, s.Name, s.Id, e.Name, e.Id, p.Name));
+            if (made.Count > 0)
+            {
+                Action(1029, 256, p, s, e, string.Join("|", p.Name, s.Name, e.Name));
+            }
+            JsonArray areas = new JsonArray();
+            foreach (Area a in made)
+            {
+                areas.Add(AreaJson(a, "fortressId"));
+            }
+            return new JsonObject { ["linkStatus"] = 200, ["areas"] = areas, ["addLinkEXP"] = linkExp, ["addAreaEXP"] = areaExp, ["areaMultiple"] = made.Count };
+        }
+
+        /// <summary>A battle-feed push (1027-1031) to every socket, kept for the situation list of cmd 98.</summary>
+        void Action(int pushId, int msgType, Player p, Fortress from, Fortress to, string content)
+        {
+            JsonObject msg = new JsonObject
+            {
+                ["msgTitle"] = p.Name,
+                ["msgContent"] = content,
+                ["toPlayerCamp"] = p.Camp,
+                ["fromFortressId"] = from.Id,
+                ["toFortressId"] = to.Id,
+            };
+            Hub.SendAll(pushId, msg);
+            JsonObject stored = new JsonObject
+            {
+                ["uid"] = S.NextUid++,
+                ["toPlayerCamp"] = p.Camp,
+                ["fromFortressId"] = from.Id,
+                ["toFortressId"] = to.Id,
+                ["msgType"] = msgType,
+                ["msgContent"] = content,
+            };
+            S.Situation.Add(new JsonMsg { Channel = 3, Camp = p.Camp, Json = stored.ToJsonString() });
+        }
+
+        JsonObject ConnectKeys(Player p, JsonObject q)
+        {
+            int self = Int(q, "fortressId");
+            JsonArray keys = new JsonArray();
+            foreach (BagItem k in p.Bag.Where(b => b.TbId == ServerState.KeyItem && b.FortressId != self))
+            {
+                Fortress f = S.FindFortress(k.FortressId);
+                if (f != null)
+                {
+                    keys.Add(new JsonObject
+                    {
+                        ["fortressId"] = f.Id,
+                        ["name"] = f.Name,
+                        ["keyNum"] = k.Num,
+                        ["image"] = f.Image,
+                        ["level"] = f.Level,
+                        ["latitude"] = f.Lat,
+                        ["longitude"] = f.Lng,
+                        ["creatorName"] = f.CreatorName,
+                    });
+                }
+            }
+            return new JsonObject { ["fortressKeys"] = keys };
+        }
+
+        JsonObject ExtractKeys(Player p, JsonObject q)
+        {
+            int num = Int(q, "num");
+            if (!S.TakeKey(p, Int(q, "fortressId"), num))
+            {
+                return new JsonObject { ["extractItemNum"] = 0, ["extractItemId"] = 0 };
+            }
+            S.AddItem(p, ServerState.CrystalItem, num);
+            return new JsonObject { ["extractItemNum"] = num, ["extractItemId"] = ServerState.CrystalItem };
+        }
+
+        // ---------------------------------------------------------------- fortress copy (buildings)
+
+        JsonObject EnterCopy(Player p, JsonObject q)
+        {
+            Fortress f = S.FindFortress(Int(q, "fortressId"));
+            if (f == null)
+            {
+                return new JsonObject { ["enterStatus"] = 2, ["tmpCD"] = 0 };
+            }
+            p.Records["visitFortressTotal"]++;
+            return new JsonObject { ["enterStatus"] = 200, ["fortressBattleFlag"] = ServerState.Now().ToString(), ["buildInfos"] = CopyJson(f), ["tmpCD"] = 0 };
+        }
+
+        Building FindBuilding(Fortress f, JsonObject info)
+        {
+            JsonObject pos = info?["pos"] as JsonObject;
+            int x = pos == null ? 0 : Int(pos, "x");
+            int y = pos == null ? 0 : Int(pos, "y");
+            return f.Buildings.FirstOrDefault(b => b.X == x && b.Y == y && b.BuildId == Int(info, "buildId"));
+        }
+
+        JsonObject Build(Player p, JsonObject q)
+        {
+            Fortress f = S.FindFortress(Int(q, "fortressId"));
+            JsonObject info = q["buildingInfo"] as JsonObject ?? new JsonObject();
+            JsonObject pos = info["pos"] as JsonObject ?? new JsonObject();
+            if (f == null)
+            {
+                return new JsonObject { ["createStatus"] = 2 };
+            }
+            if (!S.TakeItem(p, Int(q, "itemId"), 1))
+            {
+                return new JsonObject { ["createStatus"] = 1 };
+            }
+            Building b = new Building
+            {
+                BuildId = Int(info, "buildId"),
+                X = Int(pos, "x"),
+                Y = Int(pos, "y"),
+                Level = Math.Max(1, Int(info, "level")),
+                PlayerId = p.Id,
+                TimeStamp = ServerState.Now() + 3,
+                Status = 1,
+            };
+            b.Hp = BuildingHp(b.Level);
+            f.Buildings.Add(b);
+            return new JsonObject { ["createStatus"] = 200, ["buildInfo"] = BuildJson(b) };
+        }
+
+        /// <summary>Building rows: HPmax is 200 a level.</summary>
+        static int BuildingHp(int level)
+        {
+            return 200 * level;
+        }
+
+        JsonObject BuildingDone(Player p, JsonObject q)
+        {
+            JsonObject info = q["buildInfo"] as JsonObject ?? new JsonObject();
+            Building b = FindBuilding(Fortress(q), info);
+            if (b == null)
+            {
+                JsonObject pos = info["pos"] as JsonObject ?? new JsonObject();
+                b = new Building { BuildId = Int(info, "buildId"), X = Int(pos, "x"), Y = Int(pos, "y"), Level = Int(info, "level"), Hp = Int(info, "hp"), PlayerId = Int(info, "playerId") };
+            }
+            b.Status = 0;
+            return new JsonObject { ["buildInfo"] = BuildJson(b) };
+        }
+
+        JsonObject UpgradeBuilding(Player p, JsonObject q)
+        {
+            Building b = FindBuilding(Fortress(q), q["buildInfo"] as JsonObject);
+            if (b == null)
+            {
+                return new JsonObject { ["upgradeStatus"] = 1 };
+            }
+            if (b.Level >= ServerState.MaxBuildingLevel)
+            {
+                return new JsonObject { ["upgradeStatus"] = 5 };
+            }
+            b.Level++;
+            b.Hp = BuildingHp(b.Level);
+            b.TimeStamp = ServerState.Now() + 3;
+            b.Status = 2;
+            return new JsonObject
+            {
+                ["upgradeStatus"] = 200,
+                ["level"] = b.Level,
+                ["pos"] = new JsonObject { ["x"] = b.X, ["y"] = b.Y },
+                ["hp"] = b.Hp,
+                ["timeStamp"] = b.TimeStamp,
+                ["buildStatus"] = b.Status,
+                ["money"] = p.Money,
+                ["lessItemArr"] = new JsonArray(),
+            };
+        }
+
+        JsonObject SpeedUp(Player p, JsonObject q)
+        {
+            Building b = FindBuilding(Fortress(q), q["buildInfo"] as JsonObject);
+            int cost = Math.Max(0, Int(q, "lessMoney"));
+            if (b == null || p.Money < cost)
+            {
+                return new JsonObject { ["accelerateStatus"] = 1 };
+            }
+            p.Money -= cost;
+            b.TimeStamp = ServerState.Now();
+            b.Status = 0;
+            return new JsonObject { ["accelerateStatus"] = 200, ["money"] = p.Money, ["buildInfo"] = BuildJson(b) };
+        }
+
+        JsonObject RepairBuilding(Player p, JsonObject q)
+        {
+            Building b = FindBuilding(Fortress(q), q["buildInfo"] as JsonObject);
+            if (b == null)
+            {
+                return new JsonObject { ["repairStatus"] = 1 };
+            }
+            b.Hp = BuildingHp(b.Level);
+            return new JsonObject { ["repairStatus"] = 200, ["pos"] = new JsonObject { ["x"] = b.X, ["y"] = b.Y }, ["hp"] = b.Hp, ["terminalEnergy"] = p.Energy };
+        }
+
+        JsonObject RemoveBuilding(Player p, JsonObject q)
+        {
+            Fortress f = Fortress(q);
+            Building b = FindBuilding(f, q["buildInfo"] as JsonObject);
+            if (b == null)
+            {
+                return new JsonObject { ["destoryStatus"] = 1 };
+            }
+            f.Buildings.Remove(b);
+            return new JsonObject { ["destoryStatus"] = 200, ["buildId"] = b.BuildId, ["pos"] = new JsonObject { ["x"] = b.X, ["y"] = b.Y } };
+        }
+
+        JsonObject DestroyEnemyBuilding(Player p, JsonObject q)
+        {
+            Fortress f = Fortress(q);
+            Building b = FindBuilding(f, q["buildInfo"] as JsonObject);
+            if (b != null)
+            {
+                f.Buildings.Remove(b);
+            }
+            S.AddItem(p, ServerState.CrystalItem, 1);
+            return new JsonObject { ["item"] = new JsonObject { ["itemId"] = ServerState.CrystalItem, ["itemNum"] = 1 } };
+        }
+
+        JsonObject CopyResult(Player p, JsonObject q)
+        {
+            int exp = Int(q, "settlementStatusCode") == 1 ? 10 : 0;
+            p.Exp += exp;
+            return new JsonObject { ["addFortressExp"] = exp, ["addLinkEXP"] = 0, ["addAreaEXP"] = 0 };
+        }
+
+        // ---------------------------------------------------------------- bag, items, terminal
+
+        JsonObject DeleteNoStack(Player p, JsonObject q)
+        {
+            BagItem item = p.Bag.FirstOrDefault(b => b.Index > 0 && b.Index == Int(q, "index"));
+            if (item == null)
+            {
+                return new JsonObject { ["deleteStatus"] = 2, ["extractItemNum"] = 0, ["extractItemId"] = 0 };
+            }
+            if (S.IsEquipped(p, item.TbId) && S.Count(p, item.TbId) == 1)
+            {
+                return new JsonObject { ["deleteStatus"] = 1, ["extractItemNum"] = 0, ["extractItemId"] = 0 };
+            }
+            p.Bag.Remove(item);
+            S.AddItem(p, ServerState.AlloyItem, 1);
+            return new JsonObject { ["deleteStatus"] = 200, ["extractItemNum"] = 1, ["extractItemId"] = ServerState.AlloyItem };
+        }
+
+        JsonObject DeleteStack(Player p, JsonObject q)
+        {
+            if (!S.TakeItem(p, Int(q, "itemId"), Int(q, "num")))
+            {
+                return new JsonObject { ["deleteStatus"] = 2, ["extractItemNum"] = 0, ["extractItemId"] = 0 };
+            }
+            return new JsonObject { ["deleteStatus"] = 200, ["extractItemNum"] = 0, ["extractItemId"] = 0 };
+        }
+
+        JsonObject UseItem(Player p, JsonObject q)
+        {
+            int id = Int(q, "itemId");
+            if (!S.TakeItem(p, id, 1))
+            {
+                return new JsonObject { ["useStatus"] = 20, ["lessInfo"] = new JsonObject { ["itemId"] = id, ["num"] = 0 } };
+            }
+            JsonObject r = new JsonObject { ["useStatus"] = 200, ["lessInfo"] = new JsonObject { ["itemId"] = id, ["num"] = 1 } };
+            int energy;
+            if (EnergyItems.TryGetValue(id, out energy))
+            {
+                p.Energy = Math.Min(ServerState.MaxEnergy(p.Level), p.Energy + energy);
+                r["energy"] = p.Energy;
+            }
+            return r;
+        }
+
+        /// <summary>Energy the PowerItem rows give (Item.KindValue).</summary>
+        static readonly Dictionary<int, int> EnergyItems = new Dictionary<int, int> { { 101, 100 }, { 102, 300 } };
+        /// <summary>Recipe items and the ItemRecipes id they teach (Item.KindValue).</summary>
+        static readonly Dictionary<int, int> RecipeItems = new Dictionary<int, int> { { 401, 1 } };
+        /// <summary>ItemRecipes rows: gold cost, then {item, num} pairs of materials, the product last.</summary>
+        static readonly Dictionary<int, int[]> Recipes = new Dictionary<int, int[]>
+        {
+            { 1, new[] { 100, 301, 2, 302, 1, 303, 1, 102, 1 } },
+            { 2, new[] { 50, 302, 1, 101, 1 } },
+        };
+
+        JsonObject LearnRecipe(Player p, JsonObject q)
+        {
+            int id = Int(q, "itemId");
+            int recipe;
+            JsonObject less = new JsonObject { ["itemId"] = id, ["num"] = 0 };
+            if (!RecipeItems.TryGetValue(id, out recipe) || S.Count(p, id) == 0)
+            {
+                return new JsonObject { ["addStatus"] = 2, ["lessInfo"] = less };
+            }
+            if (p.Recipes.Contains(recipe))
+            {
+                return new JsonObject { ["addStatus"] = 1, ["lessInfo"] = less };
+            }
+            S.TakeItem(p, id, 1);
+            p.Recipes.Add(recipe);
+            less["num"] = 1;
+            return new JsonObject { ["addStatus"] = 200, ["lessInfo"] = less };
+        }
+
+        JsonObject Synthesize(Player p, JsonObject q)
+        {
+            int[] r;
+            if (!Recipes.TryGetValue(Int(q, "synId"), out r) || !p.Recipes.Contains(Int(q, "synId")) || p.Money < r[0])
+            {
+                return new JsonObject { ["synthesizeStatus"] = 1 };
+            }
+            for (int i = 1; i < r.Length - 2; i += 2)
+            {
+                if (S.Count(p, r[i]) < r[i + 1])
+                {
+                    return new JsonObject { ["synthesizeStatus"] = 1 };
+                }
+            }
+            JsonArray less = new JsonArray();
+            for (int i = 1; i < r.Length - 2; i += 2)
+            {
+                S.TakeItem(p, r[i], r[i + 1]);
+                less.Add(new JsonObject { ["itemId"] = r[i], ["num"] = r[i + 1] });
+            }
+            p.Money -= r[0];
+            S.AddItem(p, r[r.Length - 2], r[r.Length - 1]);
+            return new JsonObject
+            {
+                ["synthesizeStatus"] = 200,
+                ["channelInfo"] = new JsonObject
+                {
+                    ["lessMoney"] = r[0],
+                    ["lessInfo"] = less,
+                    ["addInfo"] = new JsonArray(new JsonObject { ["itemId"] = r[r.Length - 2], ["num"] = r[r.Length - 1] }),
+                },
+            };
+        }
+
+        JsonObject TerminalUp(Player p)
+        {
+            int need = ServerState.ExpToLevelUp(p.Level);
+            if (p.Level >= ServerState.MaxTerminalLevel || p.Exp < need)
+            {
+                return new JsonObject { ["updateStatus"] = 2 };
+            }
+            p.Exp -= need;
+            p.Level++;
+            p.Energy = ServerState.MaxEnergy(p.Level);
+            return new JsonObject
+            {
+                ["updateStatus"] = 200,
+                ["info"] = new JsonObject { ["level"] = p.Level, ["experience"] = p.Exp, ["info"] = BattleJson(p.Level), ["terminalStrengthenAVS"] = Avs() },
+            };
+        }
+
+        int[] Bar(Player p, int type)
+        {
+            return type == 2 ? p.FortressBar : p.ArBar;
+        }
+
+        JsonObject CarryEquip(int cmd, Player p, JsonObject q)
+        {
+            int type = Int(q, "equipmentBarType");
+            int index = Int(q, "equipmentBarIndex");
+            int id = Int(q, "equipmentId");
+            int[] bar = Bar(p, type);
+            bool ok = index >= 0 && index < bar.Length && S.Count(p, id) > 0;
+            if (ok)
+            {
+                bar[index] = id;
+            }
+            if (cmd == 119)
+            {
+                return new JsonObject { ["changeStatus"] = ok ? 200 : 1, ["equipmentBarIndex"] = index, ["equipmentId"] = id };
+            }
+            return new JsonObject { ["assemblyStatus"] = ok ? 200 : 1, ["equipmentBarType"] = type, ["equipmentBarIndex"] = index, ["equipmentId"] = id };
+        }
+
+        JsonObject TakeOffEquip(Player p, JsonObject q)
+        {
+            int type = Int(q, "equipmentBarType");
+            int index = Int(q, "equipmentBarIndex");
+            int[] bar = Bar(p, type);
+            if (index < 0 || index >= bar.Length || bar[index] == 0)
+            {
+                return new JsonObject { ["dischargeStatus"] = 1, ["equipmentBarType"] = type, ["equipmentBarIndex"] = index, ["equipmentId"] = 0 };
+            }
+            int old = bar[index];
+            bar[index] = 0;
+            return new JsonObject { ["dischargeStatus"] = 200, ["equipmentBarType"] = type, ["equipmentBarIndex"] = index, ["equipmentId"] = old };
+        }
+
+        JsonObject CarryStrengthen(Player p, JsonObject q)
+        {
+            int index = Int(q, "strengthenIndex");
+            int id = Int(q, "strengthenItemId");
+            if (index < 0 || index >= p.Strengthen.Length || S.Count(p, id) == 0)
+            {
+                return new JsonObject { ["strengthenStatus"] = 3 };
+            }
+            p.Strengthen[index] = id;
+            return new JsonObject { ["strengthenStatus"] = 200, ["strengthenIndex"] = index, ["strengthenItemId"] = id, ["info"] = BattleJson(p.Level), ["terminalStrengthenAVS"] = Avs() };
+        }
+
+        JsonObject TakeOffStrengthen(Player p, JsonObject q)
+        {
+            int index = Int(q, "strengthenIndex");
+            if (index < 0 || index >= p.Strengthen.Length || p.Strengthen[index] == 0)
+            {
+                return new JsonObject { ["strengthenDischargeStatus"] = 1 };
+            }
+            int old = p.Strengthen[index];
+            p.Strengthen[index] = 0;
+            return new JsonObject
+            {
+                ["strengthenDischargeStatus"] = 200,
+                ["strengthenIndex"] = index,
+                ["strengthenItemId"] = old,
+                ["info"] = BattleJson(p.Level),
+                ["terminalStrengthenAVS"] = Avs(),
+                ["terminalElectricEnergy"] = p.Energy,
+            };
+        }
+
+        JsonObject CloudCrack(Player p, JsonObject q)
+        {
+            int cost = Math.Max(0, Int(q, "lessMoney"));
+            if (p.Money < cost)
+            {
+                return new JsonObject { ["openStatus"] = 1, ["money"] = p.Money };
+            }
+            p.Money -= cost;
+            return new JsonObject { ["openStatus"] = 200, ["money"] = p.Money };
+        }
+
+        // ---------------------------------------------------------------- profile, camp, ranks
+
+        JsonObject ChangeName(Player p, JsonObject q)
+        {
+            string name = Str(q, "name");
+            if (name.Length == 0 || S.Players.Any(o => o != p && o.Name == name))
+            {
+                return new JsonObject { ["isRepeat"] = "1", ["playerName"] = p.Name };
+            }
+            p.Name = name;
+            Hub.SendAll(1023, new JsonObject { ["playerId"] = p.Id, ["playerName"] = p.Name }, p.Id);
+            return new JsonObject { ["isRepeat"] = "0", ["playerName"] = p.Name };
+        }
+
+        JsonObject ChooseCamp(Player p, JsonObject q)
+        {
+            int camp = Int(q, "camp");
+            if (p.Camp != 0 || (camp != 1 && camp != 2))
+            {
+                return new JsonObject { ["changeCampStatus"] = p.Camp != 0 ? 1 : 2, ["camp"] = p.Camp, ["fortressIds"] = new JsonArray() };
+            }
+            p.Camp = camp;
+            List<int> ids = new List<int>();
+            foreach (Fortress f in S.Fortresses.Where(f => f.Controller == p.Id))
+            {
+                f.Camp = camp;
+                ids.Add(f.Id);
+            }
+            Hub.SendAll(1022, new JsonObject { ["fortressIds"] = IntArray(ids), ["camp"] = camp, ["playerId"] = p.Id }, p.Id);
+            return new JsonObject { ["changeCampStatus"] = 200, ["camp"] = camp, ["fortressIds"] = IntArray(ids) };
+        }
+
+        JsonObject OtherInfo(JsonObject q)
+        {
+            Player o = S.FindById(Int(q, "otherPlayerId"));
+            if (o == null)
+            {
+                throw new Fail(1);
+            }
+            return new JsonObject
+            {
+                ["playerInfo"] = new JsonObject
+                {
+                    ["playerId"] = o.Id,
+                    ["name"] = o.Name,
+                    ["level"] = o.Level,
+                    ["camp"] = o.Camp,
+                    ["messageBord"] = o.MessageBoard,
+                    ["headImage"] = o.HeadImage,
+                    ["attackValue"] = 10 + 5 * o.Level,
+                    ["headImageVersion"] = o.HeadVersion,
+                },
+                ["headImageVersion"] = o.HeadVersion,
+            };
+        }
+
+        static readonly string[] RankNames = { "TerminalLevel", "ControlFortressNum", "ControlAreaSize", "ApplyFortressNum" };
+
+        int RankValue(Player p, string rank)
+        {
+            switch (rank)
+            {
+                case "TerminalLevel": return p.Level;
+                case "ControlFortressNum": return S.Fortresses.Count(f => f.Controller == p.Id);
+                case "ControlAreaSize": return p.Records["createAreaNum"];
+                default: return p.Records["createFortressNum"];
+            }
+        }
+
+        List<Player> Ranked(string rank)
+        {
+            return S.Players.Where(o => o.Name.Length > 0).OrderByDescending(o => RankValue(o, rank)).ThenBy(o => o.Id).ToList();
+        }
+
+        JsonObject Ranks(Player p)
+        {
+            string[] keys = { "terminalRank", "controlFortressRank", "controlAreaRank", "applyFortressNumRank" };
+            JsonObject info = new JsonObject();
+            for (int i = 0; i < keys.Length; i++)
+            {
+                info[keys[i]] = new JsonObject { ["myRank"] = Ranked(RankNames[i]).IndexOf(p) + 1, ["rankValue"] = RankValue(p, RankNames[i]) };
+            }
+            return new JsonObject { ["rankInfo"] = info };
+        }
+
+        JsonObject RankList(JsonObject q)
+        {
+            string rank = Str(q, "rankName");
+            List<Player> list = Ranked(rank).Take(50).ToList();
+            JsonArray names = new JsonArray(list.Select(o => (JsonNode)(o.Name + "|" + o.Id + "|" + o.Camp)).ToArray());
+            JsonArray values = new JsonArray(list.Select(o => (JsonNode)RankValue(o, rank)).ToArray());
+            return new JsonObject { ["rankInfo"] = new JsonObject { ["info"] = names, ["value"] = values } };
+        }
+
+        JsonObject CampAreas()
+        {
+            return new JsonObject { ["GuardianAreaSize"] = S.Areas.Count(a => a.Camp == 1), ["PioneerAreaSize"] = S.Areas.Count(a => a.Camp == 2) };
+        }
+
+        // ---------------------------------------------------------------- chat and friends
+
+        JsonObject PublicChat(Player p, JsonObject q)
+        {
+            int channel = Int(q, "channel");
+            JsonObject msg = new JsonObject
+            {
+                ["channel"] = channel,
+                ["playerId"] = p.Id,
+                ["playerName"] = p.Name,
+                ["camp"] = p.Camp,
+                ["message"] = Str(q, "message"),
+                ["timeStamp"] = ServerState.Now(),
+            };
+            foreach (int id in Hub.Online())
+            {
+                Player o = S.FindById(id);
+                if (o != null && (channel != 2 || o.Camp == p.Camp))
+                {
+                    Hub.Send(id, 1000, msg);
+                }
+            }
+            msg["uid"] = S.NextUid++;
+            S.Chat.Add(new JsonMsg { Channel = channel, Camp = p.Camp, Json = msg.ToJsonString() });
+            return new JsonObject();
+        }
+
+        JsonObject PrivateChat(Player p, JsonObject q)
+        {
+            Player to = S.FindById(Int(q, "toPlayerId"));
+            if (to == null)
+            {
+                throw new Fail(1);
+            }
+            JsonObject msg = new JsonObject
+            {
+                ["playerId"] = p.Id,
+                ["playerName"] = p.Name,
+                ["receivePlayerId"] = to.Id,
+                ["camp"] = p.Camp,
+                ["msgTime"] = ServerState.Now(),
+                ["message"] = Str(q, "message"),
+            };
+            Hub.Send(to.Id, 1001, msg);
+            Hub.Send(p.Id, 1001, msg);
+            return new JsonObject();
+        }
+
+        JsonObject StoredMsgs(Player p, JsonObject q)
+        {
+            int kind = Int(q, "kind");
+            IEnumerable<JsonMsg> list;
+            if (kind == 1 || kind == 2)
+            {
+                list = S.Chat.Where(m => m.Channel == kind && (kind == 1 || m.Camp == p.Camp));
+            }
+            else if (kind == 3)
+            {
+                list = S.Situation;
+            }
+            else if (kind == 6)
+            {
+                list = p.GuideMsgs;
+            }
+            else
+            {
+                list = new List<JsonMsg>();
+            }
+            return new JsonObject { ["kind"] = kind, ["msgs"] = new JsonArray(list.Select(m => JsonNode.Parse(m.Json)).ToArray()) };
+        }
+
+        JsonObject ApplyFriend(Player p, JsonObject q)
+        {
+            Player to = S.FindById(Int(q, "applyPlayerId"));
+            if (to == null || to == p)
+            {
+                throw new Fail(1);
+            }
+            if (!to.Applicants.Contains(p.Id) && !to.Friends.Contains(p.Id))
+            {
+                to.Applicants.Add(p.Id);
+            }
+            Hub.Send(to.Id, 1025, new JsonObject { ["playerId"] = p.Id, ["playerName"] = p.Name });
+            return new JsonObject();
+        }
+
+        JsonObject AcceptFriend(Player p, JsonObject q)
+        {
+            Player o = S.FindById(Int(q, "applyPlayerId"));
+            p.Applicants.Remove(Int(q, "applyPlayerId"));
+            if (o == null || p.Friends.Contains(o.Id))
+            {
+                return new JsonObject { ["addStatus"] = 1 };
+            }
+            p.Friends.Add(o.Id);
+            o.Friends.Add(p.Id);
+            o.Applicants.Remove(p.Id);
+            return new JsonObject { ["addStatus"] = 200 };
+        }
+
+        // ---------------------------------------------------------------- trade
+
+        JsonObject AskTrade(Player p, JsonObject q)
+        {
+            Player b = S.FindById(Int(q, "playerBId"));
+            if (b == null || b == p || !Hub.IsOnline(b.Id))
+            {
+                return new JsonObject { ["applyStatus"] = 3, ["playerBId"] = Int(q, "playerBId") };
+            }
+            if (b.Trade != null || p.Trade != null)
+            {
+                return new JsonObject { ["applyStatus"] = 4, ["playerBId"] = b.Id };
+            }
+            Hub.Send(b.Id, 1012, new JsonObject { ["playerId"] = p.Id, ["playerName"] = p.Name, ["Level"] = p.Level });
+            return new JsonObject { ["applyStatus"] = 200, ["playerBId"] = b.Id };
+        }
+
+        /// <summary>Sent by the asked player, playerBId naming the one who asked.</summary>
+        JsonObject AcceptTrade(Player p, JsonObject q)
+        {
+            Player a = S.FindById(Int(q, "playerBId"));
+            if (a == null || a.Trade != null || p.Trade != null)
+            {
+                throw new Fail(1);
+            }
+            Trade t = new Trade { A = a, B = p };
+            a.Trade = t;
+            p.Trade = t;
+            JsonObject open = new JsonObject { ["playerAId"] = a.Id, ["playerBId"] = p.Id };
+            Hub.Send(a.Id, 1010, open);
+            Hub.Send(p.Id, 1010, open);
+            return new JsonObject();
+        }
+
+        JsonObject RefuseTrade(Player p, JsonObject q)
+        {
+            Player a = S.FindById(Int(q, "playerBId"));
+            if (a != null)
+            {
+                Hub.Send(a.Id, 1019, new JsonObject { ["playerName"] = p.Name });
+            }
+            return new JsonObject();
+        }
+
+        JsonObject LockTrade(Player p, JsonObject q)
+        {
+            Trade t = p.Trade;
+            if (t == null)
+            {
+                return new JsonObject { ["putItemStatus"] = 2 };
+            }
+            TradeOffer offer = new TradeOffer { Money = Int(q, "money"), Locked = true };
+            if (offer.Money < 0 || offer.Money > p.Money)
+            {
+                return new JsonObject { ["putItemStatus"] = 3 };
+            }
+            JsonArray items = new JsonArray();
+            foreach (JsonObject i in (q["items"] as JsonArray ?? new JsonArray()).OfType<JsonObject>())
+            {
+                int id = Int(i, "id");
+                int num = Int(i, "num");
+                if (num <= 0 || S.Count(p, id) < num)
+                {
+                    return new JsonObject { ["putItemStatus"] = 1 };
+                }
+                offer.Items.Add(new[] { id, num });
+                items.Add(new JsonObject { ["id"] = id, ["num"] = num });
+            }
+            JsonArray keys = new JsonArray();
+            foreach (JsonObject k in (q["fortressKeys"] as JsonArray ?? new JsonArray()).OfType<JsonObject>())
+            {
+                int id = Int(k, "fortressId");
+                int num = Int(k, "num");
+                if (num <= 0 || S.KeyCount(p, id) < num)
+                {
+                    return new JsonObject { ["putItemStatus"] = 5 };
+                }
+                offer.Keys.Add(new BagItem { TbId = ServerState.KeyItem, FortressId = id, FortressName = Str(k, "fortressName"), Num = num });
+                keys.Add(new JsonObject { ["fortressId"] = id, ["fortressName"] = Str(k, "fortressName"), ["num"] = num });
+            }
+            if (p == t.A)
+            {
+                t.OfferA = offer;
+            }
+            else
+            {
+                t.OfferB = offer;
+            }
+            Player other = t.Other(p);
+            Hub.Send(other.Id, 1013, new JsonObject { ["playerAId"] = p.Id, ["playerBId"] = other.Id, ["money"] = offer.Money, ["items"] = items, ["fortressKeys"] = keys });
+            return new JsonObject { ["putItemStatus"] = 200 };
+        }
+
+        JsonObject ConfirmTrade(Player p)
+        {
+            Trade t = p.Trade;
+            if (t == null)
+            {
+                throw new Fail(1);
+            }
+            t.OfferOf(p).Confirmed = true;
+            Player other = t.Other(p);
+            Hub.Send(other.Id, 1014, new JsonObject { ["playerAId"] = p.Id, ["playerBId"] = other.Id });
+            if (t.OfferA.Confirmed && t.OfferB.Confirmed)
+            {
+                Give(t.A, t.B, t.OfferA);
+                Give(t.B, t.A, t.OfferB);
+                t.A.Trade = null;
+                t.B.Trade = null;
+                JsonObject done = new JsonObject { ["playerAId"] = t.A.Id, ["playerBId"] = t.B.Id };
+                Hub.Send(t.A.Id, 1018, done);
+                Hub.Send(t.B.Id, 1018, done);
+            }
+            return new JsonObject();
+        }
+
+        void Give(Player from, Player to, TradeOffer offer)
+        {
+            int money = Math.Min(offer.Money, from.Money);
+            from.Money -= money;
+            to.Money += money;
+            foreach (int[] i in offer.Items)
+            {
+                if (S.TakeItem(from, i[0], i[1]))
+                {
+                    S.AddItem(to, i[0], i[1]);
+                }
+            }
+            foreach (BagItem k in offer.Keys)
+            {
+                Fortress f = S.FindFortress(k.FortressId);
+                if (f != null && S.TakeKey(from, k.FortressId, k.Num))
+                {
+                    S.AddKey(to, f, k.Num);
+                }
+            }
+        }
+
+        JsonObject CloseTrade(Player p)
+        {
+            Trade t = p.Trade;
+            if (t != null)
+            {
+                t.A.Trade = null;
+                t.B.Trade = null;
+                JsonObject close = new JsonObject { ["playerAId"] = t.A.Id, ["playerBId"] = t.B.Id };
+                Hub.Send(t.A.Id, 1011, close);
+                Hub.Send(t.B.Id, 1011, close);
+            }
+            return new JsonObject();
+        }
+
+        // ---------------------------------------------------------------- JSON shapes the client parses
+
+        JsonObject PlayerDataJson(Player p)
+        {
+            return new JsonObject
+            {
+                ["attrib"] = new JsonObject
+                {
+                    ["name"] = p.Name,
+                    ["level"] = p.Level,
+                    ["money"] = p.Money,
+                    ["currentExperience"] = p.Exp,
+                    ["experience"] = ServerState.ExpToLevelUp(p.Level),
+                    ["camp"] = p.Camp,
+                    ["campStatus"] = 0,
+                    ["headImage"] = p.HeadImage,
+                    ["messageBord"] = p.MessageBoard,
+                    ["headImageVersion"] = p.HeadVersion,
+                    ["playerTrajectoryStatus"] = 0,
+                    ["playerStatusTimeStamp"] = 0,
+                },
+                ["recordInfo"] = RecordJson(p),
+                ["packages"] = new JsonObject { ["BackPack"] = PackageJson(p) },
+                ["playerId"] = p.Id,
+                ["userId"] = p.UserId,
+            };
+        }
+
+        JsonObject RecordJson(Player p)
+        {
+            JsonObject r = new JsonObject();
+            foreach (string name in ServerState.RecordNames)
+            {
+                r[name] = p.Records[name];
+            }
+            return r;
+        }
+
+        /// <summary>Package: equipment in noStackItems, items in yesStackItems, keys (type 5) in yesFortressKeys.</summary>
+        JsonObject PackageJson(Player p)
+        {
+            JsonArray noStack = new JsonArray();
+            JsonArray stack = new JsonArray();
+            JsonArray keys = new JsonArray();
+            foreach (BagItem b in p.Bag)
+            {
+                JsonObject item = new JsonObject
+                {
+                    ["tbId"] = b.TbId,
+                    ["num"] = b.Num,
+                    ["index"] = b.Index,
+                    ["type"] = b.FortressId != 0 ? 5 : 3,
+                    ["latitude"] = b.Lat,
+                    ["longitude"] = b.Lng,
+                    ["fortressId"] = b.FortressId,
+                    ["fortressName"] = b.FortressName,
+                };
+                (b.FortressId != 0 ? keys : b.Index > 0 ? noStack : stack).Add(item);
+            }
+            return new JsonObject { ["noStackItems"] = noStack, ["yesStackItems"] = stack, ["yesFortressKeys"] = keys };
+        }
+
+        JsonObject TerminalJson(Player p)
+        {
+            return new JsonObject
+            {
+                ["id"] = 1,
+                ["level"] = p.Level,
+                ["currentExperience"] = p.Exp,
+                ["experience"] = ServerState.ExpToLevelUp(p.Level),
+                ["depotNum"] = 0,
+                ["electricEnergy"] = p.Energy,
+                ["arEquipmentBar"] = new JsonArray(p.ArBar.Select(id => (JsonNode)new JsonObject { ["equipmentId"] = id }).ToArray()),
+                ["fortressEquipmentBar"] = new JsonArray(p.FortressBar.Select(id => (JsonNode)new JsonObject { ["equipmentId"] = id }).ToArray()),
+                ["terminalStrengthen"] = IntArray(p.Strengthen),
+                ["terminalStrengthenAVS"] = Avs(),
+                ["baseValue"] = BattleJson(p.Level),
+            };
+        }
+
+        /// <summary>The terminal's base values per level (TerminalBattleInfo), as the Terminal rows (1, level) give them.</summary>
+        static JsonObject BattleJson(int level)
+        {
+            return new JsonObject
+            {
+                ["AttackValue"] = 10 + 5 * level,
+                ["MaxEnergy"] = ServerState.MaxEnergy(level),
+                ["PerDetectEnergyUse"] = 5,
+                ["ViewRadius"] = 300 + 20 * level,
+                ["DefenceValue"] = 5 + 3 * level,
+                ["HealSpeed"] = 2 + level,
+                ["Accuracy"] = 90,
+                ["CriticalRate"] = 10,
+                ["CriticalDamage"] = 150,
+                ["Recharge"] = 10 + 2 * level,
+            };
+        }
+
+        /// <summary>The strengthening bonuses: 11 slots, all 0 (the modules' values live in the client's tables).</summary>
+        static JsonArray Avs()
+        {
+            return IntArray(new int[11]);
+        }
+
+        static JsonArray IntArray(IEnumerable<int> values)
+        {
+            return new JsonArray(values.Select(v => (JsonNode)v).ToArray());
+        }
+
+        static JsonObject AvsJson()
+        {
+            JsonObject avs = new JsonObject();
+            for (int i = 0; i <= 10; i++)
+            {
+                avs["av" + i] = i == 0 ? 1 : i == 1 ? 100 : 0;
+            }
+            return avs;
+        }
+
+        JsonObject StationJson(Fortress f)
+        {
+            return new JsonObject
+            {
+                ["id"] = f.Id,
+                ["tbId"] = f.TbId,
+                ["name"] = f.Name,
+                ["description"] = f.Description,
+                ["requestInfo"] = f.RequestInfo,
+                ["level"] = f.Level,
+                ["creator"] = f.Creator,
+                ["controller"] = f.Controller,
+                ["image"] = f.Image,
+                ["electricEnergy"] = f.Energy,
+                ["latitude"] = f.Lat,
+                ["longitude"] = f.Lng,
+                ["linkOutNum"] = S.Lines.Count(l => l.S == f.Id),
+                ["linkInNum"] = S.Lines.Count(l => l.E == f.Id),
+                ["camp"] = f.Camp,
+                ["timeStamp"] = f.TimeStamp,
+                ["creatorName"] = f.CreatorName,
+                ["controllerName"] = f.ControllerName,
+                ["controllTimeStamp"] = f.ControlTimeStamp,
+                ["surplusCollectNum"] = f.ResourceNum,
+                ["collectNum"] = 0,
+                ["resourceItemId"] = ServerState.CrystalItem,
+                ["collectTimeStamp"] = 0,
+                ["fortressAddress"] = string.Empty,
+                ["addCorePlayerNames"] = new JsonArray(f.AddCorePlayers.Select(id => S.FindById(id)).Where(o => o != null)
+                    .Select(o => (JsonNode)new JsonObject { ["playerName"] = o.Name, ["playerCamp"] = o.Camp }).ToArray()),
+                ["imageVersion"] = f.ImageVersion,
+                ["addCorePlayerIds"] = IntArray(f.AddCorePlayers),
+                ["creatorCamp"] = f.CreatorCamp,
+            };
+        }
+
+        static JsonObject BuildJson(Building b)
+        {
+            return new JsonObject
+            {
+                ["buildId"] = b.BuildId,
+                ["pos"] = new JsonObject { ["x"] = b.X, ["y"] = b.Y },
+                ["level"] = b.Level,
+                ["hp"] = b.Hp,
+                ["playerId"] = b.PlayerId,
+                ["timeStamp"] = b.TimeStamp,
+                ["buildStatus"] = b.Status,
+            };
+        }
+
+        static JsonObject CopyJson(Fortress f)
+        {
+            return new JsonObject { ["buildInfos"] = new JsonArray(f.Buildings.Select(b => (JsonNode)BuildJson(b)).ToArray()), ["avs"] = AvsJson() };
+        }
+
+        static JsonObject Point(Fortress f, string idName)
+        {
+            return new JsonObject { [idName] = f == null ? 0 : f.Id, ["latitude"] = f == null ? 0 : f.Lat, ["longitude"] = f == null ? 0 : f.Lng };
+        }
+
+        JsonObject AreaJson(Area a, string idName)
+        {
+            return new JsonObject
+            {
+                ["one"] = Point(S.FindFortress(a.A), idName),
+                ["two"] = Point(S.FindFortress(a.B), idName),
+                ["three"] = Point(S.FindFortress(a.C), idName),
+                ["camp"] = a.Camp,
+            };
+        }
+
+        static JsonObject ContactJson(Player o)
+        {
+            return new JsonObject { ["playerId"] = o.Id, ["playerName"] = o.Name, ["playerHeadImage"] = o.HeadImage, ["camp"] = o.Camp, ["headImageVersion"] = o.HeadVersion };
+        }
+
+        // ---------------------------------------------------------------- reading requests (numbers may come as strings)
+
+        public static int Int(JsonObject q, string key)
+        {
+            return (int)Dbl(q, key);
+        }
+
+        public static double Dbl(JsonObject q, string key)
+        {
+            JsonValue v = q?[key] as JsonValue;
+            if (v == null)
+            {
+                return 0;
+            }
+            double d;
+            string s;
+            bool b;
+            if (v.TryGetValue(out d))
+            {
+                return d;
+            }
+            if (v.TryGetValue(out s) && double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
+            {
+                return d;
+            }
+            if (v.TryGetValue(out b))
+            {
+                return b ? 1 : 0;
+            }
+            return 0;
+        }
+
+        public static string Str(JsonObject q, string key)
+        {
+            JsonNode n = q?[key];
+            if (n == null)
+            {
+                return string.Empty;
+            }
+            string s;
+            if (n is JsonValue v && v.TryGetValue(out s))
+            {
+                return s;
+            }
+            return n.ToJsonString();
+        }
+    }
+}
