@@ -12,7 +12,7 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        string root = FindRoot(AppContext.BaseDirectory);
+        string root = FindRoot(AppContext.BaseDirectory) ?? FindRoot(Directory.GetCurrentDirectory());
         string persistent = args.Length > 0 ? args[0] : Path.Combine(root, ".persistent");
         LoadScene(root, persistent);
         EngineHost.RunUntilQuit();

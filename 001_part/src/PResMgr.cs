@@ -83,14 +83,15 @@ public static class PResMgr
 
     static T GetAsset<T>(string key) where T : Object
     {
+        // A cached asset the engine has destroyed since compares equal to null and is loaded again.
         Object asset;
-        if (mAssets.TryGetValue(key, out asset))
+        if (mAssets.TryGetValue(key, out asset) && asset != null)
         {
             return asset as T;
         }
 
         AssetBundle bundle;
-        if (!mBundles.TryGetValue(key, out bundle))
+        if (!mBundles.TryGetValue(key, out bundle) || bundle == null)
         {
             string path = Application.persistentDataPath + "/res/" + key + PSysConfig.GetIns.mResSuffix;
             if (!File.Exists(path))

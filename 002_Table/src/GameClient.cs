@@ -115,6 +115,8 @@ public class GameClient : PCompSingleTon<GameClient>
 
     private void ConfigServer()
     {
+        mServerIp = PSystemSetting.GetIns.mNoticeServerIP;
+        mServerPort = PSystemSetting.GetIns.mNoticeServerPort;
    }
 
     public  void SetToken(  string token )

@@ -13,7 +13,7 @@ public class SDK_QiNiu : PCompSingleTon<SDK_QiNiu>
 	//上传用进度
 	public PAction OnQiniuUpProgress;
 
-	private string mQiNiuUrl = "http://up.qiniu.com";
+	private string mQiNiuUrl = string.Format("http://{0}:{1}", PSystemSetting.GetIns.mHttpServerIP, PSystemSetting.GetIns.mHttpServerPort);
 
 	//上传实时进度
 	private void OnUploadProgress(HTTPRequest request, long uploaded, long length)

@@ -90,7 +90,7 @@ public class StreeMapManager : PCompSingleTon<StreeMapManager>
         }
         else
         {
-            mHttpServerUrl = string.Format("http://{0}:{1}/osm/roads,buildings/", "maptiles.example", 80);
+            mHttpServerUrl = string.Format("http://{0}:{1}/osm/roads,buildings/", ip, port);
         }
     }
 

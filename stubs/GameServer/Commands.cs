@@ -1364,7 +1364,7 @@ namespace GameServer
             return r;
         }
 
-        /// <summary>Package: equipment in noStackItems, items in yesStackItems, keys (type 5) in yesFortressKeys.</summary>
+        /// <summary>Package: equipment in noStackItems, items in yesStackItems, keys (type 6) in yesFortressKeys.</summary>
         JsonObject PackageJson(Player p)
         {
             JsonArray noStack = new JsonArray();
@@ -1377,7 +1377,7 @@ namespace GameServer
                     ["tbId"] = b.TbId,
                     ["num"] = b.Num,
                     ["index"] = b.Index,
-                    ["type"] = b.FortressId != 0 ? 5 : 3,
+                    ["type"] = b.FortressId != 0 ? 6 : 3,
                     ["latitude"] = b.Lat,
                     ["longitude"] = b.Lng,
                     ["fortressId"] = b.FortressId,

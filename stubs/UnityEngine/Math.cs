@@ -516,9 +516,10 @@ namespace UnityEngine
 
         public static int seed { set { s_Random = new System.Random(value); } }
         public static void InitState(int seed) { s_Random = new System.Random(seed); }
-        public static float value { get { return (float)s_Random.NextDouble(); } }
+        // In [0, 1], both ends included.
+        public static float value { get { return s_Random.Next(0, 1 << 24) / (float)((1 << 24) - 1); } }
         public static int Range(int min, int max) { return max <= min ? min : s_Random.Next(min, max); }
-        public static float Range(float min, float max) { return min + (float)s_Random.NextDouble() * (max - min); }
+        public static float Range(float min, float max) { return min + value * (max - min); }
         public static Vector2 insideUnitCircle
         {
             get

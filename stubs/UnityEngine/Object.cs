@@ -179,7 +179,7 @@ namespace UnityEngine
                 bool engine = t.Assembly == s_Engine;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly) continue;
                     if (!engine && !IsUnitySerialized(f)) continue;
                     object v = f.GetValue(src);
                     f.SetValue(dst, CopyValue(v, map, engine, 0));
@@ -202,7 +202,7 @@ namespace UnityEngine
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializableType(t.GetGenericArguments()[0]);
             if (t.Assembly == s_Engine) return t.IsValueType;
             if (t.Namespace != null && t.Namespace.StartsWith("System")) return false;
-            return t.IsSerializable && !t.IsGenericType && !t.IsAbstract;
+            return t.IsDefined(typeof(SerializableAttribute), false) && !t.IsGenericType && !t.IsAbstract;
         }
 
         static object CopyValue(object v, Dictionary<Object, Object> map, bool engine, int depth)
@@ -235,7 +235,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly || !IsUnitySerialized(f)) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || !IsUnitySerialized(f)) continue;
                     f.SetValue(copy, CopyValue(f.GetValue(v), map, false, depth + 1));
                 }
             }

@@ -204,19 +204,13 @@ namespace UnityEngine
         static bool Overlap(Collider a, Collider b)
         {
             bool sa = a.GetSphere(out Vector3 ca, out float ra), sb = b.GetSphere(out Vector3 cb, out float rb);
-            if (!sa && !a.GetBox(out ca, out Vector3 ha0)) return false;
-            if (!sb && !b.GetBox(out cb, out Vector3 hb0)) return false;
+            Vector3 ha = Vector3.zero, hb = Vector3.zero;
+            if (!sa) a.GetBox(out ca, out ha);
+            if (!sb) b.GetBox(out cb, out hb);
             if (sa && sb) return (ca - cb).sqrMagnitude <= (ra + rb) * (ra + rb);
-            if (!sa && !sb)
-            {
-                a.GetBox(out ca, out Vector3 ha);
-                b.GetBox(out cb, out Vector3 hb);
-                return Math.Abs(ca.x - cb.x) <= ha.x + hb.x && Math.Abs(ca.y - cb.y) <= ha.y + hb.y && Math.Abs(ca.z - cb.z) <= ha.z + hb.z;
-            }
-            Collider box = sa ? b : a;
-            Vector3 sc = sa ? ca : cb;
+            if (!sa && !sb) return Math.Abs(ca.x - cb.x) <= ha.x + hb.x && Math.Abs(ca.y - cb.y) <= ha.y + hb.y && Math.Abs(ca.z - cb.z) <= ha.z + hb.z;
+            Vector3 sc = sa ? ca : cb, bc = sa ? cb : ca, h = sa ? hb : ha;
             float r = sa ? ra : rb;
-            box.GetBox(out Vector3 bc, out Vector3 h);
             Vector3 closest = new Vector3(Mathf.Clamp(sc.x, bc.x - h.x, bc.x + h.x), Mathf.Clamp(sc.y, bc.y - h.y, bc.y + h.y), Mathf.Clamp(sc.z, bc.z - h.z, bc.z + h.z));
             return (closest - sc).sqrMagnitude <= r * r;
         }

@@ -36,16 +36,17 @@ public class TableTests
     [Fact]
     public void SmartIntFieldRoundTripsThroughProtobufAsAnInt()
     {
-        MainAttrib attrib = new MainAttrib { name = "hunter", level = 7, money = 123456, camp = 2 };
+        MainAttrib attrib = new MainAttrib { name = "hunter", level = 7, money = 123456, currentExperience = 5,
+            experience = 100, camp = 2, campStatus = 1 };
 
         MemoryStream stream = new MemoryStream();
         Serializer.Serialize(stream, attrib);
         stream.Position = 0;
         MainAttrib copy = Serializer.Deserialize<MainAttrib>(stream);
 
-        // The SmartInt fields are written as int varints: level 7, money 123456, camp 2.
+        // The SmartInt fields 2-5, 7 and 8 are written as int varints.
         Assert.Equal(new byte[] { 0x0A, 6, (byte)'h', (byte)'u', (byte)'n', (byte)'t', (byte)'e', (byte)'r',
-            0x10, 7, 0x18, 0xC0, 0xC4, 0x07, 0x38, 2 }, stream.ToArray());
+            0x10, 7, 0x18, 0xC0, 0xC4, 0x07, 0x20, 5, 0x28, 100, 0x38, 2, 0x40, 1 }, stream.ToArray());
         Assert.Equal(7, copy.level.ToInt());
         Assert.Equal(123456, (int)copy.money);
         Assert.True(copy.camp == ECampType.CampBlue);

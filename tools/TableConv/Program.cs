@@ -22,7 +22,7 @@ static class Program
 {
     static int Main()
     {
-        string root = AppContext.BaseDirectory;
+        string root = Directory.GetCurrentDirectory();
         while (!File.Exists(Path.Combine(root, "Assembly-CSharp.csproj")))
         {
             root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
