@@ -20,7 +20,8 @@ public static class Program
     }
 
     /// <summary>
-    /// The scene: Canvas, Camera2D, the main camera, and Main, whose Awake starts the game.
+    /// The scene: Canvas, Camera2D, the main camera under the root the camera control moves, and the Main object (Main and the share SDK
+    /// component SDK_Share looks for on it); Main's Awake starts the game.
     /// </summary>
     public static Main LoadScene(string root, string persistent)
     {
@@ -30,10 +31,16 @@ public static class Program
         new GameObject("Canvas").AddComponent<RectTransform>();
         new GameObject("Camera2D").AddComponent<Camera>().orthographic = true;
         GameObject mainCamera = new GameObject("Main Camera");
+        mainCamera.transform.SetParent(new GameObject("Camera3DRoot").transform, false);
         mainCamera.tag = "MainCamera";
         mainCamera.AddComponent<Camera>();
         mainCamera.AddComponent<AudioListener>();
-        return new GameObject("Main").AddComponent<Main>();
+        GameObject main = new GameObject("Main");
+        main.SetActive(false);
+        Main game = main.AddComponent<Main>();
+        main.AddComponent<cn.sharesdk.unity3d.ShareSDK>();
+        main.SetActive(true);
+        return game;
     }
 
     /// <summary>

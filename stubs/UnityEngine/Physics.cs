@@ -219,22 +219,23 @@ namespace UnityEngine
         internal static void Simulate()
         {
             List<Collider> active = new List<Collider>();
+            List<Collider> moving = new List<Collider>();
             foreach (Collider c in EngineHost.s_Colliders)
             {
-                if (c.IsActive) active.Add(c);
+                if (!c.IsActive) continue;
+                active.Add(c);
+                if (c.attachedRigidbody != null) moving.Add(c);
             }
             HashSet<long> now = new HashSet<long>();
             List<Collider[]> began = new List<Collider[]>();
-            for (int i = 0; i < active.Count; i++)
+            foreach (Collider a in moving)
             {
-                for (int j = i + 1; j < active.Count; j++)
+                foreach (Collider b in active)
                 {
-                    Collider a = active[i], b = active[j];
                     if (a.m_GameObject == b.m_GameObject) continue;
-                    if (a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
-                    if (!Overlap(a, b)) continue;
                     int ia = a.m_InstanceID, ib = b.m_InstanceID;
                     long key = ia < ib ? ((long)ia << 32) | (uint)ib : ((long)ib << 32) | (uint)ia;
+                    if (now.Contains(key) || !Overlap(a, b)) continue;
                     now.Add(key);
                     if (!s_Overlaps.Contains(key)) began.Add(new[] { a, b });
                 }

@@ -1,6 +1,9 @@
 // Part of the stand-in for the Unity engine: reads a view (the text form of a prefab) into a GameObject tree kept
 // outside the scene. One node a line, two spaces of indent a level: `Name [inactive] #Tag: Component, Component`.
 // A view that holds any UI node (a UI component or RectTransform) is a UI view: all its nodes get a RectTransform.
+// A component may set fields as the engine's inspector does: `Comp{field=value; other=/path}`, where a value that starts
+// with '/' names a node by its path from the root ('/' alone is the root) and gives that node, or its component of the
+// field's type.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -18,6 +21,7 @@ namespace UnityEngine
             if (text.Length > 0 && text[0] == '\uFEFF') text = text.Substring(1);
             string[] lines = text.Split('\n');
             List<GameObject> stack = new List<GameObject>();
+            List<KeyValuePair<Component, string>> pending = new List<KeyValuePair<Component, string>>();
             GameObject root = null;
             for (int n = 0; n < lines.Length; n++)
             {
@@ -58,23 +62,79 @@ namespace UnityEngine
                     parent.m_Children.Add(go.m_Transform);
                 }
                 stack.Add(go);
-                foreach (string c in comps.Split(','))
+                foreach (string c in SplitComponents(comps))
                 {
                     string cn = c.Trim();
+                    string fields = null;
+                    int brace = cn.IndexOf('{');
+                    if (brace >= 0)
+                    {
+                        fields = cn.Substring(brace + 1).TrimEnd('}');
+                        cn = cn.Substring(0, brace).Trim();
+                    }
                     if (cn.Length == 0 || cn == "Transform") continue;
                     Type t = Resolve(cn);
                     if (t == null) throw Error(source, n, "unknown component '" + cn + "'");
-                    go.AddComponent(t);
+                    Component added = go.AddComponent(t);
+                    if (fields != null) pending.Add(new KeyValuePair<Component, string>(added, fields));
                 }
                 go.m_ActiveSelf = !inactive;
                 if (tag != null) go.m_Tag = tag;
             }
             if (root == null) throw new FormatException((source ?? "view") + ": no node");
+            foreach (KeyValuePair<Component, string> p in pending) SetFields(p.Key, p.Value, root, source);
             if (root.GetComponentsInChildren<RectTransform>(true).Length > 0)
             {
                 foreach (Transform t in root.GetComponentsInChildren<Transform>(true)) t.m_GameObject.EnsureRectTransform();
             }
             return root;
+        }
+
+        static List<string> SplitComponents(string comps)
+        {
+            List<string> parts = new List<string>();
+            int depth = 0, start = 0;
+            for (int i = 0; i < comps.Length; i++)
+            {
+                if (comps[i] == '{') depth++;
+                else if (comps[i] == '}') depth--;
+                else if (comps[i] == ',' && depth == 0)
+                {
+                    parts.Add(comps.Substring(start, i - start));
+                    start = i + 1;
+                }
+            }
+            parts.Add(comps.Substring(start));
+            return parts;
+        }
+
+        static void SetFields(Component c, string fields, GameObject root, string source)
+        {
+            foreach (string assign in fields.Split(';'))
+            {
+                int eq = assign.IndexOf('=');
+                if (eq < 0) continue;
+                string name = assign.Substring(0, eq).Trim();
+                string value = assign.Substring(eq + 1).Trim();
+                FieldInfo f = c.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f == null) throw new FormatException((source ?? "view") + ": " + c.GetType().Name + " has no field " + name);
+                object v;
+                if (value.StartsWith("/"))
+                {
+                    Transform node = value == "/" ? root.m_Transform : root.m_Transform.Find(value.Substring(1));
+                    if (node == null) throw new FormatException((source ?? "view") + ": no node " + value);
+                    v = f.FieldType == typeof(GameObject) ? (object)node.m_GameObject : node.m_GameObject.GetComponent(f.FieldType);
+                }
+                else if (f.FieldType.IsEnum)
+                {
+                    v = Enum.Parse(f.FieldType, value);
+                }
+                else
+                {
+                    v = Convert.ChangeType(value, f.FieldType, System.Globalization.CultureInfo.InvariantCulture);
+                }
+                f.SetValue(c, v);
+            }
         }
 
         static string TakeFlags(string s, ref bool inactive, ref string tag)
