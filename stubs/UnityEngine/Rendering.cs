@@ -509,11 +509,12 @@ namespace UnityEngine
         public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS)
         {
             this.deviceName = deviceName;
-            m_Width = 16;
-            m_Height = 16;
+            m_Width = requestedWidth;
+            m_Height = requestedHeight;
         }
 
-        public static WebCamDevice[] devices { get { return new WebCamDevice[0]; } }
+        // One plain rear camera whose frames are mid grey, so the photo paths can run.
+        public static WebCamDevice[] devices { get { return new[] { new WebCamDevice { name = "Camera" } }; } }
         public string deviceName { get; set; }
         public bool isPlaying { get; private set; }
         public int videoRotationAngle { get { return 0; } }
@@ -521,7 +522,7 @@ namespace UnityEngine
         public void Play() { isPlaying = true; }
         public void Pause() { isPlaying = false; }
         public void Stop() { isPlaying = false; }
-        public Color GetPixel(int x, int y) { return Color.black; }
+        public Color GetPixel(int x, int y) { return Color.gray; }
         public Color[] GetPixels() { return new Color[m_Width * m_Height]; }
     }
 

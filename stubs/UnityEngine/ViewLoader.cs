@@ -1,7 +1,7 @@
 // Part of the stand-in for the Unity engine: reads a view (the text form of a prefab) into a GameObject tree kept
 // outside the scene. One node a line, two spaces of indent a level: `Name [inactive] #Tag: Component, Component`.
 // A view that holds any UI node (a UI component or RectTransform) is a UI view: all its nodes get a RectTransform.
-// A component may set fields as the engine's inspector does: `Comp{field=value; other=/path}`, where a value that starts
+// A component may set fields or properties as the engine's inspector does: `Comp{field=value; other=/path}`, where a value that starts
 // with '/' names a node by its path from the root ('/' alone is the root) and gives that node, or its component of the
 // field's type.
 using System;
@@ -82,11 +82,11 @@ namespace UnityEngine
                 if (tag != null) go.m_Tag = tag;
             }
             if (root == null) throw new FormatException((source ?? "view") + ": no node");
-            foreach (KeyValuePair<Component, string> p in pending) SetFields(p.Key, p.Value, root, source);
             if (root.GetComponentsInChildren<RectTransform>(true).Length > 0)
             {
                 foreach (Transform t in root.GetComponentsInChildren<Transform>(true)) t.m_GameObject.EnsureRectTransform();
             }
+            foreach (KeyValuePair<Component, string> p in pending) SetFields(p.Key, p.Value, root, source);
             return root;
         }
 
@@ -117,23 +117,26 @@ namespace UnityEngine
                 string name = assign.Substring(0, eq).Trim();
                 string value = assign.Substring(eq + 1).Trim();
                 FieldInfo f = c.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f == null) throw new FormatException((source ?? "view") + ": " + c.GetType().Name + " has no field " + name);
+                PropertyInfo prop = f == null ? c.GetType().GetProperty(name) : null;
+                if (f == null && prop == null) throw new FormatException((source ?? "view") + ": " + c.GetType().Name + " has no field " + name);
+                Type type = f != null ? f.FieldType : prop.PropertyType;
                 object v;
                 if (value.StartsWith("/"))
                 {
                     Transform node = value == "/" ? root.m_Transform : root.m_Transform.Find(value.Substring(1));
                     if (node == null) throw new FormatException((source ?? "view") + ": no node " + value);
-                    v = f.FieldType == typeof(GameObject) ? (object)node.m_GameObject : node.m_GameObject.GetComponent(f.FieldType);
+                    v = type == typeof(GameObject) ? (object)node.m_GameObject : node.m_GameObject.GetComponent(type);
                 }
-                else if (f.FieldType.IsEnum)
+                else if (type.IsEnum)
                 {
-                    v = Enum.Parse(f.FieldType, value);
+                    v = Enum.Parse(type, value);
                 }
                 else
                 {
-                    v = Convert.ChangeType(value, f.FieldType, System.Globalization.CultureInfo.InvariantCulture);
+                    v = Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
                 }
-                f.SetValue(c, v);
+                if (f != null) f.SetValue(c, v);
+                else prop.SetValue(c, v);
             }
         }
 

@@ -2,6 +2,7 @@ using System;
 
 using GameServer;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -12,6 +13,18 @@ using Xunit;
 static class Play
 {
     static bool sServerUp;
+    static readonly System.Collections.Generic.List<string> sErrors = new System.Collections.Generic.List<string>();
+
+    static Play()
+    {
+        Application.logMessageReceived += (message, stack, type) =>
+        {
+            if (type == LogType.Error || type == LogType.Exception)
+            {
+                sErrors.Add(message);
+            }
+        };
+    }
 
     /// <summary>
     /// A fresh server state and a fresh program with its own persistent folder (or the given one).
@@ -31,7 +44,9 @@ static class Play
 
     public static void Until(Func<bool> condition, float seconds = 60)
     {
-        Assert.True(EngineHost.RunUntil(condition, seconds), "not reached within " + seconds + " s of game time");
+        sErrors.Clear();
+        Assert.True(EngineHost.RunUntil(condition, seconds), "not reached within " + seconds + " s of game time (state " + Global.GameState + "); errors logged:\n"
+            + string.Join("\n", sErrors.GetRange(0, Math.Min(5, sErrors.Count))));
     }
 
     public static void Frames(float seconds)
@@ -46,16 +61,33 @@ static class Play
         return found;
     }
 
+    public static bool Clickable(GameObject root, string name)
+    {
+        GameObject found = root.GetChild(name, true);
+        return found != null && found.activeInHierarchy && found.GetComponent<Button>().interactable;
+    }
+
     public static void Click(GameObject root, string name)
     {
-        Button button = Find(root, name).GetComponent<Button>();
-        Assert.True(button.interactable && button.gameObject.activeInHierarchy, name + " can't be clicked");
-        button.onClick.Invoke();
+        Assert.True(Clickable(root, name), name + " can't be clicked");
+        Find(root, name).GetComponent<Button>().onClick.Invoke();
     }
 
     public static void Type(GameObject root, string name, string text)
     {
         Find(root, name).GetComponent<InputField>().text = text;
+    }
+
+    /// <summary>
+    /// A finger pulling a scroll view down.
+    /// </summary>
+    public static void DragDown(GameObject scroll)
+    {
+        PointerEventData finger = new PointerEventData(null);
+        foreach (IBeginDragHandler h in scroll.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(finger);
+        finger.delta = new Vector2(0, -400);
+        foreach (IDragHandler h in scroll.GetComponents<IDragHandler>()) h.OnDrag(finger);
+        foreach (IEndDragHandler h in scroll.GetComponents<IEndDragHandler>()) h.OnEndDrag(finger);
     }
 
     public static string Text(GameObject root, string name)
