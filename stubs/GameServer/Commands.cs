@@ -158,7 +158,7 @@ namespace GameServer
                 {
                     ["whetherHaveName"] = p.Name.Length > 0 ? 1 : 0,
                     ["whetherHaveHeadImage"] = p.HasHead ? 1 : 0,
-                    ["whetherHaveCamp"] = p.Camp != 0 ? 1 : 0,
+                    ["whetherHaveCamp"] = p.Camp != 3 ? 1 : 0,
                     ["campInfo"] = new JsonObject
                     {
                         ["GuardianNum"] = S.Players.Count(o => o.Camp == 1),
@@ -992,9 +992,9 @@ namespace GameServer
         JsonObject ChooseCamp(Player p, JsonObject q)
         {
             int camp = Int(q, "camp");
-            if (p.Camp != 0 || (camp != 1 && camp != 2))
+            if (p.Camp != 3 || (camp != 1 && camp != 2))
             {
-                return new JsonObject { ["changeCampStatus"] = p.Camp != 0 ? 1 : 2, ["camp"] = p.Camp, ["fortressIds"] = new JsonArray() };
+                return new JsonObject { ["changeCampStatus"] = p.Camp != 3 ? 1 : 2, ["camp"] = p.Camp, ["fortressIds"] = new JsonArray() };
             }
             p.Camp = camp;
             List<int> ids = new List<int>();

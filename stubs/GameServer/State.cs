@@ -31,7 +31,7 @@ namespace GameServer
         public string RegistrationTime;
 
         public string Name = string.Empty;
-        public int Camp;                        // 0 none yet, 1 green (Guardian), 2 blue (Pioneer)
+        public int Camp = 3;                    // 3 none yet, 1 green (Guardian), 2 blue (Pioneer)
         public bool HasHead;
         public string HeadImage = string.Empty;
         public int HeadVersion;

@@ -1,6 +1,7 @@
 using System;
 
 using GameServer;
+using Player = GameServer.Player;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -40,6 +41,31 @@ static class Play
         persistent = persistent ?? Engine.NewPersistent();
         Program.LoadScene(Engine.Root, persistent);
         return persistent;
+    }
+
+    /// <summary>
+    /// A returning player: the server holds a ready character and the program has its token saved,
+    /// as after an earlier login. The player drags the ID card down and the main screen opens.
+    /// </summary>
+    public static Player EnterGame(string phone = "13900000001", string name = "Hunter", int camp = 2)
+    {
+        Start();
+        Player player;
+        lock (GameServerHost.State.Lock)
+        {
+            player = GameServerHost.State.CreatePlayer(phone);
+            player.Name = name;
+            player.Camp = camp;
+            player.HasHead = true;
+            player.HeadImage = "default";
+        }
+
+        PlayerPrefs.SetString("LoginUniqueToken", player.Token);
+        // The card can be dragged once its entry animation is over and the animators let go of it.
+        Until(() => UI_IDCard.IsBuild && UI_IDCard.GetIns.IsShow && !Find(UI_IDCard.GetIns.gameObject, "idka").GetComponent<Animator>().enabled);
+        DragDown(Find(UI_IDCard.GetIns.gameObject, "idka_hd"));
+        Until(() => Global.GameState == EGameState.GAME_Gaming && UI_MainUI.IsBuild && UI_MainUI.GetIns.IsShow, 120);
+        return player;
     }
 
     public static void Until(Func<bool> condition, float seconds = 60)

@@ -92,4 +92,17 @@ public class StartupTests
         Play.DragDown(Play.Find(card, "idka_hd"));
         Play.Until(() => UI_MainUI.IsBuild && UI_MainUI.GetIns.IsShow, 120);
     }
+
+    [Fact]
+    public void StartAgainWithTheSavedTokenShowsTheServersPlayerOnTheMainScreen()
+    {
+        GameServer.Player player = Play.EnterGame();
+        GameObject bar = Play.Find(UI_MainUI.GetIns.gameObject, "up_xinxilan");
+        Play.Frames(8);
+
+        Assert.Equal(player.Money.ToString(), Play.Find(bar, "god").GetComponentInChildren<UnityEngine.UI.Text>().text);
+        Assert.Equal(player.Level.ToString(), Play.Text(Play.Find(bar, "ar_lv01"), "Text"));
+        Assert.Equal(player.Energy.ToString(), Play.Text(Play.Find(bar, "ar_nl"), "Text01"));
+        Assert.Equal(player.Name, DATA_PlayerInfo.GetIns.mData.attrib.name);
+    }
 }
