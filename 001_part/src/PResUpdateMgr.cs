@@ -92,6 +92,8 @@ public class PResUpdateMgr : PCompSingleTon<PResUpdateMgr>
     {
         mResSuffix = PSysConfig.GetIns.mResSuffix;
         mQiniuCount = 0;
+        // Downloaded bundles are streamed into this folder.
+        Directory.CreateDirectory(Application.persistentDataPath + "/res");
         string text = LoadLocalList();
         if (text != null)
         {

@@ -110,6 +110,7 @@ namespace GameServer
                 case 89: return new JsonObject { ["recordInfo"] = RecordJson(p) };
                 case 90: return Ranks(p);
                 case 91: return RankList(q);
+                case 92: return UseArEquip(p, q);
                 case 93: return new JsonObject { ["terminalEnergy"] = p.Energy };
                 case 94: return DestroyEnemyBuilding(p, q);
                 case 95: Fortress(q); return new JsonObject { ["buildAVS"] = AvsJson() };
@@ -323,6 +324,17 @@ namespace GameServer
             p.Money += addMoney;
             p.Energy += addEnergy;
             return new JsonObject { ["pickStatus"] = 200, ["addEnergy"] = addEnergy, ["addMoney"] = addMoney };
+        }
+
+        /// <summary>A skill of the AR bar used in battle: one of the item in that slot is used up.</summary>
+        JsonObject UseArEquip(Player p, JsonObject q)
+        {
+            BagItem b = p.Bag.FirstOrDefault(o => o.TbId == p.ArBar[Int(q, "equipmentIndex")]);
+            if (b != null && --b.Num <= 0)
+            {
+                p.Bag.Remove(b);
+            }
+            return new JsonObject();
         }
 
         JsonObject LeaveBattle(Player p, JsonObject q)

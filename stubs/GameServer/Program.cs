@@ -129,7 +129,15 @@ namespace GameServer
             }
             else if (path.StartsWith("/res/"))
             {
-                await SendFile(ctx, Path.Combine(ContentRoot, "StreamingAssets", "res", Path.GetFileName(path)), "application/octet-stream");
+                byte[] served = Conditions.ResFile(Path.GetFileName(path));
+                if (served != null)
+                {
+                    await ctx.Response.Body.WriteAsync(served);
+                }
+                else
+                {
+                    await SendFile(ctx, Path.Combine(ContentRoot, "StreamingAssets", "res", Path.GetFileName(path)), "application/octet-stream");
+                }
             }
             else if (path.StartsWith("/osm/") || path.StartsWith("/map"))
             {

@@ -360,7 +360,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The world the first entering player finds around him: a neutral fixed fortress (id 1, below 100000
+        /// The world the first entering player finds around him: a neutral fixed fortress (FortressMiracle row 1 and its name; id below 100000
         /// as the client's rule for fixed fortresses wants), a key of it, gold (item 1), an energy fragment
         /// (item 2), a crystal (item 301) and an NPC copy (copy 1), all within about 30 m.
         /// </summary>
@@ -371,7 +371,7 @@ namespace GameServer
                 return;
             }
             WorldSeeded = true;
-            Fortress f = new Fortress { Id = 1, Lat = lat + 0.0003, Lng = lng + 0.0003, Camp = 3, TimeStamp = Now() };
+            Fortress f = new Fortress { Id = 1, Name = "Miracle fortress", Lat = lat + 0.0003, Lng = lng + 0.0003, Camp = 3, TimeStamp = Now() };
             Fortresses.Add(f);
             MapObjects.Add(new MapObj { Type = 3, Id = GoldItem, Lat = lat + 0.0001, Lng = lng, DetectionIndex = 1, PosIndex = 1 });
             MapObjects.Add(new MapObj { Type = 3, Id = EnergyFragmentItem, Lat = lat, Lng = lng + 0.0001, DetectionIndex = 1, PosIndex = 2 });
@@ -391,6 +391,7 @@ namespace GameServer
 
         readonly object mLock = new object();
         readonly Dictionary<int, int> mNextStatus = new Dictionary<int, int>();
+        readonly Dictionary<string, byte[]> mResFiles = new Dictionary<string, byte[]>();
 
         /// <summary>playerTrajectoryStatus sent with a forced 279 (1 or 2).</summary>
         public int TrajectoryStatus = 1;
@@ -410,11 +411,24 @@ namespace GameServer
             }
         }
 
+        /// <summary>
+        /// Serves content as /res/name in place of the shipped file (a changed bundle, or a resource list
+        /// naming it), as after a resource update on the server.
+        /// </summary>
+        public void ServeRes(string name, byte[] content)
+        {
+            lock (mLock)
+            {
+                mResFiles[name] = content;
+            }
+        }
+
         public void Reset()
         {
             lock (mLock)
             {
                 mNextStatus.Clear();
+                mResFiles.Clear();
                 DelayMs = 0;
                 DelayCmd = AnyCmd;
                 NoReply = false;
@@ -438,6 +452,15 @@ namespace GameServer
                     return true;
                 }
                 return false;
+            }
+        }
+
+        internal byte[] ResFile(string name)
+        {
+            lock (mLock)
+            {
+                byte[] content;
+                return mResFiles.TryGetValue(name, out content) ? content : null;
             }
         }
 

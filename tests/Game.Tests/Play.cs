@@ -39,6 +39,9 @@ static class Play
         }
 
         persistent = persistent ?? Engine.NewPersistent();
+        // The window manager is a plain object, not a component the engine resets: a new start in the
+        // same test process gets a new one, as a new process would.
+        typeof(WindowManager).GetField("Instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         Program.LoadScene(Engine.Root, persistent);
         return persistent;
     }

@@ -1,0 +1,185 @@
+using System.IO;
+using System.Linq;
+using System.Text;
+using GameServer;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ARBattleTests
+{
+    /// <summary>
+    /// A returning player whose AR bar holds the given equipment (two of each in the bag), entering
+    /// the main screen as Play.EnterGame does.
+    /// </summary>
+    static Player EnterWithBar(params int[] bar)
+    {
+        Play.Start();
+        Player player;
+        lock (GameServerHost.State.Lock)
+        {
+            player = GameServerHost.State.CreatePlayer("13900000011");
+            player.Name = "Hunter";
+            player.Camp = 2;
+            player.HasHead = true;
+            player.HeadImage = "default";
+            for (int i = 0; i < bar.Length; i++)
+            {
+                if (bar[i] > 0 && !player.Bag.Any(b => b.TbId == bar[i]))
+                {
+                    player.Bag.Add(new BagItem { TbId = bar[i], Num = 2, Index = GameServerHost.State.NextIndex++ });
+                }
+                player.ArBar[i] = bar[i];
+            }
+        }
+        PlayerPrefs.SetString("LoginUniqueToken", player.Token);
+        Play.Until(() => UI_IDCard.IsBuild && UI_IDCard.GetIns.IsShow && !Play.Find(UI_IDCard.GetIns.gameObject, "idka").GetComponent<Animator>().enabled);
+        Play.DragDown(Play.Find(UI_IDCard.GetIns.gameObject, "idka_hd"));
+        Play.Until(() => Global.GameState == EGameState.GAME_Gaming && UI_MainUI.IsBuild && UI_MainUI.GetIns.IsShow, 120);
+        return player;
+    }
+
+    /// <summary>A finger tapping the map where a world point shows.</summary>
+    static void Tap(Vector3 world)
+    {
+        Vector3 screen = CameraCtrl.GetIns.mCamera3D.WorldToScreenPoint(world);
+        Input.SetMouse(screen, true);
+        Play.Frames(0.15f);
+        Input.SetMouse(screen, false);
+        Play.Frames(0.2f);
+    }
+
+    /// <summary>
+    /// Closes the first-time epic window and taps the NPC copy the around-info placed (turning the
+    /// map north with the compass first when the copy is not on screen); the copy's window opens.
+    /// </summary>
+    static GameObject OpenCopyInfo()
+    {
+        CloseEpic();
+        SceneRole copy = null;
+        Play.Until(() => (copy = DATA_SceneData.GetIns.mSceneObjList.FirstOrDefault(r => r.mEntityInfo.type == EEntitiesType.Copy && r.mIsLoadObj == 1)) != null);
+        Vector3 mark = copy.transform.position + Vector3.up * 3f;
+        Vector3 screen = CameraCtrl.GetIns.mCamera3D.WorldToScreenPoint(mark);
+        if (screen.z <= 0 || screen.x < 0 || screen.x > Screen.width || screen.y < 0 || screen.y > Screen.height)
+        {
+            Play.Click(UI_MainUI.GetIns.gameObject, "di02");
+            Play.Frames(0.5f);
+        }
+        Tap(mark);
+        Play.Until(() => UI_ARCopyInfo.IsBuild && UI_ARCopyInfo.GetIns.IsShow, 5);
+        return UI_ARCopyInfo.GetIns.gameObject;
+    }
+
+    static GameObject StartBattle()
+    {
+        Play.Click(OpenCopyInfo(), "tz_botton");
+        Play.Until(() => UI_MainAR.GetIns.IsShow && ARCopyCtrl.GetIns.mIsEnterDone && DATA_ARCopyinfo.GetIns.mEnemyLoadedlist.Count > 0);
+        return UI_MainAR.GetIns.gameObject;
+    }
+
+    /// <summary>
+    /// A desktop player turning the view with the keys (Q/E turn, Z/X tilt) towards the nearest
+    /// living monster; called once a frame.
+    /// </summary>
+    static void Steer()
+    {
+        MonsterBase target = DATA_ARCopyinfo.GetIns.mEnemyRoleClientList.Where(m => m != null && !m.mIsDeath)
+            .OrderBy(m => m.mPosOffset.magnitude).FirstOrDefault();
+        Transform view = CameraCtrl.GetIns.mCamera3DRoot.transform;
+        Vector3 to = target == null ? view.forward : target.transform.position - view.position;
+        float yaw = Mathf.DeltaAngle(view.eulerAngles.y, Mathf.Atan2(to.x, to.z) * Mathf.Rad2Deg);
+        float pitch = Mathf.DeltaAngle(view.eulerAngles.x, -Mathf.Atan2(to.y, new Vector2(to.x, to.z).magnitude) * Mathf.Rad2Deg);
+        Input.SetKey(KeyCode.E, yaw > 0.5f);
+        Input.SetKey(KeyCode.Q, yaw < -0.5f);
+        Input.SetKey(KeyCode.X, pitch > 0.5f);
+        Input.SetKey(KeyCode.Z, pitch < -0.5f);
+    }
+
+    /// <summary>The first-time epic window closed and the main screen's map ready for taps.</summary>
+    static void CloseEpic()
+    {
+        Play.Until(() => UI_EpicWindow.IsBuild && UI_EpicWindow.GetIns.IsShow);
+        Play.Click(UI_EpicWindow.GetIns.gameObject, "CloseBtn");
+        Play.Until(() => !PCanvasMgr.GetIns.CheckGuiRaycastObjects());
+    }
+
+    static bool TipShown(int strId)
+    {
+        string str = Table.StrDicManager.Instance.GetItem(strId).Str;
+        return UI_SysMsgTip.GetIns.GetComponentsInChildren<UI_SysMsgTipItem>().Any(t => t.mIsInUse && t.mTipStr == str);
+    }
+
+    [Fact]
+    public void ViewACopysInfoAndTierRewards()
+    {
+        Play.EnterGame();
+        GameObject info = OpenCopyInfo();
+        Table.Copy copy = Table.CopyManager.Instance.GetItem(1);
+
+        Assert.Equal(copy.Name, Play.Text(info, "name"));
+        Assert.Equal(copy.ChallengeLevel.ToString(), Play.Text(info, "fb_lv01"));
+        Assert.Equal(Table.StrDicManager.Instance.GetItem(113).Str, Play.Text(info, "fb_renshu"));
+        Assert.Equal("S级", Play.Text(info, "neirong01"));
+        Assert.True(Play.Find(Play.Find(info, "s_button"), "xz").activeSelf);
+
+        Play.Click(info, "b_button");
+        Assert.Equal("B级", Play.Text(info, "neirong01"));
+        Assert.Equal("杀怪总数：" + Table.CopyBattleRatingManager.Instance.GetItem(copy.RateID, 30).KillMonster, Play.Text(info, "neirong03"));
+        Assert.False(Play.Find(Play.Find(info, "s_button"), "xz").activeSelf);
+        Play.Click(info, "c_button");
+        Assert.Equal(Table.StrDicManager.Instance.GetItem(116).Str, Play.Text(info, "neirong02"));
+        Assert.False(Play.Find(Play.Find(info, "gezi04"), "icon").activeSelf);
+
+        Play.Click(Play.Find(info, "gezi01"), "icon");
+        Play.Until(() => UI_ItemDetail.IsBuild && UI_ItemDetail.GetIns.IsShow, 5);
+        Assert.Equal(Table.ItemManager.Instance.GetItem(copy.CopyDetailAwards1).Name, Play.Text(UI_ItemDetail.GetIns.gameObject, "Text_name"));
+    }
+
+    [Fact]
+    public void StartTheChallengeOpensTheARBattle()
+    {
+        Player player = Play.EnterGame();
+        Play.Click(OpenCopyInfo(), "tz_botton");
+        Play.Until(() => UI_MainAR.IsBuild && UI_MainAR.GetIns.IsShow && ARCopyCtrl.GetIns.mIsEnterDone);
+
+        Assert.False(UI_ARCopyInfo.GetIns.IsShow);
+        Assert.True(Main.Ins.mIsInBattle && Main.Ins.mIsReal);
+        Assert.False(UI_MainUI.GetIns.mUIRoot.activeSelf);
+        Assert.Equal(player.BattleFlag, DATA_ARCopyinfo.GetIns.mArBattleFlag.ToString());
+        Assert.Equal(1, DATA_ARCopyinfo.GetIns.mBattleNpc.id);
+        Assert.Equal(Table.CopyBrushManager.Instance.GetItemByBrushID(1)[0].MobNum, DATA_ARCopyinfo.GetIns.mEnemyRoleClientList.Count);
+        Assert.Equal(ETermianlItemType.ARRemoteMain, ARCopyCtrl.GetIns.mWeaponType);
+        Assert.Equal(player.Energy, DATA_PlayerInfo.GetIns.mCurHp);
+    }
+
+    [Fact]
+    public void SwitchWeaponsAndTheRealCamera()
+    {
+        EnterWithBar(1000002, 1000003, 1000001);
+        GameObject ar = StartBattle();
+        GameObject bar = Play.Find(ar, "zhandou");
+
+        Play.Until(() => Play.Clickable(Play.Find(bar, "wuqi03"), "ditu02"));
+        Play.Click(Play.Find(bar, "wuqi03"), "ditu02");
+        Assert.Equal(ETermianlItemType.ARRemoteSecondary, ARCopyCtrl.GetIns.mWeaponType);
+        Assert.True(Play.Find(Play.Find(bar, "wuqi03"), "ditu").activeSelf);
+        Assert.False(Play.Find(ar, "yuan").activeSelf);
+        Assert.False(Play.Clickable(Play.Find(bar, "wuqi02"), "ditu02"));
+
+        Play.Until(() => Play.Clickable(Play.Find(bar, "wuqi02"), "ditu02"), 5);
+        Play.Click(Play.Find(bar, "wuqi02"), "ditu02");
+        Assert.Equal(ETermianlItemType.ARCloseWeapon, ARCopyCtrl.GetIns.mWeaponType);
+        Assert.True(Play.Find(ar, "yuan").activeSelf);
+        Play.Until(() => Play.Clickable(Play.Find(bar, "wuqi01"), "ditu02"), 5);
+        Play.Click(Play.Find(bar, "wuqi01"), "ditu02");
+        Assert.Equal(ETermianlItemType.ARRemoteMain, ARCopyCtrl.GetIns.mWeaponType);
+        Assert.False(Play.Find(Play.Find(bar, "wuqi02"), "ditu").activeSelf);
+
+        int camera = DATA_PlayerInfo.GetIns.mIsUseCamera;
+        Play.Click(ar, camera == 1 ? "Button_off_di" : "Button_on_di");
+        Assert.Equal(1 - camera, DATA_PlayerInfo.GetIns.mIsUseCamera);
+        Assert.Equal(1 - camera, PlayerPrefs.GetInt("CameraUSE"));
+        Assert.True(Play.Find(ar, camera == 1 ? "Button_on_di" : "Button_off_di").activeSelf);
+    }
+
+}

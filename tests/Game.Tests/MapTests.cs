@@ -1,0 +1,281 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Net.WebSockets;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading;
+
+using GameServer;
+using Player = GameServer.Player;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The main map: the surroundings placed by the around-info and the other players' pushes, the
+/// steady polling shown on the main screen, its tabs and tips, the long-press scan, the map
+/// monsters, picking things up and inspecting another player.
+/// </summary>
+public class MapTests
+{
+    /// <summary>
+    /// Another player near by, on another phone: reports his position over HTTP with his token in
+    /// the X-Token header, and holds a push socket while he is online.
+    /// </summary>
+    sealed class Neighbour
+    {
+        static readonly HttpClient sHttp = new HttpClient();
+
+        public readonly Player Data;
+        ClientWebSocket mSocket;
+
+        public Neighbour(string phone, string name, int camp, int level)
+        {
+            lock (GameServerHost.State.Lock)
+            {
+                Data = GameServerHost.State.CreatePlayer(phone);
+                Data.Name = name;
+                Data.Camp = camp;
+                Data.Level = level;
+                Data.HasHead = true;
+                Data.HeadImage = "default";
+            }
+        }
+
+        public void GoOnline()
+        {
+            mSocket = new ClientWebSocket();
+            mSocket.ConnectAsync(new Uri("ws://127.0.0.1:" + GameServerHost.DefaultPort + "/?token=" + Data.Token), CancellationToken.None).GetAwaiter().GetResult();
+            SpinWait.SpinUntil(() => GameServerHost.Hub.IsOnline(Data.Id), 5000);
+        }
+
+        public void GoOffline()
+        {
+            mSocket.CloseAsync(WebSocketCloseStatus.NormalClosure, string.Empty, CancellationToken.None).GetAwaiter().GetResult();
+        }
+
+        /// <summary>Command 2, as his own client sends it every few seconds.</summary>
+        public void ReportPosition(double latitude, double longitude)
+        {
+            string json = new JsonObject { ["latitude"] = latitude, ["longitude"] = longitude, ["camp"] = Data.Camp, ["headImageVersion"] = 0 }.ToJsonString();
+            HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, "http://127.0.0.1:" + GameServerHost.DefaultPort + "/g/2");
+            request.Headers.Add("X-Token", Data.Token);
+            request.Content = new StringContent(json, Encoding.UTF8);
+            sHttp.SendAsync(request).GetAwaiter().GetResult();
+        }
+    }
+
+    /// <summary>
+    /// A returning player (the server's world set up first, if asked) drags his ID card down and
+    /// closes the epic window the first visit opens once the entry animation is over.
+    /// </summary>
+    static Player EnterMap(Action<Player> world = null)
+    {
+        Play.Start();
+        Player player;
+        lock (GameServerHost.State.Lock)
+        {
+            player = GameServerHost.State.CreatePlayer("13900000021");
+            player.Name = "Hunter";
+            player.Camp = 2;
+            player.HasHead = true;
+            player.HeadImage = "default";
+            if (world != null)
+            {
+                world(player);
+            }
+        }
+        PlayerPrefs.SetString("LoginUniqueToken", player.Token);
+        Play.Until(() => UI_IDCard.IsBuild && UI_IDCard.GetIns.IsShow && !Play.Find(UI_IDCard.GetIns.gameObject, "idka").GetComponent<Animator>().enabled);
+        Play.DragDown(Play.Find(UI_IDCard.GetIns.gameObject, "idka_hd"));
+        Play.Until(() => Global.GameState == EGameState.GAME_Gaming && UI_MainUI.IsBuild && UI_MainUI.GetIns.IsShow, 120);
+        Play.Until(() => UI_EpicWindow.IsBuild && UI_EpicWindow.GetIns.IsShow);
+        Play.Click(UI_EpicWindow.GetIns.gameObject, "CloseBtn");
+        return player;
+    }
+
+    static Fortress AddFortress(double latitude, double longitude, int camp)
+    {
+        Fortress f = new Fortress { Id = GameServerHost.State.NextFortressId++, Lat = latitude, Lng = longitude, Camp = camp };
+        GameServerHost.State.Fortresses.Add(f);
+        return f;
+    }
+
+    /// <summary>The compass turns the map north-up: the camera looks down on the player from above.</summary>
+    static void TurnMapNorth()
+    {
+        Play.Click(UI_MainUI.GetIns.gameObject, "di02");
+        Play.Frames(0.2f);
+    }
+
+    /// <summary>A finger tapping the map where a world point shows.</summary>
+    static void Tap(Func<Vector3> world)
+    {
+        Input.SetMouse(CameraCtrl.GetIns.mCamera3D.WorldToScreenPoint(world()), true);
+        Play.Frames(0.1f);
+        Input.SetMouse(CameraCtrl.GetIns.mCamera3D.WorldToScreenPoint(world()), false);
+        Play.Frames(0.2f);
+    }
+
+    static SceneRole MapItem(int id)
+    {
+        SceneRole item = null;
+        Play.Until(() => (item = DATA_SceneData.GetIns.mSceneObjList.FirstOrDefault(r => r.mEntityInfo.id == id && r.mIsLoadObj == 1)) != null);
+        return item;
+    }
+
+    /// <summary>The marker a map item shows 3 units above its spot.</summary>
+    static void TapItem(int id)
+    {
+        SceneRole item = MapItem(id);
+        Tap(() => item.transform.position + Vector3.up * 3f);
+    }
+
+    static string Str(int id)
+    {
+        return Table.StrDicManager.Instance.GetItem(id).Str;
+    }
+
+    static bool Tipped(int id)
+    {
+        return UI_SysMsgTip.GetIns.GetComponentsInChildren<UI_SysMsgTipItem>(true).Any(t => t.mIsInUse && t.mTipStr == Str(id));
+    }
+
+    static string Money()
+    {
+        return Play.Find(UI_MainUI.GetIns.gameObject, "god").GetComponentInChildren<Text>().text;
+    }
+
+    static string Energy()
+    {
+        return Play.Text(Play.Find(UI_MainUI.GetIns.gameObject, "ar_nl"), "Text01");
+    }
+
+    [Fact]
+    public void TheAroundInfoPlacesFortressesLinesAreasAndItemsAndPushesBringAndTakeOtherPlayers()
+    {
+        Fortress a = null, b = null, c = null;
+        Player player = EnterMap(p =>
+        {
+            a = AddFortress(0.0010, 0.0000, 2);
+            b = AddFortress(0.0010, 0.0010, 2);
+            c = AddFortress(0.0000, 0.0010, 2);
+            GameServerHost.State.Lines.Add(new Line { S = a.Id, E = b.Id, Camp = 2 });
+            GameServerHost.State.Lines.Add(new Line { S = b.Id, E = c.Id, Camp = 2 });
+            GameServerHost.State.Lines.Add(new Line { S = c.Id, E = a.Id, Camp = 2 });
+            GameServerHost.State.Areas.Add(new Area { A = a.Id, B = b.Id, C = c.Id, Camp = 2 });
+        });
+
+        Assert.Equal(new[] { 1, a.Id, b.Id, c.Id }, DATA_FortressInfo.GetIns.mFortressRoleList.Select(f => f.mEntityInfo.id).OrderBy(i => i));
+        Assert.Equal(3, DATA_SceneData.GetIns.mLinesList.Count);
+        Assert.Equal(DATA_SceneData.GetIns.MakeAreaKey(a.Id, b.Id, c.Id), DATA_SceneData.GetIns.mAreasList.Single().mAreaInfo.strKey);
+        lock (GameServerHost.State.Lock)
+        {
+            Assert.Equal(GameServerHost.State.MapObjects.Select(o => o.Id).OrderBy(i => i), DATA_SceneData.GetIns.mSceneObjList.Select(r => r.mEntityInfo.id).OrderBy(i => i));
+        }
+        // The position reports (2) tell the client the area the server files it under.
+        Play.Until(() => DATA_PlayerInfo.GetIns.mCurGPSAreaIndex == player.AreaKey && player.AreaKey.Length > 0);
+
+        Neighbour other = new Neighbour("13900000022", "Scout", 1, 3);
+        other.GoOnline();
+        other.ReportPosition(0.0002, 0.0001);
+        PlayerRole role = null;
+        Play.Until(() => (role = DATA_OtherPlayerInfo.GetIns.mPlayerRoleList.FirstOrDefault(r => r.mPlayerInfo.playerId == other.Data.Id)) != null, 5);
+        Play.Frames(0.5f);
+        Assert.Equal(Common.GamePosOfGps(0.0002f, 0.0001f, 0), role.transform.position);
+
+        other.GoOffline();
+        Play.Until(() => !DATA_OtherPlayerInfo.GetIns.mPlayerRoleList.Any(r => r.mPlayerInfo.playerId == other.Data.Id), 5);
+    }
+
+    [Fact]
+    public void EnergySyncAddressAndCampTerritoryShowOnTheMainScreen()
+    {
+        Player player = EnterMap(p =>
+        {
+            Fortress a = AddFortress(0.0010, 0.0000, 1);
+            Fortress b = AddFortress(0.0010, 0.0010, 2);
+            Fortress c = AddFortress(0.0000, 0.0010, 2);
+            Fortress d = AddFortress(-0.0010, 0.0010, 2);
+            GameServerHost.State.Areas.Add(new Area { A = a.Id, B = b.Id, C = c.Id, Camp = 1 });
+            GameServerHost.State.Areas.Add(new Area { A = a.Id, B = b.Id, C = d.Id, Camp = 2 });
+            GameServerHost.State.Areas.Add(new Area { A = a.Id, B = c.Id, C = d.Id, Camp = 2 });
+            GameServerHost.State.Areas.Add(new Area { A = b.Id, B = c.Id, C = d.Id, Camp = 2 });
+        });
+        GameObject main = UI_MainUI.GetIns.gameObject;
+
+        Play.Until(() => Play.Text(main, "lv_shuzhi") == "25.0%" && Play.Text(main, "lan_shuzhi") == "75.0%", 20);
+        string address = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0.0000},{1:0.0000}", player.Lat, player.Lng);
+        Play.Until(() => Play.Text(main, "quyu") == "当前区域:" + address, 20);
+
+        lock (GameServerHost.State.Lock)
+        {
+            player.Energy = 450;
+        }
+        Play.Until(() => Energy() == "450", 40);
+        Assert.Equal(450, DATA_PlayerInfo.GetIns.mTData.electricEnergy);
+    }
+
+    [Fact]
+    public void TheTabsOpenChatContactsTerminalAndHunterInfoAndTheMapTabClosesThem()
+    {
+        EnterMap();
+        GameObject main = UI_MainUI.GetIns.gameObject;
+
+        Play.Click(main, "xiaoxi_Button");
+        Assert.True(UI_ChatWindow.GetIns.IsShow);
+        Play.Click(main, "tongxunlu_Button");
+        Assert.True(UI_ContactWindow.GetIns.IsShow);
+        Assert.False(UI_ChatWindow.GetIns.IsShow);
+        Play.Click(main, "zhongduan_Button");
+        Assert.True(UI_TerminalWindow.GetIns.IsShow);
+        Assert.False(UI_ContactWindow.GetIns.IsShow);
+        Play.Click(main, "geren_Button");
+        Assert.True(UI_HunterInfo.GetIns.IsShow);
+        Assert.False(UI_TerminalWindow.GetIns.IsShow);
+        Assert.False(Play.Find(main, "ar_zhinanzhen").activeSelf);
+
+        Play.Click(main, "map_Button");
+        Assert.False(UI_HunterInfo.GetIns.IsShow);
+        Assert.True(Play.Find(main, "ar_zhinanzhen").activeInHierarchy);
+    }
+
+    [Fact]
+    public void TheCompassEnergyBarAndTheGpsLowEnergyAndFlightTips()
+    {
+        EnterMap(p => p.Energy = 15);
+        GameObject main = UI_MainUI.GetIns.gameObject;
+
+        TurnMapNorth();
+        Assert.Equal(EForwardState.North, Main.Ins.mForwardState);
+        Assert.True(CameraCtrl.GetIns.mCamera3D.transform.position.y > MainRole.GetIns.transform.position.y);
+
+        GameObject bar = Play.Find(main, "ar_nl");
+        Play.Click(main, "ar_nl");
+        Assert.True(Play.Find(bar, "Text01").activeInHierarchy);
+        Assert.Equal("15", Play.Text(bar, "Text01"));
+        Assert.Equal(DATA_PlayerInfo.GetIns.mTBattleInfo.MaxEnergy.ToString(), Play.Text(bar, "Text03"));
+        Play.Click(main, "ar_nl");
+        Assert.False(Play.Find(bar, "Text01").activeInHierarchy);
+
+        // No satellites on a desktop: the signal shows red and its tip can be asked for.
+        Play.Click(main, "gps");
+        Assert.True(Play.Find(main, "di").activeInHierarchy);
+        Assert.Equal(Str(348), Play.Text(main, "wenzi"));
+
+        Button[] warnings = GameObject.FindObjectsOfType<Button>().Where(w => w.name.StartsWith("stand07") && w.gameObject.activeInHierarchy).ToArray();
+        Assert.Single(warnings);
+        warnings[0].onClick.Invoke();
+        Assert.True(Tipped(187));
+
+        // The server tells the next position report that the player moves too fast to be walking.
+        GameServerHost.Conditions.TrajectoryStatus = 2;
+        GameServerHost.Conditions.SetNextStatus(2, 279);
+        Play.Until(() => Main.Ins.mPlayerTrajectoryStatus == 2, 10);
+        Play.Frames(0.1f);
+        Button flight = GameObject.FindObjectsOfType<Button>().Single(w => w.name.StartsWith("stand07") && w.gameObject.activeInHierarchy && w != warnings[0]);
+        flight.onClick.Invoke();
+        Assert.True(Tipped(336));
+    }
+}
