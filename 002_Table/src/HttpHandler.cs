@@ -2849,7 +2849,7 @@ public class HttpHandler : PCompSingleTon<HttpHandler>
             }
 
         }
-        if (PUISingleTon<UI_TerminalWindow>.IsBuild && PUISingleTon<UI_TerminalWindow>.GetIns.mSynthesizeList.IsShow)
+        if (PUISingleTon<UI_TerminalWindow>.IsBuild && PUISingleTon<UI_TerminalWindow>.GetIns.mSynthesizeList.mIsShow)
         {
             PUISingleTon<UI_TerminalWindow>.GetIns.mSynthesizeList.UpDateUI();
         }

@@ -231,6 +231,7 @@ public class SceneRole : PCompBase
         if (mEntityInfo.type == EEntitiesType.Copy)
         {
             PUISingleTon<UI_ARCopyInfo>.GetIns.mIsInArea = mIsVisible;
+            PUISingleTon<UI_ARCopyInfo>.GetIns.mChoseNpc = mEntityInfo;
             PUISingleTon<UI_ARCopyInfo>.GetIns.OnSetData(mEntityInfo.id , transform.position);
             PUISingleTon<UI_ARCopyInfo>.GetIns.OpenUI();
             PCompSingleTon<DATA_ARCopyinfo>.GetIns.mIsLocalARCopy = false;

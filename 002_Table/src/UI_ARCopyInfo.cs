@@ -42,7 +42,7 @@ public class UI_ARCopyInfo : PUISingleTon<UI_ARCopyInfo>
     GameObject mDestroyTimeObj;
     Text mDestroyTimeTxt;
 	
-    stEntitiesBase mChoseNpc;
+    public stEntitiesBase mChoseNpc;
 	Table.Copy mTableCopyInfo;
 	Table.CopyBattleRating mTableCopyRatingSInfo;
 	Table.CopyBattleRating mTableCopyRatingAInfo;

@@ -200,7 +200,7 @@ public class UI_BStationNInfo : PUISingleTon<UI_BStationNInfo>
         //请求产出效率
         JsonData jd1 = new JsonData();
         jd1["fortressId"] = PCompSingleTon<DATA_FortressInfo>.GetIns.mCurClickFortressRole.mEntityInfo.id;
-        PCompSingleTon<GameClient>.GetIns.SendHttpReq(EClientHttpType.FortressProductionEfficiency, jd);
+        PCompSingleTon<GameClient>.GetIns.SendHttpReq(EClientHttpType.FortressProductionEfficiency, jd1);
     }
 
     //初始化界面

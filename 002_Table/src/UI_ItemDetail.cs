@@ -1200,6 +1200,8 @@ public class UI_ItemDetail : PUISingleTon<UI_ItemDetail> {
             JsonData sendData = new JsonData();
             sendData["index"] = mPackData.index.ToInt();
             PCompSingleTon<GameClient>.GetIns.SendHttpReq(20, sendData);
+            PUISingleTon<UI_DivideItem>.GetIns.mItemID = (int)mPackData.tbId;
+            PUISingleTon<UI_DivideItem>.GetIns.mHaveNum = (int)mPackData.num;
         }
         else
         {

@@ -9,10 +9,10 @@ using Xunit;
 public class ARBattleTests
 {
     /// <summary>
-    /// A returning player whose AR bar holds the given equipment (two of each in the bag), entering
-    /// the main screen as Play.EnterGame does.
+    /// A returning player set up on the server by setup first, entering the main screen as
+    /// Play.EnterGame does.
     /// </summary>
-    static Player EnterWithBar(params int[] bar)
+    static Player EnterWith(System.Action<Player> setup)
     {
         Play.Start();
         Player player;
@@ -23,20 +23,26 @@ public class ARBattleTests
             player.Camp = 2;
             player.HasHead = true;
             player.HeadImage = "default";
-            for (int i = 0; i < bar.Length; i++)
-            {
-                if (bar[i] > 0 && !player.Bag.Any(b => b.TbId == bar[i]))
-                {
-                    player.Bag.Add(new BagItem { TbId = bar[i], Num = 2, Index = GameServerHost.State.NextIndex++ });
-                }
-                player.ArBar[i] = bar[i];
-            }
+            setup(player);
         }
         PlayerPrefs.SetString("LoginUniqueToken", player.Token);
         Play.Until(() => UI_IDCard.IsBuild && UI_IDCard.GetIns.IsShow && !Play.Find(UI_IDCard.GetIns.gameObject, "idka").GetComponent<Animator>().enabled);
         Play.DragDown(Play.Find(UI_IDCard.GetIns.gameObject, "idka_hd"));
         Play.Until(() => Global.GameState == EGameState.GAME_Gaming && UI_MainUI.IsBuild && UI_MainUI.GetIns.IsShow, 120);
         return player;
+    }
+
+    /// <summary>The AR bar holding the given equipment, two of each in the bag.</summary>
+    static void Equip(Player player, params int[] bar)
+    {
+        for (int i = 0; i < bar.Length; i++)
+        {
+            if (bar[i] > 0 && !player.Bag.Any(b => b.TbId == bar[i]))
+            {
+                player.Bag.Add(new BagItem { TbId = bar[i], Num = 2, Index = GameServerHost.State.NextIndex++ });
+            }
+            player.ArBar[i] = bar[i];
+        }
     }
 
     /// <summary>A finger tapping the map where a world point shows.</summary>
@@ -81,7 +87,7 @@ public class ARBattleTests
     /// A desktop player turning the view with the keys (Q/E turn, Z/X tilt) towards the nearest
     /// living monster; called once a frame.
     /// </summary>
-    static void Steer()
+    static void Steer(bool turn = true)
     {
         MonsterBase target = DATA_ARCopyinfo.GetIns.mEnemyRoleClientList.Where(m => m != null && !m.mIsDeath)
             .OrderBy(m => m.mPosOffset.magnitude).FirstOrDefault();
@@ -89,10 +95,10 @@ public class ARBattleTests
         Vector3 to = target == null ? view.forward : target.transform.position - view.position;
         float yaw = Mathf.DeltaAngle(view.eulerAngles.y, Mathf.Atan2(to.x, to.z) * Mathf.Rad2Deg);
         float pitch = Mathf.DeltaAngle(view.eulerAngles.x, -Mathf.Atan2(to.y, new Vector2(to.x, to.z).magnitude) * Mathf.Rad2Deg);
-        Input.SetKey(KeyCode.E, yaw > 0.5f);
-        Input.SetKey(KeyCode.Q, yaw < -0.5f);
-        Input.SetKey(KeyCode.X, pitch > 0.5f);
-        Input.SetKey(KeyCode.Z, pitch < -0.5f);
+        Input.SetKey(KeyCode.E, turn && yaw > 0.5f);
+        Input.SetKey(KeyCode.Q, turn && yaw < -0.5f);
+        Input.SetKey(KeyCode.X, turn && pitch > 0.5f);
+        Input.SetKey(KeyCode.Z, turn && pitch < -0.5f);
     }
 
     /// <summary>The first-time epic window closed and the main screen's map ready for taps.</summary>
@@ -155,7 +161,7 @@ public class ARBattleTests
     [Fact]
     public void SwitchWeaponsAndTheRealCamera()
     {
-        EnterWithBar(1000002, 1000003, 1000001);
+        EnterWith(p => Equip(p, 1000002, 1000003, 1000001));
         GameObject ar = StartBattle();
         GameObject bar = Play.Find(ar, "zhandou");
 
@@ -182,4 +188,125 @@ public class ARBattleTests
         Assert.True(Play.Find(ar, camera == 1 ? "Button_on_di" : "Button_off_di").activeSelf);
     }
 
+    [Fact]
+    public void UseTheSkillsWithTheirCooldowns()
+    {
+        Player player = EnterWith(p =>
+        {
+            Equip(p, 1000002, 0, 0, 1000004, 1000007, 1000005, 1000006);
+            p.Energy = 300;
+        });
+        GameObject bar = Play.Find(StartBattle(), "zhandou");
+
+        Play.Click(Play.Find(bar, "wuqi04"), "ditu02");
+        Assert.Equal(2, DATA_ARCopyinfo.GetIns.mBattleHurtRate);
+        Assert.Equal("1", Play.Text(Play.Find(bar, "wuqi04"), "Text"));
+        Assert.False(Play.Clickable(Play.Find(bar, "wuqi04"), "ditu02"));
+        Play.Click(Play.Find(bar, "wuqi05"), "ditu02");
+        Assert.True(DATA_ARCopyinfo.GetIns.mBattleDefend);
+        Play.Click(Play.Find(bar, "wuqi07"), "ditu02");
+        Assert.Equal(300 + Table.EquipManager.Instance.GetItem(1000005).CurEnergy, DATA_PlayerInfo.GetIns.mCurHp);
+        Play.Until(() => Play.Clickable(Play.Find(bar, "wuqi04"), "ditu02") && Play.Clickable(Play.Find(bar, "wuqi05"), "ditu02"), 5);
+        Assert.Equal(1, DATA_ARCopyinfo.GetIns.mBattleHurtRate);
+        Assert.False(DATA_ARCopyinfo.GetIns.mBattleDefend);
+
+        // The rocket: the button arms it, a tap on a monster launches it.
+        Play.Click(Play.Find(bar, "wuqi06"), "ditu02");
+        Assert.True(DATA_ARCopyinfo.GetIns.mIsPreUseSp02);
+        Play.Until(() => { Steer(); return DATA_ARCopyinfo.GetIns.mTargetMonster != null; }, 10);
+        Steer(false);
+        Vector3 centre = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+        Input.SetMouse(centre, true);
+        Play.Frames(0.1f);
+        Input.SetMouse(centre, false);
+        Play.Frames(0.1f);
+        Assert.True(false, "pre " + DATA_ARCopyinfo.GetIns.mIsPreUseSp02 + " gui " + PCanvasMgr.GetIns.CheckGuiRaycastObjects() + " layer " + PCanvasMgr.GetIns.mCurEnableLayer + " sel " + (DATA_ARCopyinfo.GetIns.mCurSelectedMonster != null) + " tgt " + (DATA_ARCopyinfo.GetIns.mTargetMonster != null));
+        Play.Until(() => DATA_ARCopyinfo.GetIns.mBattleHitCount > 0, 5);
+        Assert.False(DATA_ARCopyinfo.GetIns.mIsPreUseSp02);
+        Assert.Equal("1", Play.Text(Play.Find(bar, "wuqi06"), "Text"));
+        lock (GameServerHost.State.Lock)
+        {
+            Assert.All(new[] { 1000004, 1000007, 1000005, 1000006 }, id => Assert.Equal(1, player.Bag.Single(b => b.TbId == id).Num));
+        }
+    }
+
+    [Fact]
+    public void FightingKillsTheMonstersAndWinsTheBattle()
+    {
+        Player player = Play.EnterGame();
+        int money = player.Money;
+        StartBattle();
+
+        // Holding the right mouse button fires on the desktop; the view is turned onto each monster.
+        Vector3 centre = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+        Input.SetMouse(centre, true, 1);
+        Play.Until(() => { Steer(); return DATA_ARCopyinfo.GetIns.mBattleKillCount == 1; }, 30);
+        Assert.Equal(2, DATA_ARCopyinfo.GetIns.mEnemyRoleClientList.Count);
+        Play.Until(() => { Steer(); return UI_BattleWin.GetIns.IsShow; }, 60);
+        Input.SetMouse(centre, false, 1);
+        Steer(false);
+        Assert.Equal(3, DATA_ARCopyinfo.GetIns.mBattleKillCount);
+        Assert.True(DATA_ARCopyinfo.GetIns.mBattleHitCount >= 3);
+
+        GameObject win = UI_BattleWin.GetIns.gameObject;
+        Play.Until(() => Play.Clickable(win, "gezi06"), 10);
+        Assert.Equal("10", Play.Text(win, "nr_Text01"));
+        Assert.Equal("10", Play.Text(win, "nr_Text02"));
+        Assert.True(Play.Find(Play.Find(win, "gezi01"), "icon").activeSelf);
+        Play.Click(win, "gezi06");
+        Play.Until(() => Play.Clickable(win, "queren_botton"), 10);
+        Play.Click(win, "queren_botton");
+        Play.Until(() => !Main.Ins.mIsReal && !ARCopyCtrl.GetIns.mIsEnterDone && UI_MainUI.GetIns.mUIRoot.activeSelf, 10);
+
+        Assert.False(Main.Ins.mIsInBattle);
+        Assert.DoesNotContain(DATA_SceneData.GetIns.mSceneObjList, r => r.mEntityInfo.type == EEntitiesType.Copy);
+        lock (GameServerHost.State.Lock)
+        {
+            Assert.Equal(money + 10, player.Money);
+            Assert.DoesNotContain(GameServerHost.State.MapObjects, o => o.Type == 7);
+            Assert.Equal(GameServerHost.State.Count(player, ServerState.CrystalItem), DATA_PlayerInfo.GetIns.GetPackItemNumByTid(ServerState.CrystalItem));
+        }
+    }
+
+    [Fact]
+    public void LeavingTheBattleShowsTheDefeatAndReturnsToTheMap()
+    {
+        Player player = Play.EnterGame();
+        GameObject ar = StartBattle();
+        lock (GameServerHost.State.Lock)
+        {
+            player.Energy = 1;
+        }
+
+        Play.Click(ar, "ar_Button");
+        GameObject box = UI_MessageBox.GetIns.gameObject;
+        Assert.Equal(Table.StrDicManager.Instance.GetItem(289).Str, Play.Text(box, "wenzi"));
+        Play.Click(box, "queren_botton");
+        Play.Until(() => UI_BattleFail.IsBuild && UI_BattleFail.GetIns.IsShow, 10);
+        Assert.False(UI_MainAR.GetIns.IsShow);
+        Play.Until(() => Play.Clickable(UI_BattleFail.GetIns.gameObject, "close_Button"), 5);
+        Play.Click(UI_BattleFail.GetIns.gameObject, "close_Button");
+        Play.Until(() => !Main.Ins.mIsReal && !ARCopyCtrl.GetIns.mIsEnterDone && UI_MainUI.GetIns.mUIRoot.activeSelf, 10);
+
+        Assert.False(Main.Ins.mIsInBattle);
+        Assert.Empty(DATA_ARCopyinfo.GetIns.mEnemyRoleClientList);
+        lock (GameServerHost.State.Lock)
+        {
+            Assert.Equal(DATA_PlayerInfo.GetIns.mCurHp, player.Energy);
+            Assert.Contains(GameServerHost.State.MapObjects, o => o.Type == 7);
+        }
+    }
+
+    [Fact]
+    public void WithoutAMainWeaponTheChallengeIsRefused()
+    {
+        Player player = EnterWith(p => p.ArBar[0] = 0);
+        GameObject info = OpenCopyInfo();
+
+        Play.Click(info, "tz_botton");
+        Play.Until(() => TipShown(296), 5);
+        Assert.True(UI_ARCopyInfo.GetIns.IsShow && Play.Clickable(info, "tz_botton"));
+        Assert.False(Main.Ins.mIsInBattle);
+        Assert.Equal("0", player.BattleFlag);
+    }
 }

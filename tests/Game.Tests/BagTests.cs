@@ -108,16 +108,21 @@ public class BagTests
     }
 
     [Fact]
-    public void WithdrawPartOfAStackAndExtractAWeapon()
+    public void ExtractAWeaponAndWithdrawPartOfAStack()
     {
         Player player = Play.EnterGame();
         GameObject bag = OpenBag();
+        ShowKind(bag, EItemBagKind.Equip);
+        Play.Click(OpenDetail(bag, "Blade"), "dq_botton");
+        Play.Until(() => Tipped(string.Format(StrDicManager.Instance.GetItem(342).Str, 1, "Alloy")));
+        Assert.Equal(0, GameServerHost.State.Count(player, 1000001));
+        Play.Until(() => DATA_PlayerInfo.GetIns.GetPackItemNumByTid(ServerState.AlloyItem, 0) == 3);
+
         ShowKind(bag, EItemBagKind.Other);
         Play.Click(OpenDetail(bag, "Crystal"), "dq_botton");
         GameObject divide = UI_DivideItem.GetIns.gameObject;
         Assert.True(UI_DivideItem.GetIns.IsShow);
         Assert.Equal("x3", Play.Text(divide, "NumText"));
-
         Play.Type(divide, "DivideNumInput", "7");
         Assert.Equal("3", Play.Find(divide, "DivideNumInput").GetComponent<InputField>().text);
         Play.Click(divide, "MinusBtn");
@@ -127,11 +132,56 @@ public class BagTests
         Play.Until(() => Tipped(StrDicManager.Instance.GetItem(345).Str));
         Assert.Equal(1, GameServerHost.State.Count(player, ServerState.CrystalItem));
         Play.Until(() => DATA_PlayerInfo.GetIns.GetPackItemNumByTid(ServerState.CrystalItem, 0) == 1);
+    }
 
+    [Fact]
+    public void SynthesizeAnEnergyPack()
+    {
+        Player player = Play.EnterGame();
+        lock (GameServerHost.State.Lock)
+        {
+            player.Recipes.Add(1);
+        }
+        Play.Click(UI_MainUI.GetIns.gameObject, "zhongduan_Button");
+        Play.Until(() => UI_TerminalWindow.IsBuild && UI_TerminalWindow.GetIns.IsShow);
+        Play.Click(UI_TerminalWindow.GetIns.gameObject, "fl_hecheng");
+        GameObject list = Play.Find(UI_TerminalWindow.GetIns.gameObject, "hecheng_liebiao");
+        Play.Until(() => list.GetComponentsInChildren<UI_SynthesizeItem>().Any(r => Play.Text(r.gameObject, "nametext") == "Energy pack"));
+        Assert.Equal("1", Play.Text(list, "shuliang"));
+
+        list.GetComponentInChildren<UI_SynthesizeItem>().GetComponent<Button>().onClick.Invoke();
+        GameObject panel = Play.Find(UI_TerminalWindow.GetIns.gameObject, "hecheng");
+        Assert.Equal("Crystal", Play.Text(Play.Find(panel, "gezi02"), "Text"));
+        Assert.Equal("3/2", Play.Text(Play.Find(panel, "gezi02"), "Text01"));
+        Play.Click(Play.Find(panel, "gezi02"), "icon");
+        Assert.Equal("Crystal", Play.Text(UI_ItemDetail.GetIns.gameObject, "Text_name"));
+        Play.Click(UI_ItemDetail.GetIns.gameObject, "ButtonBack");
+
+        Play.Click(panel, "hc_botton");
+        Play.Until(() => Tipped(StrDicManager.Instance.GetItem(325).Str + "Energy pack1" + StrDicManager.Instance.GetItem(249).Str));
+        Assert.Equal("1/2", Play.Text(Play.Find(panel, "gezi02"), "Text01"));
+        Assert.False(Play.Clickable(panel, "hc_botton"));
+        Assert.Equal(1, GameServerHost.State.Count(player, 102));
+        Assert.Equal(0, GameServerHost.State.Count(player, 303));
+        Assert.Equal(900, player.Money);
+    }
+
+    [Fact]
+    public void ExtractingAWeaponTheServerNoLongerHoldsShowsTheMissingItemTip()
+    {
+        Player player = Play.EnterGame();
+        GameObject bag = OpenBag();
         ShowKind(bag, EItemBagKind.Equip);
-        Play.Click(OpenDetail(bag, "Blade"), "dq_botton");
-        Play.Until(() => Tipped(string.Format(StrDicManager.Instance.GetItem(342).Str, 1, "Alloy")));
-        Assert.Equal(0, GameServerHost.State.Count(player, 1000001));
-        Play.Until(() => DATA_PlayerInfo.GetIns.GetPackItemNumByTid(ServerState.AlloyItem, 0) == 3);
+        GameObject detail = OpenDetail(bag, "Blade");
+        lock (GameServerHost.State.Lock)
+        {
+            GameServerHost.State.TakeItem(player, 1000001, 1);
+        }
+
+        Play.Click(detail, "dq_botton");
+
+        Play.Until(() => Tipped(StrDicManager.Instance.GetItem(343).Str));
+        Assert.True(UI_ItemDetail.GetIns.IsShow);
+        Assert.Equal(2, GameServerHost.State.Count(player, ServerState.AlloyItem));
     }
 }

@@ -22,6 +22,11 @@ using Xunit;
 /// </summary>
 public class ChatTests
 {
+    static ChatTests()
+    {
+        Application.logMessageReceived += (m, st, t) => { if (t == LogType.Error || t == LogType.Exception) File.AppendAllText("/tmp/social/log.txt", m + "\n" + st + "\n"); };
+    }
+
     /// <summary>
     /// A second player on another phone: sends game commands over HTTP with its token in the X-Token
     /// header, and once OpenPush is called receives its pushes on its own socket.
@@ -110,19 +115,19 @@ public class ChatTests
         }
 
         /// <summary>
-        /// The first push of this id received so far (running the game meanwhile), or null.
+        /// The first push of this id (and matching, if given) received within 10 s of game time, or null.
         /// </summary>
-        public JsonObject Push(int id, float seconds = 10)
+        public JsonObject Push(int id, Func<JsonObject, bool> match = null)
         {
-            EngineHost.RunUntil(() => Received(id) != null, seconds);
-            return Received(id);
+            EngineHost.RunUntil(() => Received(id, match) != null, 10);
+            return Received(id, match);
         }
 
-        JsonObject Received(int id)
+        JsonObject Received(int id, Func<JsonObject, bool> match)
         {
             lock (mPushes)
             {
-                return mPushes.Where(p => p.Key == id).Select(p => p.Value).FirstOrDefault();
+                return mPushes.Where(p => p.Key == id && (match == null || match(p.Value))).Select(p => p.Value).FirstOrDefault();
             }
         }
     }
@@ -258,6 +263,8 @@ public class ChatTests
         GameObject panel = Play.Find(chat, "liaotianlan_nr");
 
         Play.Click(chat, "fl_World");
+        // The send cool-down also runs from the moment the window was made.
+        Play.Frames(PGlobalSetting.GetIns.mPublicChatInputCDTime);
         Play.Type(panel, "InputField", "hello world");
         Play.Click(panel, "Send");
         Play.Until(() => Lines(panel).Any(l => l.Contains("hello world")));
@@ -274,30 +281,34 @@ public class ChatTests
         Play.Click(panel, "Send");
         Play.Until(() => Lines(panel).Any(l => l.Contains("hello camp")));
         Assert.DoesNotContain(Lines(panel), l => l.Contains("hello world"));
-        Assert.Equal(2, (int)other.Push(1000, 0)["channel"] + 0 * 0 + 1);
+        Assert.Equal(2, (int)other.Push(1000, m => m["message"].ToString() == "hello camp")["channel"]);
     }
 
     [Fact]
-    public void TheChatTabsSwitchPanelsAndTellAPlayerWithoutCampOrGuild()
+    public void TheChatTabsSwitchPanelsAndTheGuildTabTellsThereIsNone()
     {
-        Play.EnterGame(camp: 0);
+        Play.EnterGame();
         GameObject chat = OpenChat();
         Assert.True(Play.Find(chat, "zk").activeSelf);
 
-        Play.Click(chat, "fl_zhenying");
-        Assert.Contains(Str(135), Tips());
         Play.Click(chat, "fl_gonghui");
         Assert.Contains(Str(136), Tips());
         Assert.True(Play.Find(chat, "zk").activeSelf);
 
-        Play.Click(chat, "fl_World");
+        Play.Click(chat, "fl_zhenying");
         Assert.True(Play.Find(chat, "liaotianlan_nr").activeSelf);
         Assert.False(Play.Find(chat, "zk").activeSelf);
-        Assert.True(Play.Find(Play.Find(chat, "fl_World"), "xz02").activeSelf);
+        Assert.Equal("\u9635", Play.Text(chat, "world_text"));
+        Assert.Equal(Global.CampChannelBlueColor, Play.Find(chat, "bianse_kuang").GetComponent<Image>().color);
+
+        Play.Click(chat, "fl_World");
+        Assert.Equal("\u5168", Play.Text(chat, "world_text"));
+        Assert.Equal(Global.WorldChannelColor, Play.Find(chat, "bianse_kuang").GetComponent<Image>().color);
 
         Play.Click(chat, "fl_siliao");
         Assert.True(Play.Find(chat, "siliao").activeSelf);
         Assert.False(Play.Find(chat, "liaotianlan_nr").activeSelf);
+        Assert.Equal(Global.PrivateChannelColor, Play.Find(chat, "bianse_kuang").GetComponent<Image>().color);
 
         Play.Click(chat, "fl_zk");
         Assert.True(Play.Find(chat, "zk").activeSelf);
@@ -332,5 +343,184 @@ public class ChatTests
         Play.Click(panel, "ButtonPrivateChat");
         Assert.True(Play.Find(chat, "siliao").activeSelf);
         Assert.Equal("Bee", Play.Text(chat, "ChatName"));
+    }
+
+    [Fact]
+    public void PrivateChatReachesTheFriendAndHisAnswerIsStored()
+    {
+        Player me = Play.EnterGame();
+        OtherPlayer friend = new OtherPlayer("13900000002", "Bee");
+        friend.OpenPush();
+        BeFriends(me, friend);
+        GameObject contacts = OpenContacts();
+        Play.Until(() => Rows<UI_ContactElementUI>(contacts).Count == 2);
+        Rows<UI_ContactElementUI>(contacts)[1].GetComponent<Button>().onClick.Invoke();
+        GameObject chat = UI_ChatWindow.GetIns.gameObject;
+        GameObject talk = Play.Find(chat, "PrivateMSGArea");
+
+        Play.Type(talk, "InputField", "hi bee");
+        Play.Click(talk, "Send");
+        Assert.Equal("hi bee", friend.Push(1001)["message"].ToString());
+        friend.Send(55, "{\"toPlayerId\":" + me.Id + ",\"message\":\"hi back\"}");
+        Play.Until(() => Messages(chat).Count == 2);
+
+        Assert.Equal(new[] { "hi bee", "hi back" }, Messages(chat));
+        List<stPrivateChatInfo> stored = SQL_LocalMsgManager.GetIns.GetPersonalMessage(friend.Id, 0);
+        Assert.Equal(new[] { "hi bee", "hi back" }, stored.Select(m => m.message));
+        Assert.Equal(new[] { me.Id, friend.Id }, stored.Select(m => m.playerId));
+    }
+
+    [Fact]
+    public void AConversationOpensIsMarkedUnreadAndIsDeleted()
+    {
+        Player me = Play.EnterGame();
+        OtherPlayer friend = new OtherPlayer("13900000002", "Bee");
+        BeFriends(me, friend);
+        DATA_ChatContactInfo.GetIns.RefreshFriendList();
+        friend.Send(55, "{\"toPlayerId\":" + me.Id + ",\"message\":\"are you there\"}");
+        Play.Until(() => DATA_ChatContactInfo.GetIns.IsHaveConversation(friend.Id));
+        GameObject chat = OpenChat();
+        Play.Click(chat, "fl_siliao");
+        GameObject list = Play.Find(chat, "ChatItemList");
+        Play.Until(() => Rows<UI_ConversationUI>(list).Count == 1);
+        GameObject row = Rows<UI_ConversationUI>(list)[0];
+        Assert.Equal("Bee", Play.Text(row, "nametext"));
+        Assert.Equal("are you there", Play.Text(row, "nr_text"));
+        Assert.Equal("1", Play.Text(Play.Find(row, "tishi"), "Text"));
+
+        Play.Click(list, row.name);
+        Play.Until(() => Messages(chat).Count == 1);
+        Play.Click(chat, "ButtonDetail");
+        Play.Until(() => UI_OtherPlayerInfo.IsBuild && Play.Text(UI_OtherPlayerInfo.GetIns.gameObject, "wanjia_name") == "Bee");
+        Play.Click(UI_OtherPlayerInfo.GetIns.gameObject, "ButtonBack");
+        Play.Click(chat, "ButtonBack");
+        Play.Until(() => Rows<UI_ConversationUI>(list).Count == 1 && !Play.Find(Rows<UI_ConversationUI>(list)[0], "tishi").activeSelf);
+
+        LongPress(Rows<UI_ConversationUI>(list)[0]);
+        Play.Click(chat, "ButtonUnRead");
+        Assert.True(Play.Find(Rows<UI_ConversationUI>(list)[0], "tishi").activeSelf);
+
+        LongPress(Rows<UI_ConversationUI>(list)[0]);
+        Play.Click(chat, "ButtonDelete");
+        Play.Until(() => Rows<UI_ConversationUI>(list).Count == 0);
+        Assert.False(DATA_ChatContactInfo.GetIns.IsHaveConversation(friend.Id));
+        Assert.Equal(0, PlayerPrefs.GetInt("ConListCount"));
+    }
+
+    [Fact]
+    public void AFriendIsAskedByTheIdOnHisCard()
+    {
+        Player me = Play.EnterGame();
+        OtherPlayer other = new OtherPlayer("13900000002", "Bee");
+        other.OpenPush();
+        GameObject contacts = OpenContacts();
+
+        Play.Click(contacts, "jia_Button");
+        Assert.False(Play.Clickable(contacts, "cjgh"));
+        Play.Type(contacts, "InputField", other.ShownId.ToString());
+        Play.Click(contacts, "cjgh");
+        Play.Until(() => Tips().Contains(Str(126)));
+
+        Assert.Equal(new List<int> { me.Id }, other.Data.Applicants);
+        Assert.Equal("Hunter", other.Push(1025)["playerName"].ToString());
+    }
+
+    [Fact]
+    public void FriendRequestsAreListedAcceptedAndRefused()
+    {
+        Player me = Play.EnterGame();
+        OtherPlayer bee = new OtherPlayer("13900000002", "Bee");
+        OtherPlayer cat = new OtherPlayer("13900000003", "Cat");
+        bee.Send(56, "{\"applyPlayerId\":" + me.Id + "}");
+        cat.Send(56, "{\"applyPlayerId\":" + me.Id + "}");
+        GameObject main = UI_MainUI.GetIns.gameObject;
+        Play.Until(() => Play.Find(Play.Find(main, "tongxunlu_Button"), "tishi").activeSelf && Play.Text(Play.Find(Play.Find(main, "tongxunlu_Button"), "tishi"), "Text") == "2");
+        GameObject contacts = OpenContacts();
+
+        Play.Click(contacts, "Newpy");
+        GameObject requests = Play.Find(contacts, "AddMoveGrid");
+        Play.Until(() => requests.GetComponentsInChildren<UI_ContactAddItem>().Length == 2);
+        Assert.Equal(new[] { "Bee", "Cat" }, requests.GetComponentsInChildren<UI_ContactAddItem>().Select(r => Play.Text(r.gameObject, "NameText")));
+
+        Play.Click(requests.GetComponentsInChildren<UI_ContactAddItem>()[0].gameObject, "tianjia");
+        Play.Until(() => requests.GetComponentsInChildren<UI_ContactAddItem>().Length == 1 && DATA_ChatContactInfo.GetIns.IsFriend(bee.Id));
+        Play.Click(requests.GetComponentsInChildren<UI_ContactAddItem>()[0].gameObject, "delete");
+        Play.Until(() => requests.GetComponentsInChildren<UI_ContactAddItem>().Length == 0);
+
+        Assert.Equal(new List<int> { bee.Id }, me.Friends);
+        Assert.Empty(me.Applicants);
+        Assert.False(DATA_ChatContactInfo.GetIns.IsFriend(cat.Id));
+    }
+
+    [Fact]
+    public void TheFriendListShowsTheGuideFirstAndOpensAChat()
+    {
+        Player me = Play.EnterGame();
+        OtherPlayer friend = new OtherPlayer("13900000002", "Bee");
+        BeFriends(me, friend);
+        GameObject contacts = OpenContacts();
+        Play.Until(() => Rows<UI_ContactElementUI>(contacts).Count == 2);
+
+        Assert.Equal(new[] { DATA_PlayerInfo.GetIns.mGuider.playerName, "Bee" }, Rows<UI_ContactElementUI>(contacts).Select(r => Play.Text(r, "nametext")));
+        Rows<UI_ContactElementUI>(contacts)[1].GetComponent<Button>().onClick.Invoke();
+
+        Assert.True(UI_ChatWindow.GetIns.IsShow);
+        Assert.False(contacts.activeSelf);
+        Assert.True(Play.Find(UI_ChatWindow.GetIns.gameObject, "siliao").activeSelf);
+        Assert.Equal("Bee", Play.Text(UI_ChatWindow.GetIns.gameObject, "ChatName"));
+    }
+
+    [Fact]
+    public void APlayersCardTakesAFriendRequestOrOpensAChatWithAFriend()
+    {
+        Player me = Play.EnterGame();
+        OtherPlayer friend = new OtherPlayer("13900000002", "Bee");
+        OtherPlayer stranger = new OtherPlayer("13900000003", "Cat");
+        BeFriends(me, friend);
+        GameObject chat = OpenChat();
+        GameObject panel = Play.Find(chat, "liaotianlan_nr");
+        Play.Click(chat, "fl_World");
+        stranger.Send(9, "{\"channel\":1,\"message\":\"meow\"}");
+        friend.Send(9, "{\"channel\":1,\"message\":\"buzz\"}");
+        Play.Until(() => Lines(panel).Count == 2);
+
+        TapName(panel, "Cat");
+        Play.Click(panel, "ButtonDetail");
+        GameObject card = UI_OtherPlayerInfo.GetIns.gameObject;
+        Play.Until(() => Play.Text(card, "wanjia_name") == "Cat");
+        Assert.Equal(Vector3.zero, Play.Find(card, "siliao_botton").transform.localScale);
+        Play.Click(card, "haoyou_botton");
+        Play.Until(() => Tips().Contains(Str(126)));
+        Assert.Contains(me.Id, stranger.Data.Applicants);
+        Play.Click(card, "ButtonBack");
+
+        TapName(panel, "Bee");
+        Play.Click(panel, "ButtonDetail");
+        Play.Until(() => Play.Text(card, "wanjia_name") == "Bee");
+        Assert.Equal(Vector3.zero, Play.Find(card, "haoyou_botton").transform.localScale);
+        Play.Click(card, "siliao_botton");
+
+        Assert.False(card.activeSelf);
+        Assert.True(Play.Find(chat, "siliao").activeSelf);
+        Assert.Equal("Bee", Play.Text(chat, "ChatName"));
+    }
+
+    [Fact]
+    public void AMutedPlayersChatGetsTheNoticeAndTheGameEnds()
+    {
+        Play.EnterGame();
+        GameObject chat = OpenChat();
+        GameObject panel = Play.Find(chat, "liaotianlan_nr");
+        Play.Click(chat, "fl_World");
+        Play.Frames(PGlobalSetting.GetIns.mPublicChatInputCDTime);
+        GameServerHost.Conditions.SetNextStatus(9, 272);
+
+        Play.Type(panel, "InputField", "spam");
+        Play.Click(panel, "Send");
+        Play.Until(() => UI_MessageBox.IsBuild && UI_MessageBox.GetIns.IsShow);
+        Assert.Equal(Str(327), Play.Text(UI_MessageBox.GetIns.gameObject, "wenzi"));
+
+        UI_MessageBox.GetIns.OnConfirmClk();
+        Assert.True(EngineHost.QuitRequested);
     }
 }

@@ -16,8 +16,8 @@ public class FortressTests
     static void Log(string s) { System.IO.File.AppendAllText("/tmp/fortress/log.txt", s + "\n"); }
 
     /// <summary>
-    /// A returning player, as Play.EnterGame, whose map holds only the fortresses made by world
-    /// (around his position, known once he has entered) instead of the server's seeded world.
+    /// A returning player who has seen the epic story enters as in Play.EnterGame, standing at 0, 0
+    /// in a world of only what world puts there (instead of the world the server seeds).
     /// </summary>
     public static Player EnterAmong(Action<ServerState, Player> world)
     {
@@ -31,16 +31,13 @@ public class FortressTests
             player.Camp = 2;
             player.HasHead = true;
             player.HeadImage = "default";
+            world(GameServerHost.State, player);
         }
 
         PlayerPrefs.SetString("LoginUniqueToken", player.Token);
+        PlayerPrefs.SetString("ShowEpicOnce", "Y");
         Play.Until(() => UI_IDCard.IsBuild && UI_IDCard.GetIns.IsShow && !Play.Find(UI_IDCard.GetIns.gameObject, "idka").GetComponent<Animator>().enabled);
         Play.DragDown(Play.Find(UI_IDCard.GetIns.gameObject, "idka_hd"));
-        Play.Until(() => { lock (GameServerHost.State.Lock) { return player.Lat != 0; } });
-        lock (GameServerHost.State.Lock)
-        {
-            world(GameServerHost.State, player);
-        }
         Play.Until(() => Global.GameState == EGameState.GAME_Gaming && UI_MainUI.IsBuild && UI_MainUI.GetIns.IsShow, 120);
         return player;
     }
@@ -72,6 +69,7 @@ public class FortressTests
     /// <summary>A finger tapping the screen where a thing of the scene shows.</summary>
     public static void Tap(Vector3 world)
     {
+        Play.Until(() => !PCanvasMgr.GetIns.CheckGuiRaycastObjects());
         Vector3 screen = CameraCtrl.GetIns.mCamera3D.WorldToScreenPoint(world);
         UnityEngine.Input.SetMouse(screen, true);
         Play.Frames(0.05f);
@@ -85,6 +83,21 @@ public class FortressTests
         Tap(box.transform.TransformPoint(box.center));
     }
 
+    /// <summary>The main screen's terminal button, the terminal's bag button, the bag's key title, then the key's row.</summary>
+    static void OpenKey(string fortressName)
+    {
+        Play.Click(UI_MainUI.GetIns.gameObject, "zhongduan_Button");
+        Play.Until(() => UI_TerminalWindow.IsBuild && UI_TerminalWindow.GetIns.IsShow);
+        Play.Click(UI_TerminalWindow.GetIns.gameObject, "fl_beibao");
+        GameObject bag = Play.Find(UI_TerminalWindow.GetIns.gameObject, "beibao");
+        UI_PackBagTitle keys = null;
+        Play.Until(() => (keys = bag.GetComponentsInChildren<UI_PackBagTitle>().FirstOrDefault(t => t.mCurGroupKind == Table.EItemBagKind.Key)) != null);
+        keys.GetComponent<Button>().onClick.Invoke();
+        UI_PackBagItem row = null;
+        Play.Until(() => (row = bag.GetComponentsInChildren<UI_PackBagItem>().FirstOrDefault(r => Play.Text(r.gameObject, "nametext") == fortressName)) != null);
+        row.GetComponent<Button>().onClick.Invoke();
+    }
+
     static GameObject OpenInfo(int id)
     {
         TapCollider(Role(id).mModelRole.gameObject);
@@ -96,10 +109,53 @@ public class FortressTests
     public void TapAFortressShowsItsInfoOutputAndAttributes()
     {
         Fortress f = null;
-        EnterAmong((s, p) => f = AllyFortress(s, p));
+        EnterAmong((s, p) =>
+        {
+            f = AllyFortress(s, p);
+            Fortress far = new Fortress { Id = s.NextFortressId++, Name = "Far", Lat = 0.01, Camp = 2 };
+            s.Fortresses.Add(far);
+            s.AddKey(p, far, 1);
+        });
 
         GameObject info = OpenInfo(f.Id);
-        Play.Until(() => Play.Text(info, "name") == "Tower");
-        Log("lv " + Play.Text(info, "lv") + " owner " + Play.Text(info, "name01") + " creator " + Play.Text(info, "name03"));
+        Play.Until(() => Play.Text(info, "name") == "Tower" && Play.Text(Play.Find(info, "nr_Text02"), "Text01") == "5个" && Play.Clickable(info, "lj_botton"));
+        Assert.Equal("1", Play.Text(info, "lv"));
+        Assert.Equal("Ally", Play.Text(info, "name01"));
+        Assert.Equal("A tower", Play.Text(info, "neirong"));
+        GameObject output = Play.Find(info, "nr_Text02");
+        Assert.Equal("每600分钟产出5个", Play.Text(output, "Text03"));
+        Assert.Equal("Crystal", Play.Text(output, "Text05"));
+
+        Play.Click(info, "fl_jz");
+        GameObject detail = Play.Find(info, "nr_Text01");
+        Assert.True(detail.activeSelf && !output.activeSelf);
+        Assert.Equal("30", Play.Text(detail, "Text01"));
+        Assert.Equal("15", Play.Text(detail, "Text02"));
+        Assert.Equal("100", Play.Text(Play.Find(info, "nl_di03"), "Text01"));
+        Assert.Equal("1500", Play.Text(Play.Find(info, "nl_di03"), "Text03"));
+    }
+
+    [Fact]
+    public void AKeyInTheBagOpensTheReadOnlyDetailOfItsFortress()
+    {
+        Fortress f = null;
+        EnterAmong((s, p) =>
+        {
+            f = AllyFortress(s, p);
+            f.Lat = 0.01;
+            s.AddKey(p, f, 2);
+        });
+        OpenKey("Tower");
+        Play.Until(() => UI_FortressKeyDetail.IsBuild && UI_FortressKeyDetail.GetIns.IsShow);
+
+        Play.Click(UI_FortressKeyDetail.GetIns.gameObject, "Button_xq");
+        Play.Until(() => UI_BStationDetail.IsBuild && UI_BStationDetail.GetIns.IsShow);
+        GameObject detail = UI_BStationDetail.GetIns.gameObject;
+        Play.Until(() => Play.Text(detail, "name") == "Tower" && Play.Text(Play.Find(detail, "nr_Text02"), "Text01") == "5个"
+            && Play.Text(Play.Find(detail, "nr_Text01"), "Text01") == "30");
+        Assert.Equal("1", Play.Text(detail, "lv"));
+        Assert.Equal("Ally", Play.Text(detail, "name01"));
+        Assert.Equal("2", Play.Text(detail, "shuliang"));
+        Assert.Equal("100", Play.Text(Play.Find(detail, "nl_di03"), "Text01"));
     }
 }

@@ -72,7 +72,9 @@ public class MapTests
     /// </summary>
     static Player EnterMap(Action<Player> world = null)
     {
+        var sw = System.Diagnostics.Stopwatch.StartNew();
         Play.Start();
+        System.IO.File.AppendAllText("/tmp/mapwork/timing.txt", "start " + sw.ElapsedMilliseconds + "\n");
         Player player;
         lock (GameServerHost.State.Lock)
         {

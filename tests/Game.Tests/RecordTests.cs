@@ -46,7 +46,7 @@ public class RecordTests
         Assert.Equal("2\n0.000\n0\n4\n0\n0.00\n0.000", Counter(records, "title_Text03"));
         Assert.Equal("0\n3\n0\n", Counter(records, "title_Text04"));
         Assert.Equal("0\n0\n10", Counter(records, "title_Text05"));
-        Assert.Equal(7, DATA_PlayerInfo.GetIns.mData.recordInfo.visitFortressTotal);
+        Assert.Equal(7, (int)DATA_PlayerInfo.GetIns.mData.recordInfo.visitFortressTotal);
     }
 
     [Fact]
@@ -56,7 +56,10 @@ public class RecordTests
         GameServerHost.Conditions.NoReplyCmd = 89;
         GameServerHost.Conditions.NoReply = true;
 
-        Play.Click(OpenInfo(), "fl_zhanji");
+        GameObject info = OpenInfo();
+        // The wait indicator follows one request at a time: the info window's own request first.
+        Play.Until(() => !UI_WaitNetConnet.GetIns.isShowing);
+        Play.Click(info, "fl_zhanji");
         Play.Until(() => UI_MessageBox.IsBuild && UI_MessageBox.GetIns.IsShow);
 
         Assert.Equal(Global.DivideDescription(StrDicManager.Instance.GetItem(100).Str), Play.Text(UI_MessageBox.GetIns.gameObject, "wenzi"));

@@ -106,7 +106,7 @@ public enum EForwardState
 	Forward,
     North,
     Free,
-    Up
+    Up = Forward
 }
 
 public enum EInputType

@@ -1,0 +1,103 @@
+using System.Linq;
+
+using Games.UI;
+using GameServer;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The debug panel UI_TestGUICtrl, which a debug scene holds: the cheat window, the log switch, logout.
+/// </summary>
+public class DebugPanelTests
+{
+    /// <summary>The panel's objects in the debug scene: the nodes UI_TestGUICtrl looks up.</summary>
+    const string PanelView =
+        "TestGUI\n" +
+        "  Swtich: Button\n" +
+        "    Text: Text\n" +
+        "  CtrlRoot\n" +
+        "    GlodFinger: Button\n" +
+        "    Logout: Button\n" +
+        "    LogSwitch: Button\n" +
+        "    testDefend: Button\n" +
+        "    Scan: Button\n" +
+        "    ARCOPY: Button\n" +
+        "    ARPass: Button\n" +
+        "    EnableAllPar: Button\n" +
+        "    CloseMap: Button\n" +
+        "    CloseArea: Button\n" +
+        "    InputBtn: Button\n" +
+        "    CheckStation: Button\n" +
+        "    InputField: InputField\n";
+
+    /// <summary>
+    /// Places the panel as the debug scene does (its script on the panel's object, under the Canvas) and
+    /// shows its buttons with its switch.
+    /// </summary>
+    static GameObject PlacePanel()
+    {
+        GameObject panel = Object.Instantiate(ViewLoader.Parse(PanelView, "debug scene")) as GameObject;
+        panel.transform.SetParent(GameObject.Find("Canvas").transform, false);
+        panel.AddComponent<UI_TestGUICtrl>();
+        Play.Click(panel, "Swtich");
+        return panel;
+    }
+
+    static void Commit(GameObject cheat, string id, string num)
+    {
+        Play.Type(cheat, "IDInput", id);
+        Play.Type(cheat, "NumInput", num);
+        Play.Click(cheat, "Commit");
+    }
+
+    [Fact]
+    public void TheCheatWindowGivesMoneyExperienceAndItems()
+    {
+        Player player = Play.EnterGame();
+        int money = player.Money;
+        GameObject main = UI_MainUI.GetIns.gameObject;
+        Play.Frames(8);
+        GameObject panel = PlacePanel();
+
+        Play.Click(panel, "GlodFinger");
+        Play.Until(() => UI_CheatWindow.IsBuild && UI_CheatWindow.GetIns.IsShow);
+        GameObject cheat = UI_CheatWindow.GetIns.gameObject;
+        Commit(cheat, "-2", "500");
+        Play.Until(() => Play.Find(main, "god").GetComponentInChildren<Text>().text == (money + 500).ToString());
+        int exp = (int)DATA_PlayerInfo.GetIns.mTData.currentExperience;
+        Commit(cheat, "-1", "50");
+        Play.Until(() => DATA_PlayerInfo.GetIns.mTData.currentExperience >= exp + 50);
+        // The bar fills its frame (100 wide) as far as the experience goes toward the 100 level 1 needs.
+        Assert.Equal(Mathf.Min((int)DATA_PlayerInfo.GetIns.mTData.currentExperience, 100) * 0.993f, Play.Find(main, "nl_tiao").GetComponent<RectTransform>().sizeDelta.x, 2);
+        Commit(cheat, "2", "3");
+        Play.Until(() =>
+        {
+            lock (GameServerHost.State.Lock)
+            {
+                return player.Bag.Any(b => b.TbId == 2);
+            }
+        });
+        Play.Click(cheat, "Close");
+
+        Play.Until(() => DATA_PlayerInfo.GetIns.mData.packages.BackPack.yesStackItems.Any(i => i != null && i.tbId == 2 && i.num == 3));
+        Assert.False(UI_CheatWindow.GetIns.IsShow);
+    }
+
+    [Fact]
+    public void TheLogSwitchTurnsLoggingOnAndLogoutForgetsTheLogin()
+    {
+        NetworkTests.AtTheIdCard();
+        GameObject panel = PlacePanel();
+
+        Play.Click(panel, "LogSwitch");
+        Assert.True(Debuger.EnableLog);
+        Assert.Equal(1, PlayerPrefs.GetInt("LOG"));
+
+        Play.Click(panel, "Logout");
+        GameObject box = UI_MessageBox.GetIns.gameObject;
+        Assert.Equal("确认注销", Play.Text(box, "wenzi"));
+        Play.Click(box, "quxiao_botton");
+        Assert.False(PlayerPrefs.HasKey("LoginUniqueToken"));
+    }
+}
