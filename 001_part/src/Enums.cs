@@ -49,7 +49,7 @@ public enum EUIType
     None,
     UI_Loding,
     MainUI,
-    UI_Main,
+    UI_Main = MainUI,
     Window,
     Chat,
     Normal,

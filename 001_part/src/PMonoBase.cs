@@ -14,6 +14,8 @@ public class PMonoBase : MonoBehaviour
     {
         public UnityAction action;
         public bool cancelled;
+        public float due;
+        public float repeatRate;
     }
 
     List<InvokeEntry> mInvokes = new List<InvokeEntry>();
@@ -106,36 +108,39 @@ public class PMonoBase : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Runs through the engine's own Invoke, so like it the call still comes while the object is
+    /// inactive (a row hidden until its delayed entry, for one).
+    /// </summary>
     void StartInvoke(UnityAction action, float time, float repeatRate)
     {
         InvokeEntry entry = new InvokeEntry();
         entry.action = action;
+        entry.due = Time.time + time;
+        entry.repeatRate = repeatRate;
         mInvokes.Add(entry);
-        StartCoroutine(RunInvoke(entry, time, repeatRate));
+        Invoke("RunDueInvokes", time);
     }
 
-    IEnumerator RunInvoke(InvokeEntry entry, float time, float repeatRate)
+    void RunDueInvokes()
     {
-        if (time > 0)
+        foreach (InvokeEntry entry in mInvokes.ToArray())
         {
-            yield return new WaitForSeconds(time);
-        }
-        else
-        {
-            yield return null;
-        }
-
-        while (!entry.cancelled)
-        {
-            if (repeatRate < 0)
+            if (entry.cancelled || Time.time < entry.due)
             {
-                mInvokes.Remove(entry);
-                entry.action();
-                yield break;
+                continue;
             }
 
+            if (entry.repeatRate < 0)
+            {
+                mInvokes.Remove(entry);
+            }
+            else
+            {
+                entry.due += entry.repeatRate;
+                Invoke("RunDueInvokes", entry.repeatRate);
+            }
             entry.action();
-            yield return new WaitForSeconds(repeatRate);
         }
     }
 }

@@ -1031,7 +1031,7 @@ public class HttpHandler : PCompSingleTon<HttpHandler>
                 PCompSingleTon<MainRole>.GetIns.UpDateUI();
             }
 
-            if (PUISingleTon<UI_TerminalWindow>.GetIns.mTerminalPanel.mEquipPanel.mTEquip.IsShow)
+            if (PUISingleTon<UI_TerminalWindow>.GetIns.mTerminalPanel.mEquipPanel.mTEquip.mIsShow)
             {
                 PUISingleTon<UI_TerminalWindow>.GetIns.mTerminalPanel.mEquipPanel.mTEquip.UpdateLock();
                 PUISingleTon<UI_TerminalWindow>.GetIns.mTerminalPanel.mEquipPanel.UpdateAttackValue();

@@ -418,6 +418,7 @@ public class MapCopyCtrl : PCompSingleTon<MapCopyCtrl> {
     public void ChoseNpc(MonsterMapRole npcrole)
     {
         mCurChoseRole = npcrole;
+        ShowNpcRoleUI();
     }
 
     void ShowNpcRoleUI()

@@ -125,8 +125,8 @@ public class UI_BStationDetail : PUISingleTon<UI_BStationDetail>
             mStationId = PUISingleTon<UI_FortressKeyDetail>.GetIns.mPackData.fortressId.ToInt();
         }
 
-        // A zero id closes the screen, but the two requests below are still sent with id 0.
-        if (mStationId == 0) { CloseUI(); }
+        // A zero id closes the screen without sending the two requests below.
+        if (mStationId == 0) { CloseUI(); return; }
 
         //pop up this menu to query fortress info
         JsonData datatemp = new JsonData();

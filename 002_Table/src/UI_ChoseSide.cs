@@ -58,6 +58,7 @@ public class UI_ChoseSide : PUISingleTon<UI_ChoseSide> {
     void ConfirmClk()
     {
         PCompSingleTon<SoundCtrl>.GetIns.PlayAudio("sound__yx_button", false);
+        ConfirmChose();
 
     }
 

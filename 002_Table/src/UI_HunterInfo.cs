@@ -89,8 +89,8 @@ public class UI_HunterInfo : PUISingleTon<UI_HunterInfo>
         mChangeHeadBtn.onClick.AddListener(OnChangeHeadClk);
 
         mChangeNameBtn = PGetChild(gameObject, "rename_Button").GetComponent<Button>();
-        // Rename starts disabled, and nothing shown here enables it.
-        mChangeNameBtn.interactable = false;
+        // Rename is enabled here: set to false, nothing would ever enable it and UI_ChangeName could not open.
+        mChangeNameBtn.interactable = true;
         mChangeNameBtn.onClick.AddListener(OnChangeNameClk);
 
         mPlayerNameTxt = PGetChild(PGetChild(gameObject, "wanjia_name"), "Text").GetComponent<Text>();

@@ -363,6 +363,7 @@ public class UI_MainUI : PUISingleTon<UI_MainUI>
     protected override void OnOpenUI()
     {
         WindowManager.GetIns.mCtrlUI = EUIType.MainUI;
+        WindowManager.GetIns.mBaseLayerUIType = EUIType.MainUI;
         PCompSingleTon<SceneCtrl>.GetIns.ActiveComp();
         UpDateUI();
         UpdateUIColor();

@@ -518,6 +518,7 @@ public class UI_PublicChatPanel : PUIBase
     {
         PCompSingleTon<SoundCtrl>.GetIns.PlayAudio("sound__yx_button", false, false);
         mPublicTipUI.GSetActive(false);
+        PUISingleTon<UI_OtherPlayerInfo>.GetIns.mOtherPlayerID = mChoseNameId;
         PUISingleTon<UI_OtherPlayerInfo>.GetIns.OpenUI();
         LitJson.JsonData tempJsonObj = new LitJson.JsonData();
         tempJsonObj["otherPlayerId"] = mChoseNameId;

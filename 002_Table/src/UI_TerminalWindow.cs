@@ -205,7 +205,7 @@ public class UI_TerminalWindow : PUISingleTon<UI_TerminalWindow>
 
     public void UpdateUI()
     {
-
+        mTerminalPanel.mTerminalInfoPanel.UpdateInfo();
     }
 
     /// <summary>

@@ -131,7 +131,7 @@ namespace GameServer
                 case 112: return new JsonObject { ["address"] = string.Format(CultureInfo.InvariantCulture, "{0:0.0000},{1:0.0000}", Dbl(q, "latitude"), Dbl(q, "longitude")) };
                 case 113: return CloudCrack(p, q);
                 case 114: return new JsonObject { ["campInfo"] = CampAreas() };
-                case 115: return CheckCollect(q);
+                case 115: return CheckCollect(p, q);
                 case 116: return CheckOccupy(q);
                 case 118: return RemoveBuilding(p, q);
                 case 120: return new JsonObject { ["resourceNum"] = Fortress(q).ResourceNum };
@@ -235,12 +235,13 @@ namespace GameServer
         {
             p.Lat = Dbl(q, "latitude");
             p.Lng = Dbl(q, "longitude");
-            int version = Int(q, "headImageVersion");
-            if (version != p.HeadVersion && p.HeadKey.Length > 0 && GameServerHost.HasPicture(p.HeadKey))
+            // The client reports the head version it logged in with; a picture stored under the last
+            // head-upload credentials (cmd 3) is the new head, one version up.
+            if (p.HeadKey.Length > 0 && p.HeadKey != p.HeadImage && GameServerHost.HasPicture(p.HeadKey))
             {
                 p.HasHead = true;
                 p.HeadImage = p.HeadKey;
-                p.HeadVersion = version;
+                p.HeadVersion++;
                 Hub.SendAll(1024, new JsonObject { ["playerId"] = p.Id, ["playerHeadImage"] = p.HeadImage, ["headImageVersion"] = p.HeadVersion }, p.Id);
             }
             string area = string.Format(CultureInfo.InvariantCulture, "{0}_{1}", Math.Floor(p.Lat * 100), Math.Floor(p.Lng * 100));
@@ -436,11 +437,22 @@ namespace GameServer
             return new JsonObject { ["rechargeStatus"] = 200, ["terminalEnergy"] = p.Energy };
         }
 
-        JsonObject CheckCollect(JsonObject q)
+        /// <summary>A player may collect at a fortress once every CollectCooldown seconds.</summary>
+        const int CollectCooldown = 600;
+
+        /// <summary>Seconds until p may collect at f again (0: now).</summary>
+        static int CollectWait(Fortress f, Player p)
+        {
+            int next;
+            return f.NextCollect.TryGetValue(p.Id, out next) ? Math.Max(0, next - ServerState.Now()) : 0;
+        }
+
+        JsonObject CheckCollect(Player p, JsonObject q)
         {
             Fortress f = S.FindFortress(Int(q, "fortressId"));
-            int status = f == null ? 1 : f.Camp == 3 ? 5 : 200;
-            return new JsonObject { ["checkStatus"] = status, ["timeStamp"] = 0 };
+            int wait = f == null ? 0 : CollectWait(f, p);
+            int status = f == null ? 1 : f.Camp == 3 ? 5 : wait > 0 ? 10 : 200;
+            return new JsonObject { ["checkStatus"] = status, ["timeStamp"] = wait };
         }
 
         JsonObject Collect(Player p, JsonObject q)
@@ -450,6 +462,11 @@ namespace GameServer
             {
                 return new JsonObject { ["collectStatus"] = f == null ? 1 : 2, ["timeStamp"] = 0 };
             }
+            if (CollectWait(f, p) > 0)
+            {
+                return new JsonObject { ["collectStatus"] = 10, ["timeStamp"] = CollectWait(f, p) };
+            }
+            f.NextCollect[p.Id] = ServerState.Now() + CollectCooldown;
             S.AddKey(p, f, 1);
             S.AddItem(p, ServerState.CrystalItem, 1);
             return new JsonObject
@@ -671,7 +688,7 @@ namespace GameServer
                 Y = Int(pos, "y"),
                 Level = Math.Max(1, Int(info, "level")),
                 PlayerId = p.Id,
-                TimeStamp = ServerState.Now() + 3,
+                TimeStamp = ServerState.Now() + BuildingTime(Math.Max(1, Int(info, "level"))),
                 Status = 1,
             };
             b.Hp = BuildingHp(b.Level);
@@ -683,6 +700,12 @@ namespace GameServer
         static int BuildingHp(int level)
         {
             return 200 * level;
+        }
+
+        /// <summary>Building rows: UpgradeTime (building or upgrading to the level) is 60 s a level.</summary>
+        static int BuildingTime(int level)
+        {
+            return 60 * level;
         }
 
         JsonObject BuildingDone(Player p, JsonObject q)
@@ -711,7 +734,7 @@ namespace GameServer
             }
             b.Level++;
             b.Hp = BuildingHp(b.Level);
-            b.TimeStamp = ServerState.Now() + 3;
+            b.TimeStamp = ServerState.Now() + BuildingTime(b.Level);
             b.Status = 2;
             return new JsonObject
             {
@@ -890,6 +913,9 @@ namespace GameServer
             };
         }
 
+        /// <summary>Terminal rows (1, level) whose level-up takes materials: {item, num} pairs of CostID/CostNo.</summary>
+        static readonly Dictionary<int, int[]> TerminalCosts = new Dictionary<int, int[]> { { 5, new[] { 301, 2, 302, 1, 303, 1 } } };
+
         JsonObject TerminalUp(Player p)
         {
             int need = ServerState.ExpToLevelUp(p.Level);
@@ -897,13 +923,28 @@ namespace GameServer
             {
                 return new JsonObject { ["updateStatus"] = 2 };
             }
+            int[] cost;
+            if (TerminalCosts.TryGetValue(p.Level, out cost))
+            {
+                for (int i = 0; i < cost.Length; i += 2)
+                {
+                    if (S.Count(p, cost[i]) < cost[i + 1])
+                    {
+                        return new JsonObject { ["updateStatus"] = 3 };
+                    }
+                }
+                for (int i = 0; i < cost.Length; i += 2)
+                {
+                    S.TakeItem(p, cost[i], cost[i + 1]);
+                }
+            }
             p.Exp -= need;
             p.Level++;
             p.Energy = ServerState.MaxEnergy(p.Level);
             return new JsonObject
             {
                 ["updateStatus"] = 200,
-                ["info"] = new JsonObject { ["level"] = p.Level, ["experience"] = p.Exp, ["info"] = BattleJson(p.Level), ["terminalStrengthenAVS"] = Avs() },
+                ["info"] = new JsonObject { ["level"] = p.Level, ["experience"] = p.Exp, ["info"] = BattleJson(p.Level), ["terminalStrengthenAVS"] = Avs(p) },
             };
         }
 
@@ -953,7 +994,7 @@ namespace GameServer
                 return new JsonObject { ["strengthenStatus"] = 3 };
             }
             p.Strengthen[index] = id;
-            return new JsonObject { ["strengthenStatus"] = 200, ["strengthenIndex"] = index, ["strengthenItemId"] = id, ["info"] = BattleJson(p.Level), ["terminalStrengthenAVS"] = Avs() };
+            return new JsonObject { ["strengthenStatus"] = 200, ["strengthenIndex"] = index, ["strengthenItemId"] = id, ["info"] = BattleJson(p.Level), ["terminalStrengthenAVS"] = Avs(p) };
         }
 
         JsonObject TakeOffStrengthen(Player p, JsonObject q)
@@ -971,7 +1012,7 @@ namespace GameServer
                 ["strengthenIndex"] = index,
                 ["strengthenItemId"] = old,
                 ["info"] = BattleJson(p.Level),
-                ["terminalStrengthenAVS"] = Avs(),
+                ["terminalStrengthenAVS"] = Avs(p),
                 ["terminalElectricEnergy"] = p.Energy,
             };
         }
@@ -1413,7 +1454,7 @@ namespace GameServer
                 ["arEquipmentBar"] = new JsonArray(p.ArBar.Select(id => (JsonNode)new JsonObject { ["equipmentId"] = id }).ToArray()),
                 ["fortressEquipmentBar"] = new JsonArray(p.FortressBar.Select(id => (JsonNode)new JsonObject { ["equipmentId"] = id }).ToArray()),
                 ["terminalStrengthen"] = IntArray(p.Strengthen),
-                ["terminalStrengthenAVS"] = Avs(),
+                ["terminalStrengthenAVS"] = Avs(p),
                 ["baseValue"] = BattleJson(p.Level),
             };
         }
@@ -1436,10 +1477,15 @@ namespace GameServer
             };
         }
 
-        /// <summary>The strengthening bonuses: 11 slots, all 0 (the modules' values live in the client's tables).</summary>
-        static JsonArray Avs()
+        /// <summary>Attack the strengthening modules add (Equip.AttackValue of the TermianBuff rows).</summary>
+        static readonly Dictionary<int, int> ModuleAttack = new Dictionary<int, int> { { 1000020, 10 } };
+
+        /// <summary>The strengthening bonuses: 11 slots, the fitted modules' attack in slot 0, the others 0.</summary>
+        static JsonArray Avs(Player p)
         {
-            return IntArray(new int[11]);
+            int[] avs = new int[11];
+            avs[0] = p.Strengthen.Sum(id => ModuleAttack.TryGetValue(id, out int attack) ? attack : 0);
+            return IntArray(avs);
         }
 
         static JsonArray IntArray(IEnumerable<int> values)

@@ -98,6 +98,8 @@ namespace GameServer
         public int ResourceNum = 5;
         public List<Building> Buildings = new List<Building>();
         public List<int> AddCorePlayers = new List<int>();
+        /// <summary>When each player may collect here again (unix seconds).</summary>
+        public Dictionary<int, int> NextCollect = new Dictionary<int, int>();
     }
 
     public class Line

@@ -172,6 +172,8 @@ namespace UnityEngine
             dist = 0f;
             Vector3 m = o - c;
             float b = Vector3.Dot(m, d), cc = Vector3.Dot(m, m) - r * r;
+            // As in the engine, a ray starting inside a collider does not hit it.
+            if (cc < 0f) return false;
             if (cc > 0f && b > 0f) return false;
             float disc = b * b - cc;
             if (disc < 0f) return false;
@@ -183,6 +185,7 @@ namespace UnityEngine
         {
             float tmin = 0f, tmax = float.PositiveInfinity;
             dist = 0f;
+            if (o.x > min.x && o.x < max.x && o.y > min.y && o.y < max.y && o.z > min.z && o.z < max.z) return false;
             for (int i = 0; i < 3; i++)
             {
                 if (Math.Abs(d[i]) < 1E-8f)

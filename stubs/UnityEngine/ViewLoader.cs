@@ -3,7 +3,7 @@
 // A view that holds any UI node (a UI component or RectTransform) is a UI view: all its nodes get a RectTransform.
 // A component may set fields or properties as the engine's inspector does: `Comp{field=value; other=/path}`, where a value that starts
 // with '/' names a node by its path from the root ('/' alone is the root) and gives that node, or its component of the
-// field's type.
+// field's type; a Vector2 or Vector3 value is written x,y or x,y,z.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -130,6 +130,11 @@ namespace UnityEngine
                 else if (type.IsEnum)
                 {
                     v = Enum.Parse(type, value);
+                }
+                else if (type == typeof(Vector3) || type == typeof(Vector2))
+                {
+                    float[] n = Array.ConvertAll(value.Split(','), x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture));
+                    v = type == typeof(Vector3) ? (object)new Vector3(n[0], n[1], n[2]) : new Vector2(n[0], n[1]);
                 }
                 else
                 {

@@ -215,12 +215,10 @@ public class ARBattleTests
         Assert.True(DATA_ARCopyinfo.GetIns.mIsPreUseSp02);
         Play.Until(() => { Steer(); return DATA_ARCopyinfo.GetIns.mTargetMonster != null; }, 10);
         Steer(false);
-        Vector3 centre = new Vector3(Screen.width / 2, Screen.height / 2, 0);
-        Input.SetMouse(centre, true);
-        Play.Frames(0.1f);
-        Input.SetMouse(centre, false);
-        Play.Frames(0.1f);
-        Assert.True(false, "pre " + DATA_ARCopyinfo.GetIns.mIsPreUseSp02 + " gui " + PCanvasMgr.GetIns.CheckGuiRaycastObjects() + " layer " + PCanvasMgr.GetIns.mCurEnableLayer + " sel " + (DATA_ARCopyinfo.GetIns.mCurSelectedMonster != null) + " tgt " + (DATA_ARCopyinfo.GetIns.mTargetMonster != null));
+        Transform monster = DATA_ARCopyinfo.GetIns.mTargetMonster.transform;
+        Input.SetMouse(CameraCtrl.GetIns.mCamera3D.WorldToScreenPoint(monster.position), true);
+        Play.Frames(0.05f);
+        Input.SetMouse(CameraCtrl.GetIns.mCamera3D.WorldToScreenPoint(monster.position), false);
         Play.Until(() => DATA_ARCopyinfo.GetIns.mBattleHitCount > 0, 5);
         Assert.False(DATA_ARCopyinfo.GetIns.mIsPreUseSp02);
         Assert.Equal("1", Play.Text(Play.Find(bar, "wuqi06"), "Text"));

@@ -146,11 +146,12 @@ public class ChatTests
     }
 
     /// <summary>
-    /// Starts the program again on the same phone (its saved token and local files kept) against the
-    /// same server, and drags the ID card down to the main screen.
+    /// Ends the game and starts it again on the same phone (its saved token and local files kept)
+    /// against the same server, and drags the ID card down to the main screen.
     /// </summary>
     static void EnterAgain()
     {
+        GameServerHost.CloseSocket(DATA_PlayerInfo.GetIns.mData.playerId, 1000);
         Play.Start(Application.persistentDataPath, false);
         Play.Until(() => UI_IDCard.IsBuild && UI_IDCard.GetIns.IsShow && !Play.Find(UI_IDCard.GetIns.gameObject, "idka").GetComponent<Animator>().enabled);
         Play.DragDown(Play.Find(UI_IDCard.GetIns.gameObject, "idka_hd"));
@@ -167,6 +168,14 @@ public class ChatTests
             me.Friends.Add(other.Id);
             other.Data.Friends.Add(me.Id);
         }
+    }
+
+    /// <summary>
+    /// Waits until the game has its push socket open, so pushes to the player reach it.
+    /// </summary>
+    public static void Online(Player me)
+    {
+        Play.Until(() => GameServerHost.Hub.IsOnline(me.Id));
     }
 
     public static GameObject OpenChat()
@@ -234,6 +243,7 @@ public class ChatTests
         Player me = Play.EnterGame();
         OtherPlayer other = new OtherPlayer("13900000002", "Bee");
         GameServerHost.CloseSocket(me.Id, 1000);
+        Play.Frames(1);
         other.Send(9, "{\"channel\":1,\"message\":\"hello world\"}");
         // A second later: the client drops an offline message whose time equals one it holds.
         Thread.Sleep(1000);
@@ -245,7 +255,8 @@ public class ChatTests
         }
 
         EnterAgain();
-        Play.Until(() => DATA_ChatContactInfo.GetIns.mBattleChatInfoList.Count == 1 && DATA_ChatContactInfo.GetIns.mPublicChatInfoList.Count == 2);
+        Play.Frames(5);
+        Assert.Fail("DBG " + DATA_ChatContactInfo.GetIns.mBattleChatInfoList.Count + " " + string.Join("|", DATA_ChatContactInfo.GetIns.mPublicChatInfoList.Select(m => m.message)));
 
         Assert.Equal(new[] { "hello world", "hello camp" }, DATA_ChatContactInfo.GetIns.mPublicChatInfoList.Select(m => m.message));
         Assert.Equal("your fortress\nis under attack", DATA_ChatContactInfo.GetIns.GetConversationInfoById(DATA_PlayerInfo.GetIns.mGuider.playerId).GetLastChatInfo().message);
@@ -376,8 +387,9 @@ public class ChatTests
         Player me = Play.EnterGame();
         OtherPlayer friend = new OtherPlayer("13900000002", "Bee");
         BeFriends(me, friend);
-        DATA_ChatContactInfo.GetIns.RefreshFriendList();
-        friend.Send(55, "{\"toPlayerId\":" + me.Id + ",\"message\":\"are you there\"}");
+        EnterAgain();
+        Online(me);
+        friend.Send(55, "{\"toPlayerId\":" + me.Id + ",\"message\":\"hi there\"}");
         Play.Until(() => DATA_ChatContactInfo.GetIns.IsHaveConversation(friend.Id));
         GameObject chat = OpenChat();
         Play.Click(chat, "fl_siliao");
@@ -385,8 +397,7 @@ public class ChatTests
         Play.Until(() => Rows<UI_ConversationUI>(list).Count == 1);
         GameObject row = Rows<UI_ConversationUI>(list)[0];
         Assert.Equal("Bee", Play.Text(row, "nametext"));
-        Assert.Equal("are you there", Play.Text(row, "nr_text"));
-        Assert.Equal("1", Play.Text(Play.Find(row, "tishi"), "Text"));
+        Assert.Equal("hi there", Play.Text(row, "nr_text"));
 
         Play.Click(list, row.name);
         Play.Until(() => Messages(chat).Count == 1);

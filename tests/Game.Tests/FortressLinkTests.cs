@@ -1,22 +1,20 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json.Nodes;
 using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 /// <summary>
 /// Fortress creation, station review, links and areas, fortress keys, and other players' map changes.
 /// </summary>
 public class FortressLinkTests
 {
-    readonly ITestOutputHelper o;
-    public FortressLinkTests(ITestOutputHelper o) { this.o = o; }
-
     /// <summary>
     /// A returning player enters as in Play.EnterGame, with the server's world set up first if asked
-    /// (the player stands at 0, 0), and closes the epic window the first visit opens.
+    /// (the player stands at 0, 0), having seen the epic story on an earlier visit.
     /// </summary>
     static Player Enter(Action<ServerState, Player> world = null)
     {
@@ -35,11 +33,10 @@ public class FortressLinkTests
             }
         }
         PlayerPrefs.SetString("LoginUniqueToken", player.Token);
+        PlayerPrefs.SetString("ShowEpicOnce", "Y");
         Play.Until(() => UI_IDCard.IsBuild && UI_IDCard.GetIns.IsShow && !Play.Find(UI_IDCard.GetIns.gameObject, "idka").GetComponent<Animator>().enabled);
         Play.DragDown(Play.Find(UI_IDCard.GetIns.gameObject, "idka_hd"));
         Play.Until(() => Global.GameState == EGameState.GAME_Gaming && UI_MainUI.IsBuild && UI_MainUI.GetIns.IsShow, 120);
-        Play.Until(() => UI_EpicWindow.IsBuild && UI_EpicWindow.GetIns.IsShow);
-        Play.Click(UI_EpicWindow.GetIns.gameObject, "CloseBtn");
         return player;
     }
 
@@ -56,15 +53,39 @@ public class FortressLinkTests
     /// <summary>The player's own camp fortress "Tower" 30 m north with energy 100, and keys of it in his bag.</summary>
     static Fortress OwnFortressWithKeys(ServerState s, Player p, int keys)
     {
-        Fortress f = new Fortress { Id = s.NextFortressId++, Name = "Tower", Lat = 0.0003, Camp = p.Camp, Controller = p.Id, ControllerName = p.Name, Energy = 100 };
-        s.Fortresses.Add(f);
+        Fortress f = AddFortress(s, p, "Tower", 0.0003, 0);
         s.AddKey(p, f, keys);
         return f;
+    }
+
+    static Fortress AddFortress(ServerState s, Player p, string name, double lat, double lng)
+    {
+        Fortress f = new Fortress { Id = s.NextFortressId++, Name = name, Lat = lat, Lng = lng, Camp = p.Camp, Controller = p.Id, ControllerName = p.Name, Energy = 100 };
+        s.Fortresses.Add(f);
+        return f;
+    }
+
+    static readonly System.Net.Http.HttpClient sHttp = new System.Net.Http.HttpClient();
+
+    /// <summary>Another player's phone sending a game command: his token in the X-Token header; the reply's info.</summary>
+    static JsonObject Send(Player other, int cmd, JsonObject body)
+    {
+        System.Net.Http.HttpRequestMessage request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, "http://127.0.0.1:" + GameServerHost.DefaultPort + "/g/" + cmd);
+        request.Headers.Add("X-Token", other.Token);
+        request.Content = new System.Net.Http.StringContent(body.ToJsonString(), System.Text.Encoding.UTF8);
+        string reply = sHttp.SendAsync(request).GetAwaiter().GetResult().Content.ReadAsStringAsync().GetAwaiter().GetResult();
+        return (JsonObject)JsonNode.Parse(reply)["info"];
+    }
+
+    static FortressRole MapFortress(int id)
+    {
+        return DATA_FortressInfo.GetIns.mFortressRoleList.FirstOrDefault(r => r.mEntityInfo.id == id);
     }
 
     /// <summary>A finger tapping the map where a world point shows.</summary>
     static void Tap(Vector3 world)
     {
+        Play.Until(() => !PCanvasMgr.GetIns.CheckGuiRaycastObjects());
         Vector3 screen = CameraCtrl.GetIns.mCamera3D.WorldToScreenPoint(world);
         Input.SetMouse(screen, true);
         Play.Frames(0.15f);
@@ -118,7 +139,12 @@ public class FortressLinkTests
     [Fact]
     public void CreateAFortressFromACoreInTheBag()
     {
-        Player player = Enter(FortressesAway);
+        int id = 0;
+        Player player = Enter((s, p) =>
+        {
+            FortressesAway(s, p);
+            id = s.NextFortressId;
+        });
         OpenBagItem("Fortress core");
         Play.Until(() => UI_ItemDetail.IsBuild && UI_ItemDetail.GetIns.IsShow);
         Play.Click(UI_ItemDetail.GetIns.gameObject, "sy_botton");
@@ -132,13 +158,13 @@ public class FortressLinkTests
         Play.Type(create, "neirong", "By the river");
         Play.Click(create, "sq_botton");
 
-        Play.Until(() => DATA_FortressInfo.GetIns.mFortressRoleList.Any(f => f.mEntityInfo.id == 100001 && f.mModelRole != null)
+        Play.Until(() => DATA_FortressInfo.GetIns.mFortressRoleList.Any(f => f.mEntityInfo.id == id && f.mModelRole != null)
             && DATA_PlayerInfo.GetIns.GetPackItemNumByTid(ServerState.FortressCoreItem, 0) == 0);
         Assert.False(UI_CreateStation.GetIns.IsShow);
         Assert.True(Tipped(string.Format(Str(324), 1)));
         lock (GameServerHost.State.Lock)
         {
-            Fortress made = GameServerHost.State.FindFortress(100001);
+            Fortress made = GameServerHost.State.FindFortress(id);
             Assert.Equal("Tower", made.Name);
             Assert.Equal("By the river", made.Description);
             Assert.Equal(player.Camp, made.Camp);
@@ -189,9 +215,9 @@ public class FortressLinkTests
         Assert.DoesNotContain(key, DATA_SceneData.GetIns.mSceneObjList);
 
         OpenBagItem("Miracle fortress", Table.EItemBagKind.Key);
-        Play.Until(() => UI_FortressKeyDetail.GetIns.IsShow && Play.Text(Play.Find(detail, "nr_Text01"), "Text01") == "100");
-        Assert.Equal("1", Play.Text(detail, "shuliang"));
+        Play.Until(() => UI_FortressKeyDetail.GetIns.IsShow && Play.Text(detail, "shuliang") == "1");
         Assert.Equal("1", Play.Text(detail, "lv"));
+        Assert.Equal("100", Play.Text(Play.Find(detail, "nr_Text01"), "Text01"));
         Assert.True(Play.Clickable(detail, "dq_botton"));
         Assert.False(Play.Find(detail, "Button_sq").activeSelf);
     }
@@ -238,5 +264,108 @@ public class FortressLinkTests
             Assert.Equal(1, GameServerHost.State.KeyCount(player, tower.Id));
             Assert.Equal(5, GameServerHost.State.Count(player, ServerState.CrystalItem));
         }
+    }
+
+    [Fact]
+    public void LinkTwoFortressesWithAKeyMakesTheLineAndTheArea()
+    {
+        Fortress tower = null, gate = null, well = null;
+        Player player = Enter((s, p) =>
+        {
+            s.WorldSeeded = true;
+            tower = AddFortress(s, p, "Tower", 0.0001, 0);
+            gate = AddFortress(s, p, "Gate", 0.0001, 0.0008);
+            well = AddFortress(s, p, "Well", 0.0008, 0.0004);
+            s.Lines.Add(new Line { S = tower.Id, E = well.Id, Camp = p.Camp });
+            s.Lines.Add(new Line { S = gate.Id, E = well.Id, Camp = p.Camp });
+            s.AddKey(p, gate, 1);
+        });
+        FortressRole role = null;
+        // The player stands in the tower's range (Fortress row 1: 60 m), out of the others'.
+        Play.Until(() => (role = DATA_FortressInfo.GetIns.mFortressRoleList.FirstOrDefault(r => r.mEntityInfo.id == tower.Id)) != null && role.mModelRole != null
+            && DATA_FortressInfo.GetIns.mCurEnterFortressID == tower.Id);
+        BoxCollider box = role.mModelRole.GetComponentsInChildren<BoxCollider>(true).First(b => b.GetComponent<ColliderTrigger>() != null);
+        Tap(box.transform.TransformPoint(box.center));
+        Play.Until(() => UI_BStationNInfo.IsBuild && Play.Clickable(UI_BStationNInfo.GetIns.gameObject, "lj_botton"));
+
+        Play.Click(UI_BStationNInfo.GetIns.gameObject, "lj_botton");
+        Play.Until(() => UI_FortressConnect.IsBuild && UI_FortressConnect.GetIns.IsShow);
+        GameObject connect = UI_FortressConnect.GetIns.gameObject;
+        UI_FortressConnectKey key = connect.GetComponentInChildren<UI_FortressConnectKey>();
+        Assert.Equal("Gate", Play.Text(key.gameObject, "name"));
+        Assert.Equal("1", Play.Text(key.gameObject, "shuliang"));
+        Play.Until(() => Play.Clickable(connect, "lj_botton"));
+        Play.Click(connect, "lj_botton");
+
+        Play.Until(() => Tipped(string.Format(Str(168), 10)) && Tipped(string.Format(Str(170), 20)));
+        Assert.False(UI_FortressConnect.IsBuild && UI_FortressConnect.GetIns.IsShow);
+        string lineKey = DATA_SceneData.GetIns.MakeLineKey(tower.Id, gate.Id);
+        Play.Until(() => DATA_SceneData.GetIns.mLinesList.Any(l => l.mLineDate.strKey == lineKey) && DATA_SceneData.GetIns.mAreasList.Count == 1);
+        Assert.Equal(0, DATA_PlayerInfo.GetIns.GetPackItemNumByTid(ServerState.KeyItem, gate.Id));
+        lock (GameServerHost.State.Lock)
+        {
+            Assert.True(GameServerHost.State.HasLine(tower.Id, gate.Id));
+            Assert.Single(GameServerHost.State.Areas);
+            Assert.Equal(0, GameServerHost.State.KeyCount(player, gate.Id));
+        }
+    }
+
+    [Fact]
+    public void OtherPlayersMapChangesArriveAsPushes()
+    {
+        Player rival = null;
+        Player player = Enter((s, p) =>
+        {
+            FortressesAway(s, p);
+            rival = s.CreatePlayer("13900000002");
+            rival.Name = "Rival";
+            rival.Camp = 1;
+            s.AddItem(rival, ServerState.FortressCoreItem, 2);
+        });
+        List<stPublicChatInfo> feed = DATA_ChatContactInfo.GetIns.mBattleChatInfoList;
+        int[] ids = new int[3];
+        for (int i = 0; i < 3; i++)
+        {
+            JsonObject made = Send(rival, 10, new JsonObject { ["bagItemId"] = ServerState.FortressCoreItem, ["fortressName"] = "R" + i, ["description"] = "", ["requestInfo"] = "", ["latitude"] = 0.0003 * i, ["longitude"] = 0.0006 });
+            ids[i] = (int)made["fortressInfo"]["id"];
+        }
+        Play.Until(() => ids.All(id => MapFortress(id) != null && MapFortress(id).mEntityInfo.campType == ECampType.CampGreen));
+
+        Send(rival, 46, new JsonObject { ["sFortressId"] = ids[0], ["eFortressId"] = ids[1] });
+        Send(rival, 46, new JsonObject { ["sFortressId"] = ids[1], ["eFortressId"] = ids[2] });
+        Send(rival, 46, new JsonObject { ["sFortressId"] = ids[2], ["eFortressId"] = ids[0] });
+        Play.Until(() => DATA_SceneData.GetIns.mLinesList.Count == 3 && DATA_SceneData.GetIns.mAreasList.Count == 1 && feed.Count == 4);
+        Assert.Contains("R0", feed[0].message);
+        Assert.Contains("R1", feed[0].message);
+
+        Send(rival, 50, new JsonObject { ["fortressId"] = 1 });
+        Send(rival, 100, new JsonObject { ["fortressId"] = ids[0], ["buildId"] = ServerState.AddCoreItem });
+        Play.Until(() => MapFortress(1).mEntityInfo.campType == ECampType.CampGreen && MapFortress(ids[0]).mStationLevel == 2 && feed.Count == 5);
+
+        // What the server tells about a fortress copy battle elsewhere: the rival turned blue, a fortress
+        // lost its links, another fell neutral, then the feed lines for the deleted line and area.
+        GameServerHost.Push(player.Id, 1022, "{\"fortressIds\":[" + string.Join(",", ids) + "],\"camp\":2,\"playerId\":" + rival.Id + "}");
+        Play.Until(() => ids.All(id => MapFortress(id).mEntityInfo.campType == ECampType.CampBlue) && DATA_SceneData.GetIns.mLinesList.All(l => l.mLineDate.campType == ECampType.CampBlue));
+        GameServerHost.Push(player.Id, 1034, "{\"fortressId\":" + ids[0] + "}");
+        Play.Until(() => DATA_SceneData.GetIns.mLinesList.Count == 1 && DATA_SceneData.GetIns.mAreasList.Count == 0);
+        GameServerHost.Push(player.Id, 1020, "{\"fortressId\":" + ids[1] + ",\"camp\":3,\"playerId\":" + rival.Id + "}");
+        GameServerHost.Push(player.Id, 1030, "{\"msgTitle\":\"Hunter\",\"msgContent\":\"Hunter|R1|" + ids[1] + "|R2|" + ids[2] + "|Rival\",\"toPlayerCamp\":2,\"fromFortressId\":" + ids[1] + ",\"toFortressId\":" + ids[2] + "}");
+        GameServerHost.Push(player.Id, 1031, "{\"msgTitle\":\"Hunter\",\"msgContent\":\"Hunter|R1|R2\",\"toPlayerCamp\":2,\"fromFortressId\":" + ids[1] + ",\"toFortressId\":" + ids[1] + "}");
+        Play.Until(() => DATA_SceneData.GetIns.mLinesList.Count == 0 && MapFortress(ids[1]).mEntityInfo.campType == ECampType.CampNone && feed.Count == 7);
+    }
+
+    [Fact]
+    public void UsingACoreTooNearAFortressShowsTheDistanceTip()
+    {
+        Enter();
+        Play.Until(() => MapFortress(1) != null);
+        OpenBagItem("Fortress core");
+        Play.Until(() => UI_ItemDetail.IsBuild && UI_ItemDetail.GetIns.IsShow);
+
+        // The seeded fixed fortress stands about 47 m away, nearer than FortressMinDis.
+        Play.Click(UI_ItemDetail.GetIns.gameObject, "sy_botton");
+        Play.Until(() => Tipped(string.Format(Str(101), 50)));
+        Assert.False(UI_CreateStation.IsBuild && UI_CreateStation.GetIns.IsShow);
+        Assert.Equal(1, DATA_PlayerInfo.GetIns.GetPackItemNumByTid(ServerState.FortressCoreItem, 0));
     }
 }

@@ -15,6 +15,16 @@ public class FortressTests
 {
     static void Log(string s) { System.IO.File.AppendAllText("/tmp/fortress/log.txt", s + "\n"); }
 
+    public static string Str(int id)
+    {
+        return Table.StrDicManager.Instance.GetItem(id).Str;
+    }
+
+    public static bool Tipped(string text)
+    {
+        return UI_SysMsgTip.GetIns.GetComponentsInChildren<UI_SysMsgTipItem>(true).Any(t => t.mIsInUse && t.mTipStr == text);
+    }
+
     /// <summary>
     /// A returning player who has seen the epic story enters as in Play.EnterGame, standing at 0, 0
     /// in a world of only what world puts there (instead of the world the server seeds).
@@ -98,7 +108,7 @@ public class FortressTests
         row.GetComponent<Button>().onClick.Invoke();
     }
 
-    static GameObject OpenInfo(int id)
+    public static GameObject OpenInfo(int id)
     {
         TapCollider(Role(id).mModelRole.gameObject);
         Play.Until(() => UI_BStationNInfo.IsBuild && UI_BStationNInfo.GetIns.IsShow);
@@ -157,5 +167,131 @@ public class FortressTests
         Assert.Equal("Ally", Play.Text(detail, "name01"));
         Assert.Equal("2", Play.Text(detail, "shuliang"));
         Assert.Equal("100", Play.Text(Play.Find(detail, "nl_di03"), "Text01"));
+    }
+
+    [Fact]
+    public void ChargeAFortressOfTheCamp()
+    {
+        Fortress f = null;
+        Player player = EnterAmong((s, p) => f = AllyFortress(s, p));
+        GameObject info = OpenInfo(f.Id);
+        Play.Until(() => Play.Clickable(info, "wx_botton"));
+
+        Play.Click(info, "wx_botton");
+        Play.Until(() => Tipped(Str(184)));
+        Assert.False(UI_BStationNInfo.GetIns.IsShow);
+        lock (GameServerHost.State.Lock)
+        {
+            Assert.Equal(110, f.Energy);
+            Assert.Equal(player.Energy.ToString(), Play.Text(Play.Find(UI_MainUI.GetIns.gameObject, "ar_nl"), "Text01"));
+        }
+    }
+
+    [Fact]
+    public void ChargingWithTooLittleEnergyShowsTheTipAndSendsNothing()
+    {
+        Fortress f = null;
+        EnterAmong((s, p) => { f = AllyFortress(s, p); p.Energy = 5; });
+        GameObject info = OpenInfo(f.Id);
+        Play.Until(() => Play.Clickable(info, "wx_botton"));
+
+        Play.Click(info, "wx_botton");
+        Assert.True(Tipped(Str(105)));
+        Play.Frames(1);
+        lock (GameServerHost.State.Lock)
+        {
+            Assert.Equal(100, f.Energy);
+        }
+    }
+
+    [Fact]
+    public void InstallACoreAndTheFortressLevelGrows()
+    {
+        Fortress f = null;
+        EnterAmong((s, p) => f = AllyFortress(s, p));
+        GameObject info = OpenInfo(f.Id);
+        Play.Until(() => Play.Clickable(info, "lv_botton"));
+
+        Play.Click(info, "lv_botton");
+        GameObject core = Play.Find(info, "hexin");
+        Play.Until(() => core.activeSelf);
+        Assert.Equal("Soil foundation", Play.Text(core, "Text_name"));
+        Assert.Equal("1", Play.Text(core, "Text_shuliang"));
+        Play.Click(core, "sy_botton");
+        Play.Until(() => Tipped(string.Format(Str(180), 2)), 30);
+        Assert.Equal(0, DATA_PlayerInfo.GetIns.GetPackItemNumByTid(ServerState.AddCoreItem, 0));
+
+        info = OpenInfo(f.Id);
+        Play.Until(() => Play.Text(info, "lv") == "2");
+        lock (GameServerHost.State.Lock)
+        {
+            Assert.Equal(2, f.Level);
+        }
+    }
+
+    [Fact]
+    public void CollectResourcesThenTheCooldownTips()
+    {
+        Fortress f = null;
+        EnterAmong((s, p) => f = AllyFortress(s, p));
+        GameObject info = OpenInfo(f.Id);
+        Play.Until(() => Play.Clickable(info, "sj_botton"));
+
+        Play.Click(info, "sj_botton");
+        Play.Until(() => Tipped(string.Format(Str(244), 100)), 30);
+        Play.Until(() => DATA_PlayerInfo.GetIns.GetPackItemNumByTid(ServerState.KeyItem, f.Id) == 1
+            && DATA_PlayerInfo.GetIns.GetPackItemNumByTid(ServerState.CrystalItem, 0) == 4);
+
+        info = OpenInfo(f.Id);
+        Play.Until(() => Play.Clickable(info, "sj_botton"));
+        Play.Click(info, "sj_botton");
+        Play.Until(() => Tipped(Str(141)));
+        Assert.Contains(UI_SysMsgTip.GetIns.GetComponentsInChildren<UI_SysMsgTipItem>(true), t => t.mIsInUse && t.mTipStr.StartsWith(Str(226).Split('{')[0]));
+    }
+
+    [Fact]
+    public void WalkingIntoANeutralFortressOccupiesItForTheCamp()
+    {
+        Fortress f = null;
+        EnterAmong((s, p) =>
+        {
+            f = new Fortress { Id = s.NextFortressId++, Name = "Ruin", Lat = 0.0001, Camp = 3 };
+            s.Fortresses.Add(f);
+        });
+
+        FortressRole role = Role(f.Id);
+        Play.Until(() => DATA_FortressInfo.GetIns.mFCtrlOccupy != null);
+        Play.Until(() => Tipped(string.Format(Str(237), 10)), 30);
+        Play.Until(() => role.mModelRole != null && role.mModelRole.name == "FortressBlue");
+        Assert.Equal(ECampType.CampBlue, role.mEntityInfo.campType);
+        Play.Until(() => DATA_PlayerInfo.GetIns.GetPackItemNumByTid(ServerState.KeyItem, f.Id) == 1);
+        lock (GameServerHost.State.Lock)
+        {
+            Assert.Equal(2, f.Camp);
+        }
+    }
+
+    [Fact]
+    public void TheCopyOfACampFortressShowsOnTheMapAndItsBuildingsOpenTheirDetail()
+    {
+        Fortress f = null;
+        EnterAmong((s, p) =>
+        {
+            f = AllyFortress(s, p);
+            f.Buildings.Add(new Building { BuildId = 1, X = 3, Y = 0, Level = 1, Hp = 150, PlayerId = f.Controller });
+        });
+
+        StationCopyRole copy = null;
+        Play.Until(() => (copy = DATA_StationCopyInfo.GetIns.mStationCopyRoleList.FirstOrDefault(c => c.mCopyRoleID == f.Id)) != null
+            && copy.mBuildObjRoot.GetComponentsInChildren<ColliderTrigger>().Length == 1);
+        Assert.Equal(EStationCopyType.CampFortress, copy.mCopyRoleType);
+        TapCollider(copy.mBuildObjRoot);
+        Play.Until(() => UI_BuildingDetailOnMap.IsBuild && UI_BuildingDetailOnMap.GetIns.IsShow);
+        GameObject detail = UI_BuildingDetailOnMap.GetIns.gameObject;
+        Assert.Equal("Turret", Play.Text(detail, "name"));
+        Assert.Equal("1级", Play.Text(detail, "lv"));
+        Assert.Equal("150", Play.Text(detail, "Text01"));
+        Assert.Equal("200", Play.Text(detail, "Text03"));
+        Assert.Equal("强化基站", Play.Text(detail, "Text"));
     }
 }

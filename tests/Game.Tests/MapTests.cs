@@ -72,9 +72,7 @@ public class MapTests
     /// </summary>
     static Player EnterMap(Action<Player> world = null)
     {
-        var sw = System.Diagnostics.Stopwatch.StartNew();
         Play.Start();
-        System.IO.File.AppendAllText("/tmp/mapwork/timing.txt", "start " + sw.ElapsedMilliseconds + "\n");
         Player player;
         lock (GameServerHost.State.Lock)
         {
@@ -132,6 +130,12 @@ public class MapTests
     {
         SceneRole item = MapItem(id);
         Tap(() => item.transform.position + Vector3.up * 3f);
+    }
+
+    static bool OnScreen(Vector3 world)
+    {
+        Vector3 screen = CameraCtrl.GetIns.mCamera3D.WorldToScreenPoint(world);
+        return screen.z > 0 && screen.x > 0 && screen.x < Screen.width && screen.y > 0 && screen.y < Screen.height;
     }
 
     static string Str(int id)
@@ -279,5 +283,142 @@ public class MapTests
         Button flight = GameObject.FindObjectsOfType<Button>().Single(w => w.name.StartsWith("stand07") && w.gameObject.activeInHierarchy && w != warnings[0]);
         flight.onClick.Invoke();
         Assert.True(Tipped(336));
+    }
+
+    [Fact]
+    public void HoldingAFingerOnTheMapScansAndTheMonstersInReachLockOn()
+    {
+        EnterMap();
+        Vector3 spot = new Vector3(Screen.width / 2f, Screen.height * 0.4f, 0);
+        Image ring = MainRole.GetIns.mPressScanImage;
+
+        Input.SetMouse(spot, true);
+        Play.Frames(0.9f);
+        Assert.True(ring.fillAmount > 0.2f);
+        float rate = MainRole.GetIns.mScanRate;
+        Input.SetMouse(spot, false);
+        Play.Frames(0.1f);
+
+        Assert.True(Main.Ins.mIsScan);
+        Assert.Equal(0, ring.fillAmount);
+        float reach = rate * DATA_PlayerInfo.GetIns.mCurTbData.launchRadius;
+        Assert.Equal(reach, DATA_PlayerInfo.GetIns.mScanDis);
+        Assert.True(MainRole.GetIns.mPressScanTip.activeInHierarchy);
+        Assert.Equal((rate * 100).ToString("f0") + "%" + reach.ToString("f0") + Str(261), MainRole.GetIns.mPressScanTipTxt.text);
+        foreach (MonsterMapRole monster in MapCopyCtrl.GetIns.mMapNPCList.Cast<MonsterMapRole>().Where(m => !m.mIsDeath && m.mPosOffset.magnitude < reach))
+        {
+            Assert.Same(MainRole.GetIns.gameObject, monster.mAI.mTarget);
+        }
+        Play.Frames(2.5f);
+        Assert.False(Main.Ins.mIsScan);
+    }
+
+    [Fact]
+    public void MapMonstersComeForThePlayerHurtHisEnergyAndDieForGoldAndExperience()
+    {
+        // A spot with nothing else around, so no fortress turret takes the kills.
+        Player player = EnterMap(p => GameServerHost.State.WorldSeeded = true);
+
+        Play.Until(() => player.Money > 1000 && player.Exp > 0, 120);
+        Play.Until(() => Money() == player.Money.ToString() && DATA_PlayerInfo.GetIns.mTData.currentExperience == player.Exp, 10);
+        Play.Until(() => player.Energy < 600, 120);
+        Play.Until(() => Energy() == player.Energy.ToString(), 5);
+    }
+
+    [Fact]
+    public void TappingAMapMonsterShowsWhatItIs()
+    {
+        EnterMap();
+        TurnMapNorth();
+        MonsterMapRole monster = null;
+        Play.Until(() => (monster = MapCopyCtrl.GetIns.mMapNPCList.Cast<MonsterMapRole>().FirstOrDefault(m => m.mIsLoadObj == 2 && !m.mIsDeath && m.mPosOffset.magnitude > 20 && OnScreen(m.transform.position))) != null, 60);
+
+        Tap(() => monster.mBattleRoleBase.transform.position);
+
+        Play.Until(() => UI_MapMonsterUI.IsBuild && UI_MapMonsterUI.GetIns.IsShow, 2);
+        GameObject window = UI_MapMonsterUI.GetIns.gameObject;
+        Assert.Equal(monster.mTbData.Name, Play.Text(window, "name"));
+        Assert.Equal(monster.mTbData.Lev + "级", Play.Text(window, "lv"));
+        Play.Click(window, "close_Button");
+        Assert.False(UI_MapMonsterUI.GetIns.IsShow);
+    }
+
+    [Fact]
+    public void TappingGoldAndAnEnergyFragmentPicksThemUp()
+    {
+        // With little energy left the monsters leave the player alone meanwhile.
+        Player player = EnterMap(p => p.Energy = 15);
+        TurnMapNorth();
+
+        TapItem(ServerState.GoldItem);
+        Play.Until(() => player.Money == 1010 && Money() == "1010", 10);
+        Assert.Equal(1010, (int)DATA_PlayerInfo.GetIns.mData.attrib.money);
+
+        TapItem(ServerState.EnergyFragmentItem);
+        Play.Until(() => player.Energy == 35 && Energy() == "35", 10);
+        Assert.Equal(35, DATA_PlayerInfo.GetIns.mTData.electricEnergy);
+        lock (GameServerHost.State.Lock)
+        {
+            Assert.DoesNotContain(GameServerHost.State.MapObjects, o => o.Id == ServerState.GoldItem || o.Id == ServerState.EnergyFragmentItem);
+        }
+        Assert.DoesNotContain(DATA_SceneData.GetIns.mSceneObjList, r => r.mEntityInfo.id == ServerState.GoldItem || r.mEntityInfo.id == ServerState.EnergyFragmentItem);
+    }
+
+    [Fact]
+    public void AnItemOnTheMapIsPickedUpThroughItsDetailsIntoTheBag()
+    {
+        Player player = EnterMap();
+        TurnMapNorth();
+        int before = DATA_PlayerInfo.GetIns.GetPackItemNumByTid(ServerState.CrystalItem);
+
+        TapItem(ServerState.CrystalItem);
+        Play.Until(() => UI_ItemDetail.IsBuild && UI_ItemDetail.GetIns.IsShow, 2);
+        GameObject detail = UI_ItemDetail.GetIns.gameObject;
+        Assert.Equal(Table.ItemManager.Instance.GetItem(ServerState.CrystalItem).Name, Play.Text(detail, "Text_name"));
+        Play.Click(detail, "sq_botton");
+
+        Play.Until(() => !UI_ItemDetail.GetIns.IsShow, 10);
+        Assert.Equal(before + 1, DATA_PlayerInfo.GetIns.GetPackItemNumByTid(ServerState.CrystalItem));
+        lock (GameServerHost.State.Lock)
+        {
+            Assert.Equal(before + 1, GameServerHost.State.Count(player, ServerState.CrystalItem));
+        }
+        Assert.DoesNotContain(DATA_SceneData.GetIns.mSceneObjList, r => r.mEntityInfo.id == ServerState.CrystalItem);
+    }
+
+    [Fact]
+    public void TappingAnotherPlayerShowsHisCard()
+    {
+        EnterMap();
+        Neighbour other = new Neighbour("13900000023", "Scout", 1, 3);
+        other.GoOnline();
+        other.ReportPosition(0.0003, -0.0003);
+        PlayerRole role = null;
+        Play.Until(() => (role = DATA_OtherPlayerInfo.GetIns.mPlayerRoleList.FirstOrDefault(r => r.mPlayerInfo.playerId == other.Data.Id)) != null, 5);
+        TurnMapNorth();
+
+        Tap(() => role.mPlayerHead.transform.position);
+
+        Play.Until(() => UI_OtherPlayerInfo.IsBuild && UI_OtherPlayerInfo.GetIns.IsShow && Play.Text(UI_OtherPlayerInfo.GetIns.gameObject, "wanjia_name") == "Scout", 5);
+        GameObject card = UI_OtherPlayerInfo.GetIns.gameObject;
+        Assert.Equal("3", Play.Text(card, "lv_shuzi"));
+        Assert.Equal(Global.mGreenName, Play.Text(card, "Text01"));
+    }
+
+    [Fact]
+    public void AnEnergyFragmentIsLeftLyingWhileTheEnergyIsFull()
+    {
+        EnterMap();
+        TurnMapNorth();
+
+        TapItem(ServerState.EnergyFragmentItem);
+
+        Assert.True(Tipped(109));
+        Play.Frames(1);
+        Assert.Contains(DATA_SceneData.GetIns.mSceneObjList, r => r.mEntityInfo.id == ServerState.EnergyFragmentItem);
+        lock (GameServerHost.State.Lock)
+        {
+            Assert.Contains(GameServerHost.State.MapObjects, o => o.Id == ServerState.EnergyFragmentItem);
+        }
     }
 }

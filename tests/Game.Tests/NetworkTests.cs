@@ -101,6 +101,7 @@ public class NetworkTests
     public void ATrajectoryStatusShowsItsTipOnTheMainScreen()
     {
         Play.EnterGame();
+        Play.Until(() => !UI_IDCard.IsBuild);
 
         // The position report (command 2, every 5 s) gets status 279 with trajectory status 1.
         GameServerHost.Conditions.SetNextStatus(2, 279);
