@@ -161,11 +161,12 @@ public enum ERoldType
     Main = 0,
 }
 
-// Building.BuildId of the core and the hospital.
+// Building.BuildId of the core (the building of the core item 7131) and the hospital (the repair
+// station); 1 is the turret, which the copy's build list must show.
 public enum EFortressBuildType
 {
-    Core = 1,
-    Hospital = 2,
+    Core = 13,
+    Hospital = 30,
 }
 
 // tb_lms.talk_issend: 0 sent by this player, 1 received.

@@ -100,8 +100,8 @@ namespace GameServer
                 case 78: return LockTrade(p, q);
                 case 79: return ConfirmTrade(p);
                 case 80: return CloseTrade(p);
-                case 81: return new JsonObject { ["treatmentStatus"] = 200, ["termianlEnergy"] = p.Energy };
-                case 82: return new JsonObject { ["useStatus"] = 200 };
+                case 81: S.TakeItem(p, Int(q, "equipmentId"), 1); return new JsonObject { ["treatmentStatus"] = 200, ["termianlEnergy"] = p.Energy };
+                case 82: S.TakeItem(p, Int(q, "equipmentId"), 1); return new JsonObject { ["useStatus"] = 200 };
                 case 83: p.Energy = Math.Max(0, Int(q, "terminalEnergy")); return new JsonObject { ["terminalEnergy"] = p.Energy };
                 case 84: return OtherInfo(q);
                 case 85: return ConnectKeys(p, q);
@@ -728,10 +728,14 @@ namespace GameServer
             {
                 return new JsonObject { ["upgradeStatus"] = 1 };
             }
-            if (b.Level >= ServerState.MaxBuildingLevel)
+            // Building rows (id, level): upgrading to level n costs 100 * n gold and n crystals.
+            int next = b.Level + 1;
+            if (b.Level >= ServerState.MaxBuildingLevel || p.Money < 100 * next || S.Count(p, ServerState.CrystalItem) < next)
             {
                 return new JsonObject { ["upgradeStatus"] = 5 };
             }
+            p.Money -= 100 * next;
+            S.TakeItem(p, ServerState.CrystalItem, next);
             b.Level++;
             b.Hp = BuildingHp(b.Level);
             b.TimeStamp = ServerState.Now() + BuildingTime(b.Level);
@@ -745,7 +749,7 @@ namespace GameServer
                 ["timeStamp"] = b.TimeStamp,
                 ["buildStatus"] = b.Status,
                 ["money"] = p.Money,
-                ["lessItemArr"] = new JsonArray(),
+                ["lessItemArr"] = new JsonArray(new JsonObject { ["itemId"] = ServerState.CrystalItem, ["itemNum"] = next }),
             };
         }
 

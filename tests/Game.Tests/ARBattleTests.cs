@@ -106,7 +106,10 @@ public class ARBattleTests
     {
         Play.Until(() => UI_EpicWindow.IsBuild && UI_EpicWindow.GetIns.IsShow);
         Play.Click(UI_EpicWindow.GetIns.gameObject, "CloseBtn");
-        Play.Until(() => !PCanvasMgr.GetIns.CheckGuiRaycastObjects());
+        if (!EngineHost.RunUntil(() => !PCanvasMgr.GetIns.CheckGuiRaycastObjects(), 20))
+        {
+            Assert.True(false, "layer " + PCanvasMgr.GetIns.mCurEnableLayer + " " + (UI_MessageBox.IsBuild ? Play.Text(UI_MessageBox.GetIns.gameObject, "wenzi") : "") + string.Join(",", Object.FindObjectsOfType<PUIBase>().Where(u => u.IsShow).Select(u => u.GetType().Name)));
+        }
     }
 
     static bool TipShown(int strId)

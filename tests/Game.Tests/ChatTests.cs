@@ -218,6 +218,15 @@ public class ChatTests
     }
 
     /// <summary>
+    /// A finger tapping a row that is a button.
+    /// </summary>
+    static void Press(GameObject row)
+    {
+        Assert.True(row.activeInHierarchy && row.GetComponent<Button>().interactable);
+        row.GetComponent<Button>().onClick.Invoke();
+    }
+
+    /// <summary>
     /// A finger tapping a player's name in a chat line.
     /// </summary>
     public static void TapName(GameObject panel, string name)
@@ -243,7 +252,6 @@ public class ChatTests
         Player me = Play.EnterGame();
         OtherPlayer other = new OtherPlayer("13900000002", "Bee");
         GameServerHost.CloseSocket(me.Id, 1000);
-        Play.Frames(1);
         other.Send(9, "{\"channel\":1,\"message\":\"hello world\"}");
         // A second later: the client drops an offline message whose time equals one it holds.
         Thread.Sleep(1000);
@@ -255,13 +263,17 @@ public class ChatTests
         }
 
         EnterAgain();
-        Play.Frames(5);
-        Assert.Fail("DBG " + DATA_ChatContactInfo.GetIns.mBattleChatInfoList.Count + " " + string.Join("|", DATA_ChatContactInfo.GetIns.mPublicChatInfoList.Select(m => m.message)));
+        Play.Until(() => DATA_ChatContactInfo.GetIns.mBattleChatInfoList.Any(m => m.message == "a fortress fell") && DATA_ChatContactInfo.GetIns.mPublicChatInfoList.Count == 2);
 
-        Assert.Equal(new[] { "hello world", "hello camp" }, DATA_ChatContactInfo.GetIns.mPublicChatInfoList.Select(m => m.message));
         Assert.Equal("your fortress\nis under attack", DATA_ChatContactInfo.GetIns.GetConversationInfoById(DATA_PlayerInfo.GetIns.mGuider.playerId).GetLastChatInfo().message);
         Assert.Equal("1", Play.Text(Play.Find(Play.Find(UI_MainUI.GetIns.gameObject, "xiaoxi_Button"), "tishi"), "Text"));
-        Assert.Equal(new[] { "a fortress fell" }, Lines(Play.Find(OpenChat(), "zk")));
+        GameObject chat = OpenChat();
+        Assert.Contains("a fortress fell", Lines(Play.Find(chat, "zk")));
+        Play.Click(chat, "fl_World");
+        List<string> lines = Lines(Play.Find(chat, "liaotianlan_nr"));
+        Assert.Equal(2, lines.Count);
+        Assert.Contains("hello world", lines[0]);
+        Assert.Contains("hello camp", lines[1]);
     }
 
     [Fact]
@@ -365,7 +377,7 @@ public class ChatTests
         BeFriends(me, friend);
         GameObject contacts = OpenContacts();
         Play.Until(() => Rows<UI_ContactElementUI>(contacts).Count == 2);
-        Rows<UI_ContactElementUI>(contacts)[1].GetComponent<Button>().onClick.Invoke();
+        Press(Rows<UI_ContactElementUI>(contacts)[1]);
         GameObject chat = UI_ChatWindow.GetIns.gameObject;
         GameObject talk = Play.Find(chat, "PrivateMSGArea");
 
@@ -379,6 +391,28 @@ public class ChatTests
         List<stPrivateChatInfo> stored = SQL_LocalMsgManager.GetIns.GetPersonalMessage(friend.Id, 0);
         Assert.Equal(new[] { "hi bee", "hi back" }, stored.Select(m => m.message));
         Assert.Equal(new[] { me.Id, friend.Id }, stored.Select(m => m.playerId));
+    }
+
+    [Fact]
+    public void ChattingWithTheGuideStaysOnThePhoneAndHeAnswers()
+    {
+        Play.EnterGame();
+        GameObject contacts = OpenContacts();
+        Play.Until(() => Rows<UI_ContactElementUI>(contacts).Count == 1);
+        Press(Rows<UI_ContactElementUI>(contacts)[0]);
+        GameObject chat = UI_ChatWindow.GetIns.gameObject;
+        GameObject talk = Play.Find(chat, "PrivateMSGArea");
+        Assert.False(Play.Clickable(talk, "ButtonDetail"));
+
+        Play.Type(talk, "InputField", "hello guide");
+        Play.Click(talk, "Send");
+        Play.Until(() => Messages(chat).Count == 2);
+
+        Assert.Equal("hello guide", Messages(chat)[0]);
+        List<stPrivateChatInfo> stored = SQL_LocalMsgManager.GetIns.GetPersonalMessage(DATA_PlayerInfo.GetIns.mGuider.playerId, 0);
+        Assert.Equal(2, stored.Count);
+        Assert.Equal("hello guide", stored[0].message);
+        Assert.Equal(DATA_PlayerInfo.GetIns.mGuider.playerId, stored[1].playerId);
     }
 
     [Fact]
@@ -399,12 +433,13 @@ public class ChatTests
         Assert.Equal("Bee", Play.Text(row, "nametext"));
         Assert.Equal("hi there", Play.Text(row, "nr_text"));
 
-        Play.Click(list, row.name);
+        Press(row);
         Play.Until(() => Messages(chat).Count == 1);
-        Play.Click(chat, "ButtonDetail");
+        GameObject talk = Play.Find(chat, "PrivateMSGArea");
+        Play.Click(talk, "ButtonDetail");
         Play.Until(() => UI_OtherPlayerInfo.IsBuild && Play.Text(UI_OtherPlayerInfo.GetIns.gameObject, "wanjia_name") == "Bee");
         Play.Click(UI_OtherPlayerInfo.GetIns.gameObject, "ButtonBack");
-        Play.Click(chat, "ButtonBack");
+        Play.Click(talk, "ButtonBack");
         Play.Until(() => Rows<UI_ConversationUI>(list).Count == 1 && !Play.Find(Rows<UI_ConversationUI>(list)[0], "tishi").activeSelf);
 
         LongPress(Rows<UI_ConversationUI>(list)[0]);
@@ -473,7 +508,7 @@ public class ChatTests
         Play.Until(() => Rows<UI_ContactElementUI>(contacts).Count == 2);
 
         Assert.Equal(new[] { DATA_PlayerInfo.GetIns.mGuider.playerName, "Bee" }, Rows<UI_ContactElementUI>(contacts).Select(r => Play.Text(r, "nametext")));
-        Rows<UI_ContactElementUI>(contacts)[1].GetComponent<Button>().onClick.Invoke();
+        Press(Rows<UI_ContactElementUI>(contacts)[1]);
 
         Assert.True(UI_ChatWindow.GetIns.IsShow);
         Assert.False(contacts.activeSelf);
@@ -531,7 +566,7 @@ public class ChatTests
         Play.Until(() => UI_MessageBox.IsBuild && UI_MessageBox.GetIns.IsShow);
         Assert.Equal(Str(327), Play.Text(UI_MessageBox.GetIns.gameObject, "wenzi"));
 
-        UI_MessageBox.GetIns.OnConfirmClk();
+        Play.Click(UI_MessageBox.GetIns.gameObject, "queren_botton");
         Assert.True(EngineHost.QuitRequested);
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 
 using GameServer;
@@ -6,18 +7,212 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
+/// <summary>
+/// Chests on the map: a map monster the player shoots drops one where it dies; tapping it opens the
+/// chest window with its password pad, brute-force and cloud cracks and the loot.
+/// </summary>
 public class ChestTests
 {
-    [Fact]
-    public void Explore()
+    /// <summary>
+    /// A returning player on a spot with nothing else around (no fortress turret takes the kills),
+    /// past the epic story that opens after the first login.
+    /// </summary>
+    static Player EnterMap()
     {
-        Play.EnterGame();
-        string log = "cam " + CameraCtrl.GetIns.mDefaultViewRadius + " max " + CameraCtrl.GetIns.mMaxViewRadius + " vr " + DATA_PlayerInfo.GetIns.mTBattleInfo.ViewRadius + " fwd " + MainRole.GetIns.transform.forward + "\n";
-        for (int k = 0; k < 12; k++)
+        Play.Start();
+        Player player;
+        lock (GameServerHost.State.Lock)
         {
-            Play.Frames(10);
-            log += Time.time + ": " + string.Join(" ", MapCopyCtrl.GetIns.mMapNPCList.Where(m => m != null).Select(m => (m.transform.position - MainRole.GetIns.transform.position).ToString() + (m.mIsDeath ? "D" : "") + (m.mAI != null && m.mAI.mTarget != null ? "T" : ""))) + " chests " + MapCopyCtrl.GetIns.mMapChestList.Count + " money " + DATA_PlayerInfo.GetIns.Attrib.money + "\n";
+            GameServerHost.State.WorldSeeded = true;
+            player = GameServerHost.State.CreatePlayer("13900000031");
+            player.Name = "Hunter";
+            player.Camp = 2;
+            player.HasHead = true;
+            player.HeadImage = "default";
         }
-        Assert.Fail(log);
+        PlayerPrefs.SetString("LoginUniqueToken", player.Token);
+        Play.Until(() => UI_IDCard.IsBuild && UI_IDCard.GetIns.IsShow && !Play.Find(UI_IDCard.GetIns.gameObject, "idka").GetComponent<Animator>().enabled);
+        Play.DragDown(Play.Find(UI_IDCard.GetIns.gameObject, "idka_hd"));
+        Play.Until(() => Global.GameState == EGameState.GAME_Gaming && UI_MainUI.IsBuild && UI_MainUI.GetIns.IsShow, 120);
+        Play.Until(() => UI_EpicWindow.IsBuild && UI_EpicWindow.GetIns.IsShow);
+        Play.Click(UI_EpicWindow.GetIns.gameObject, "CloseBtn");
+        return player;
+    }
+
+    /// <summary>The first monster the player shoots down leaves its chest; a finger taps it.</summary>
+    static GameObject OpenChest()
+    {
+        ChestRole chest = null;
+        Play.Until(() => (chest = MapCopyCtrl.GetIns.mMapChestList.FirstOrDefault(c => c.mIsLoadObj == 2)) != null, 120);
+        Vector3 spot = CameraCtrl.GetIns.mCamera3D.WorldToScreenPoint(chest.transform.position);
+        Input.SetMouse(spot, true);
+        Play.Frames(0.1f);
+        Input.SetMouse(spot, false);
+        Play.Until(() => UI_Chest.IsBuild && UI_Chest.GetIns.IsShow, 2);
+        Assert.Same(chest, DATA_PlayerInfo.GetIns.mCurChoseChest);
+        return UI_Chest.GetIns.gameObject;
+    }
+
+    static bool Tipped(string text)
+    {
+        return UI_SysMsgTip.GetIns.GetComponentsInChildren<UI_SysMsgTipItem>(true).Any(t => t.mIsInUse && t.mTipStr == text);
+    }
+
+    static string Str(int id)
+    {
+        return StrDicManager.Instance.GetItem(id).Str;
+    }
+
+    /// <summary>
+    /// The client judges a guess itself with the engine's dice (right in 1 of PWodds); the test loads
+    /// them for the guess about to be made.
+    /// </summary>
+    static void LoadDice(bool right)
+    {
+        int odds = DATA_PlayerInfo.GetIns.mCurChoseChest.ChestInfo.PWodds;
+        int seed = 0;
+        do
+        {
+            UnityEngine.Random.InitState(++seed);
+        }
+        while ((UnityEngine.Random.Range(0, odds) == 1) != right);
+        UnityEngine.Random.InitState(seed);
+    }
+
+    /// <summary>Taps a code on the number pad; the last digit has the guess judged.</summary>
+    static void Guess(GameObject pad, string code, bool right)
+    {
+        for (int i = 0; i < code.Length; i++)
+        {
+            if (i == code.Length - 1)
+            {
+                LoadDice(right);
+            }
+            Play.Click(pad, code[i] + "xiaoshi");
+        }
+    }
+
+    static int Crystals()
+    {
+        return DATA_PlayerInfo.GetIns.mPackItemDataList.Where(i => i.tbId == ServerState.CrystalItem).Sum(i => i.num);
+    }
+
+    [Fact]
+    public void GuessThePasswordOnTheNumberPad()
+    {
+        EnterMap();
+        GameObject window = OpenChest();
+        Assert.Equal("Supply chest", Play.Text(window, "name"));
+        Assert.Equal("1级", Play.Text(window, "lv"));
+
+        Play.Click(window, "mm_botton");
+        GameObject pad = Play.Find(window, "mima");
+        Assert.True(pad.activeSelf);
+        Assert.Equal(Str(196), Play.Text(pad, "Text_tishi"));
+        Guess(pad, "1234", false);
+        Assert.Equal("1234", string.Concat(Enumerable.Range(1, 4).Select(i => Play.Text(Play.Find(pad, "mima0" + i), "Text"))));
+        Assert.Equal(string.Format(Str(195), 2), Play.Text(pad, "Text_tishi"));
+        Assert.True(Tipped(string.Format(Str(195), 2)));
+        Guess(pad, "5678", true);
+
+        Assert.True(Tipped(Str(314)));
+        Assert.True(DATA_PlayerInfo.GetIns.mCurChoseChest.isChestOpen);
+        Assert.True(Play.Find(window, "di_huoqushuju").activeSelf);
+        Assert.False(Play.Clickable(window, "mm_botton"));
+        Assert.True(Play.Clickable(window, "huoqu_Button"));
+    }
+
+    [Fact]
+    public void ThreeWrongGuessesScrapTheChest()
+    {
+        EnterMap();
+        GameObject window = OpenChest();
+        ChestRole chest = DATA_PlayerInfo.GetIns.mCurChoseChest;
+        Play.Click(window, "mm_botton");
+        GameObject pad = Play.Find(window, "mima");
+
+        Guess(pad, "1111", false);
+        // A code tried before is wrong whatever the dice say.
+        Guess(pad, "1111", true);
+        Guess(pad, "1111", true);
+
+        Assert.True(Tipped(Str(213)));
+        Assert.DoesNotContain(chest, MapCopyCtrl.GetIns.mMapChestList);
+        Play.Until(() => !UI_Chest.GetIns.IsShow && chest == null, 3);
+    }
+
+    [Fact]
+    public void BruteForceCrackRunsOutItsTimer()
+    {
+        EnterMap();
+        GameObject window = OpenChest();
+        ChestRole chest = DATA_PlayerInfo.GetIns.mCurChoseChest;
+        Play.Click(window, "pj_botton");
+        GameObject page = Play.Find(window, "pojie");
+        Assert.Equal(Global.DivideDescription(Str(197)) + Global.SecondToHMS(chest.ChestInfo.BFTime), Play.Text(Play.Find(page, "di_mima"), "Text01"));
+
+        Play.Click(Play.Find(page, "di_mima"), "mm_botton");
+        Assert.True(chest.isCrack);
+        GameObject running = Play.Find(page, "di_mima01");
+        Assert.True(running.activeSelf);
+        Assert.Equal(Str(198), Play.Text(running, "Text02"));
+        Play.Frames(chest.ChestInfo.BFTime / 2f);
+        float bar = Play.Find(running, "nl_tiao").GetComponent<RectTransform>().sizeDelta.x;
+        Assert.InRange(bar, 150f, 300f);
+        Assert.False(chest.isChestOpen);
+
+        Play.Until(() => chest.isChestOpen, chest.ChestInfo.BFTime);
+        Assert.True(Play.Find(window, "di_huoqushuju").activeSelf);
+        Assert.True(Play.Clickable(window, "huoqu_Button"));
+    }
+
+    [Fact]
+    public void CloudCrackPaysGoldAndRunsItsTimer()
+    {
+        Player player = EnterMap();
+        GameObject window = OpenChest();
+        ChestRole chest = DATA_PlayerInfo.GetIns.mCurChoseChest;
+        Play.Click(window, "yunpj_Button");
+        GameObject page = Play.Find(window, "yunpojie");
+        Assert.EndsWith(Global.DivideDescription(string.Format(Str(205), chest.ChestInfo.CloudGold)), Play.Text(Play.Find(page, "di_mima"), "Text01"));
+        int money;
+        lock (GameServerHost.State.Lock)
+        {
+            money = player.Money;
+        }
+
+        Play.Click(Play.Find(page, "di_mima"), "mm_botton");
+        Play.Until(() => chest.isCloudCrack == 1, 5);
+
+        Assert.Equal(money - chest.ChestInfo.CloudGold, player.Money);
+        Assert.Equal(player.Money, (int)DATA_PlayerInfo.GetIns.mData.attrib.money);
+        Assert.True(Play.Find(page, "di_mima01").activeSelf);
+        Assert.Equal(Str(203), Play.Text(Play.Find(page, "di_mima01"), "Text02"));
+        Play.Until(() => chest.isChestOpen, chest.ChestInfo.CloudTime + 1);
+        Assert.True(Play.Find(window, "di_huoqushuju").activeSelf);
+    }
+
+    [Fact]
+    public void OpenTheChestAndTakeTheLoot()
+    {
+        Player player = EnterMap();
+        GameObject window = OpenChest();
+        ChestRole chest = DATA_PlayerInfo.GetIns.mCurChoseChest;
+        Play.Click(window, "mm_botton");
+        Guess(Play.Find(window, "mima"), "2580", true);
+        int crystals = Crystals();
+
+        Play.Click(window, "huoqu_Button");
+        Play.Until(() => UI_ItemDetail.IsBuild && UI_ItemDetail.GetIns.IsShow, 5);
+
+        Assert.False(UI_Chest.GetIns.IsShow);
+        Assert.Equal(ItemManager.Instance.GetItem(ServerState.CrystalItem).Name, Play.Text(UI_ItemDetail.GetIns.gameObject, "Text_name"));
+        Assert.Equal(crystals + 1, Crystals());
+        lock (GameServerHost.State.Lock)
+        {
+            Assert.Equal(4, player.Bag.Where(b => b.TbId == ServerState.CrystalItem).Sum(b => b.Num));
+        }
+        Play.Click(UI_ItemDetail.GetIns.gameObject, "ButtonBack");
+        Assert.DoesNotContain(chest, MapCopyCtrl.GetIns.mMapChestList);
     }
 }

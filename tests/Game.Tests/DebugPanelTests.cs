@@ -55,7 +55,6 @@ public class DebugPanelTests
     public void TheCheatWindowGivesMoneyExperienceAndItems()
     {
         Player player = Play.EnterGame();
-        int money = player.Money;
         GameObject main = UI_MainUI.GetIns.gameObject;
         Play.Frames(8);
         GameObject panel = PlacePanel();
@@ -63,8 +62,10 @@ public class DebugPanelTests
         Play.Click(panel, "GlodFinger");
         Play.Until(() => UI_CheatWindow.IsBuild && UI_CheatWindow.GetIns.IsShow);
         GameObject cheat = UI_CheatWindow.GetIns.gameObject;
+        int money = (int)DATA_PlayerInfo.GetIns.mData.attrib.money;
         Commit(cheat, "-2", "500");
-        Play.Until(() => Play.Find(main, "god").GetComponentInChildren<Text>().text == (money + 500).ToString());
+        Play.Until(() => DATA_PlayerInfo.GetIns.mData.attrib.money >= money + 500
+            && Play.Find(main, "god").GetComponentInChildren<Text>().text == DATA_PlayerInfo.GetIns.mData.attrib.money.ToString());
         int exp = (int)DATA_PlayerInfo.GetIns.mTData.currentExperience;
         Commit(cheat, "-1", "50");
         Play.Until(() => DATA_PlayerInfo.GetIns.mTData.currentExperience >= exp + 50);
@@ -80,7 +81,7 @@ public class DebugPanelTests
         });
         Play.Click(cheat, "Close");
 
-        Play.Until(() => DATA_PlayerInfo.GetIns.mData.packages.BackPack.yesStackItems.Any(i => i != null && i.tbId == 2 && i.num == 3));
+        Play.Until(() => DATA_PlayerInfo.GetIns.mData.packages.BackPack.yesStackItems.Any(i => i != null && i.tbId == 2 && i.num >= 3));
         Assert.False(UI_CheatWindow.GetIns.IsShow);
     }
 

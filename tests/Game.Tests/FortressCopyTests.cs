@@ -28,6 +28,30 @@ public class FortressCopyTests
         return f;
     }
 
+    /// <summary>
+    /// A fortress "Keep" of the other camp (1), energy 100, about 11 m north, held by "Rival", with a
+    /// damaged turret 15 m east of its centre; the player carries two copy bombs in bar slot 4.
+    /// </summary>
+    static Fortress EnemyFortress(ServerState s, Player p)
+    {
+        Player rival = s.CreatePlayer("13900000003");
+        rival.Name = "Rival";
+        rival.Camp = 1;
+        Fortress f = new Fortress
+        {
+            Id = s.NextFortressId++, Name = "Keep", Lat = 0.0001, Camp = 1, Energy = 100,
+            Creator = rival.Id, CreatorName = rival.Name, CreatorCamp = 1, Controller = rival.Id, ControllerName = rival.Name,
+        };
+        f.Buildings.Add(new Building { BuildId = 1, X = 3, Y = 0, Level = 1, Hp = 50, PlayerId = rival.Id });
+        s.Fortresses.Add(f);
+        s.AddItem(p, CopyBomb, 2);
+        p.ArBar[4] = CopyBomb;
+        return f;
+    }
+
+    const int CopyBomb = 1000011;
+    const int MedKit = 1000005;
+
     /// <summary>The fortress's info window, its enter button, then yes in the box that asks.</summary>
     static GameObject EnterCopy(int id)
     {
@@ -62,6 +86,29 @@ public class FortressCopyTests
         Play.Frames(0.1f);
     }
 
+    /// <summary>The copy's building standing at a server index, once it shows.</summary>
+    static CopyBuildBase BuildingAt(int x, int y)
+    {
+        CopyBuildBase b = null;
+        Play.Until(() => (b = DATA_StationCopyInfo.GetIns.mCopyBuildList.FirstOrDefault(c => c.mBuildInfo.indexpos == DATA_StationCopyInfo.GetIns.ServerIndexToClient(new Vector2(x, y))))
+            != null && b.mBuildModObj.activeInHierarchy);
+        return b;
+    }
+
+    static GameObject OpenBuildingDetail(CopyBuildBase b)
+    {
+        FortressTests.TapCollider(b.mBuildModObj);
+        Play.Until(() => UI_BuildingDetail.IsBuild && UI_BuildingDetail.GetIns.IsShow);
+        return UI_BuildingDetail.GetIns.gameObject;
+    }
+
+    static void ConfirmBox(int strId)
+    {
+        Play.Until(() => UI_MessageBox.IsBuild && UI_MessageBox.GetIns.IsShow);
+        Assert.Equal(FortressTests.Str(strId), Play.Text(UI_MessageBox.GetIns.gameObject, "wenzi"));
+        Play.Click(UI_MessageBox.GetIns.gameObject, "queren_botton");
+    }
+
     [Fact]
     public void EnterTheCopyOfAnOwnFortressAmongItsBuildings()
     {
@@ -85,12 +132,9 @@ public class FortressCopyTests
         GameObject copy = EnterCopy(f.Id);
         Play.Until(() => DATA_StationCopyInfo.GetIns.mBagBuildInfoList.Count > 0);
 
-        Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception || t == LogType.Error) Log(m + "\n" + st); };
         Play.Click(copy, "Button_jianzao");
-        Play.Frames(1);
-        Log("cards " + string.Join(",", copy.GetComponentsInChildren<UI_BuildItem>(true).Select(c => (c.mBagInfo.tbInfo == null ? "null" : c.mBagInfo.tbInfo.ID.ToString()) + "/" + c.gameObject.activeSelf + "/" + c.mBagInfo.type)) + " use " + DATA_StationCopyInfo.GetIns.mBagBuildUseList.Count + " bag " + string.Join(",", DATA_StationCopyInfo.GetIns.mBagBuildInfoList.Select(b => b.tbInfo.ID + "x" + b.count)));
         UI_BuildItem card = null;
-        Play.Until(() => (card = copy.GetComponentsInChildren<UI_BuildItem>(true).FirstOrDefault(c => c.mBagInfo.tbInfo.ID == 7011)) != null && card.gameObject.activeSelf);
+        Play.Until(() => (card = copy.GetComponentsInChildren<UI_BuildItem>(true).FirstOrDefault(c => c.mBagInfo.tbInfo != null && c.mBagInfo.tbInfo.ID == 7011)) != null && card.gameObject.activeSelf);
         Play.Click(copy, "jj_Button");
         Assert.False(card.gameObject.activeSelf);
         Play.Click(copy, "fy_Button");
@@ -110,5 +154,150 @@ public class FortressCopyTests
 
         Play.Until(() => built.mCopyBuildState == ECopyBuildingState.Normal, 120);
         Play.Until(() => { lock (GameServerHost.State.Lock) { return placed.Status == 0; } });
+    }
+
+    [Fact]
+    public void UpgradeSpeedUpAndDemolishABuildingFromItsDetail()
+    {
+        Fortress f = null;
+        Player player = FortressTests.EnterAmong((s, p) => f = OwnFortress(s, p));
+        EnterCopy(f.Id);
+        CopyBuildBase turret = BuildingAt(3, 0);
+
+        GameObject detail = OpenBuildingDetail(turret);
+        Assert.Equal("Turret", Play.Text(detail, "name"));
+        Assert.Equal("1级", Play.Text(detail, "lv"));
+        Assert.Equal("升  级", Play.Text(Play.Find(detail, "Button_lv"), "Text"));
+        Play.Click(detail, "Button_lv");
+        Play.Until(() => turret.mBuildInfo.level == 2 && turret.mCopyBuildState == ECopyBuildingState.Upgrading);
+        Assert.False(UI_BuildingDetail.GetIns.IsShow);
+        Assert.Equal(800, (int)DATA_PlayerInfo.GetIns.mData.attrib.money);
+        Assert.Equal(1, DATA_PlayerInfo.GetIns.GetPackItemNumByTid(ServerState.CrystalItem, 0));
+
+        detail = OpenBuildingDetail(turret);
+        Assert.Equal("加  速", Play.Text(Play.Find(detail, "Button_lv"), "Text"));
+        Play.Click(detail, "Button_lv");
+        GameObject speedUp = Play.Find(detail, "di_jiasu");
+        Assert.True(speedUp.activeSelf);
+        Play.Click(speedUp, "qr_botton");
+        Play.Until(() => turret.mBuildInfo.buildStatus == 0 && turret.mCopyBuildState == ECopyBuildingState.Normal);
+        lock (GameServerHost.State.Lock)
+        {
+            Assert.Equal(0, f.Buildings[0].Status);
+            Assert.Equal(player.Money, (int)DATA_PlayerInfo.GetIns.mData.attrib.money);
+            Assert.True(player.Money < 800);
+        }
+
+        detail = OpenBuildingDetail(turret);
+        Play.Click(detail, "dq_botton");
+        ConfirmBox(225);
+        Play.Until(() => DATA_StationCopyInfo.GetIns.mCopyBuildList.Count == 0);
+        lock (GameServerHost.State.Lock)
+        {
+            Assert.Empty(f.Buildings);
+        }
+    }
+
+    [Fact]
+    public void RepairADamagedBuildingAndHealTheTerminal()
+    {
+        Fortress f = null;
+        Player player = FortressTests.EnterAmong((s, p) =>
+        {
+            f = OwnFortress(s, p);
+            f.Buildings[0].Hp = 100;
+            p.Energy = 300;
+            s.AddItem(p, MedKit, 1);
+            p.ArBar[5] = MedKit;
+        });
+        GameObject copy = EnterCopy(f.Id);
+        CopyBuildBase turret = BuildingAt(3, 0);
+        Assert.Equal("1", Play.Text(Play.Find(copy, "nl"), "Text"));
+
+        Play.Click(copy, "Button_weixiu");
+        FortressTests.TapCollider(turret.mBuildModObj);
+        Play.Until(() => turret.mBuildInfo.hp == 200);
+        lock (GameServerHost.State.Lock)
+        {
+            Assert.Equal(200, f.Buildings[0].Hp);
+        }
+
+        Play.Click(Play.Find(copy, "nl"), "ditu02");
+        Assert.Equal(400, DATA_PlayerInfo.GetIns.mCurHp);
+        Assert.Equal("0", Play.Text(Play.Find(copy, "nl"), "Text"));
+        Assert.Equal(400f / 600f, Play.Find(copy, "nl_tiao").GetComponent<Image>().fillAmount, 3);
+        Play.Until(() => { lock (GameServerHost.State.Lock) { return GameServerHost.State.Count(player, MedKit) == 0; } });
+    }
+
+    [Fact]
+    public void BombAnEnemyBuildingAndTheFortressThenTheWinPanelShowsTheReward()
+    {
+        Fortress f = null;
+        Player player = FortressTests.EnterAmong((s, p) => f = EnemyFortress(s, p));
+        Play.Frames(10);
+        Log("layer " + PCanvasMgr.GetIns.mCurEnableLayer + " gui " + PCanvasMgr.GetIns.CheckGuiRaycastObjects() + " shown " + string.Join(",", Object.FindObjectsOfType<PUIBase>().Where(u => u.IsShow).Select(u => u.GetType().Name)) + " box " + Play.Text(UI_MessageBox.GetIns.gameObject, "wenzi") + " hp " + DATA_PlayerInfo.GetIns.mTData.electricEnergy + " id " + typeof(UI_WaitNetConnet).GetField("connectid", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(UI_WaitNetConnet.GetIns));
+        GameObject copy = EnterCopy(f.Id);
+        Assert.Equal(EStationCopyType.EnemyFortress, DATA_StationCopyInfo.GetIns.mCurCopyType);
+        CopyBuildBase turret = BuildingAt(3, 0);
+        GameObject bomb = Play.Find(copy, "tnt");
+
+        Play.Click(bomb, "ditu02");
+        FortressTests.Tap(Cell(3, 0));
+        Play.Until(() => DATA_StationCopyInfo.GetIns.mRewardList.Any(r => r.tbId == ServerState.CrystalItem));
+        Assert.DoesNotContain(turret, DATA_StationCopyInfo.GetIns.mCopyBuildList);
+        lock (GameServerHost.State.Lock)
+        {
+            Assert.Empty(f.Buildings);
+        }
+
+        Play.Until(() => Play.Clickable(bomb, "ditu02"), 30);
+        Play.Click(bomb, "ditu02");
+        FortressTests.Tap(Cell(0, 0));
+        Play.Until(() => DATA_StationCopyInfo.GetIns.mIsBattleWin);
+        GameObject win = Play.Find(copy, "fb_sl");
+        Play.Until(() => win.activeSelf, 30);
+        Assert.True(Play.Find(win, "gezi01").GetComponentInChildren<Image>(true).gameObject.activeSelf);
+        Assert.False(Play.Find(Play.Find(win, "gezi02"), "icon").activeSelf);
+        Play.Until(() => FortressTests.Tipped(string.Format(FortressTests.Str(167), 10)));
+
+        Play.Click(win, "close_Button");
+        Play.Until(() => !Main.Ins.mIsInStationCopy && !UI_MainStationCopy.GetIns.IsShow && UI_MainUI.GetIns.IsShow);
+    }
+
+    [Fact]
+    public void LeaveTheOwnCopyWithoutABattle()
+    {
+        Fortress f = null;
+        Player player = FortressTests.EnterAmong((s, p) => { f = OwnFortress(s, p); p.Energy = 300; });
+        GameObject copy = EnterCopy(f.Id);
+        lock (GameServerHost.State.Lock)
+        {
+            player.Energy = 0;
+        }
+
+        Play.Click(copy, "Button_fanhui");
+        ConfirmBox((int)EStringTable.E_String_Fortress_Base_Abandon);
+        Play.Until(() => !Main.Ins.mIsInStationCopy && !UI_MainStationCopy.GetIns.IsShow);
+        Assert.True(UI_MainUI.GetIns.IsShow);
+        Play.Until(() => { lock (GameServerHost.State.Lock) { return player.Energy == 300; } });
+    }
+
+    [Fact]
+    public void UpgradingWithoutTheMaterialsShowsTheTip()
+    {
+        Fortress f = null;
+        FortressTests.EnterAmong((s, p) => { f = OwnFortress(s, p); s.TakeItem(p, ServerState.CrystalItem, 3); });
+        EnterCopy(f.Id);
+        CopyBuildBase turret = BuildingAt(3, 0);
+
+        GameObject detail = OpenBuildingDetail(turret);
+        Play.Click(detail, "Button_lv");
+        Assert.True(FortressTests.Tipped(FortressTests.Str(137)));
+        Play.Frames(1);
+        Assert.Equal(1, turret.mBuildInfo.level);
+        lock (GameServerHost.State.Lock)
+        {
+            Assert.Equal(1, f.Buildings[0].Level);
+        }
     }
 }

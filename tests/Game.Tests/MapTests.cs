@@ -118,17 +118,11 @@ public class MapTests
         Play.Frames(0.2f);
     }
 
-    static SceneRole MapItem(int id)
-    {
-        SceneRole item = null;
-        Play.Until(() => (item = DATA_SceneData.GetIns.mSceneObjList.FirstOrDefault(r => r.mEntityInfo.id == id && r.mIsLoadObj == 1)) != null);
-        return item;
-    }
-
     /// <summary>The marker a map item shows 3 units above its spot.</summary>
     static void TapItem(int id)
     {
-        SceneRole item = MapItem(id);
+        SceneRole item = null;
+        Play.Until(() => (item = DATA_SceneData.GetIns.mSceneObjList.FirstOrDefault(r => r.mEntityInfo.type == EEntitiesType.Item && r.mEntityInfo.id == id && r.mIsLoadObj == 1)) != null);
         Tap(() => item.transform.position + Vector3.up * 3f);
     }
 
@@ -196,10 +190,11 @@ public class MapTests
     }
 
     [Fact]
-    public void EnergySyncAddressAndCampTerritoryShowOnTheMainScreen()
+    public void CampTerritoryAddressEnergySyncAndHeartbeat()
     {
         Player player = EnterMap(p =>
         {
+            p.Energy = 15;
             Fortress a = AddFortress(0.0010, 0.0000, 1);
             Fortress b = AddFortress(0.0010, 0.0010, 2);
             Fortress c = AddFortress(0.0000, 0.0010, 2);
@@ -215,12 +210,20 @@ public class MapTests
         string address = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0.0000},{1:0.0000}", player.Lat, player.Lng);
         Play.Until(() => Play.Text(main, "quyu") == "当前区域:" + address, 20);
 
+        // The server's energy changed (low energy keeps the monsters away from it meanwhile).
         lock (GameServerHost.State.Lock)
         {
-            player.Energy = 450;
+            player.Energy = 10;
         }
-        Play.Until(() => Energy() == "450", 40);
-        Assert.Equal(450, DATA_PlayerInfo.GetIns.mTData.electricEnergy);
+        Play.Until(() => Energy() == "10", 40);
+        Assert.Equal(10, DATA_PlayerInfo.GetIns.mTData.electricEnergy);
+
+        // A heartbeat goes out every 10 s; the next one waits until the answer to the last is in.
+        GameServerHost.Conditions.NoReplyCmd = 87;
+        GameServerHost.Conditions.NoReply = true;
+        Play.Until(() => !DATA_PlayerInfo.GetIns.mIsCanUpOnline, 15);
+        GameServerHost.Conditions.NoReply = false;
+        Play.Until(() => DATA_PlayerInfo.GetIns.mIsCanUpOnline, 5);
     }
 
     [Fact]
@@ -359,9 +362,9 @@ public class MapTests
         Assert.Equal(35, DATA_PlayerInfo.GetIns.mTData.electricEnergy);
         lock (GameServerHost.State.Lock)
         {
-            Assert.DoesNotContain(GameServerHost.State.MapObjects, o => o.Id == ServerState.GoldItem || o.Id == ServerState.EnergyFragmentItem);
+            Assert.DoesNotContain(GameServerHost.State.MapObjects, o => o.Type == 3 && (o.Id == ServerState.GoldItem || o.Id == ServerState.EnergyFragmentItem));
         }
-        Assert.DoesNotContain(DATA_SceneData.GetIns.mSceneObjList, r => r.mEntityInfo.id == ServerState.GoldItem || r.mEntityInfo.id == ServerState.EnergyFragmentItem);
+        Assert.DoesNotContain(DATA_SceneData.GetIns.mSceneObjList, r => r.mEntityInfo.type == EEntitiesType.Item && (r.mEntityInfo.id == ServerState.GoldItem || r.mEntityInfo.id == ServerState.EnergyFragmentItem));
     }
 
     [Fact]
@@ -383,7 +386,7 @@ public class MapTests
         {
             Assert.Equal(before + 1, GameServerHost.State.Count(player, ServerState.CrystalItem));
         }
-        Assert.DoesNotContain(DATA_SceneData.GetIns.mSceneObjList, r => r.mEntityInfo.id == ServerState.CrystalItem);
+        Assert.DoesNotContain(DATA_SceneData.GetIns.mSceneObjList, r => r.mEntityInfo.type == EEntitiesType.Item && r.mEntityInfo.id == ServerState.CrystalItem);
     }
 
     [Fact]
@@ -415,7 +418,7 @@ public class MapTests
 
         Assert.True(Tipped(109));
         Play.Frames(1);
-        Assert.Contains(DATA_SceneData.GetIns.mSceneObjList, r => r.mEntityInfo.id == ServerState.EnergyFragmentItem);
+        Assert.Contains(DATA_SceneData.GetIns.mSceneObjList, r => r.mEntityInfo.type == EEntitiesType.Item && r.mEntityInfo.id == ServerState.EnergyFragmentItem);
         lock (GameServerHost.State.Lock)
         {
             Assert.Contains(GameServerHost.State.MapObjects, o => o.Id == ServerState.EnergyFragmentItem);

@@ -85,9 +85,9 @@ public class RecordTests
         Assert.Equal("Y", PlayerPrefs.GetString("ShowEpicOnce"));
 
         Play.Click(epic, "CloseBtn");
-        Assert.False(epic.activeSelf);
+        Play.Until(() => !UI_EpicWindow.IsBuild);
         Play.Click(OpenInfo(), "fl_shishi");
-        Play.Until(() => UI_EpicWindow.GetIns.IsShow && Play.Text(epic, "PrintDownText") == last);
+        Play.Until(() => UI_EpicWindow.IsBuild && Play.Text(UI_EpicWindow.GetIns.gameObject, "PrintDownText") == last);
     }
 
     [Fact]
