@@ -1,9 +1,6 @@
-using System.IO;
 using System.Linq;
-using System.Text;
 using GameServer;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class ARBattleTests
@@ -106,10 +103,7 @@ public class ARBattleTests
     {
         Play.Until(() => UI_EpicWindow.IsBuild && UI_EpicWindow.GetIns.IsShow);
         Play.Click(UI_EpicWindow.GetIns.gameObject, "CloseBtn");
-        if (!EngineHost.RunUntil(() => !PCanvasMgr.GetIns.CheckGuiRaycastObjects(), 20))
-        {
-            Assert.True(false, "layer " + PCanvasMgr.GetIns.mCurEnableLayer + " " + (UI_MessageBox.IsBuild ? Play.Text(UI_MessageBox.GetIns.gameObject, "wenzi") : "") + string.Join(",", Object.FindObjectsOfType<PUIBase>().Where(u => u.IsShow).Select(u => u.GetType().Name)));
-        }
+        Play.Until(() => !PCanvasMgr.GetIns.CheckGuiRaycastObjects());
     }
 
     static bool TipShown(int strId)
@@ -222,7 +216,8 @@ public class ARBattleTests
         Input.SetMouse(CameraCtrl.GetIns.mCamera3D.WorldToScreenPoint(monster.position), true);
         Play.Frames(0.05f);
         Input.SetMouse(CameraCtrl.GetIns.mCamera3D.WorldToScreenPoint(monster.position), false);
-        Play.Until(() => DATA_ARCopyinfo.GetIns.mBattleHitCount > 0, 5);
+        // At 30 frames a second the rocket may circle a monster standing still until it moves.
+        Play.Until(() => DATA_ARCopyinfo.GetIns.mBattleHitCount > 0, 20);
         Assert.False(DATA_ARCopyinfo.GetIns.mIsPreUseSp02);
         Assert.Equal("1", Play.Text(Play.Find(bar, "wuqi06"), "Text"));
         lock (GameServerHost.State.Lock)

@@ -73,6 +73,7 @@ public class BagTests
     [Fact]
     public void UseAnEnergyCell()
     {
+        Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception || t == LogType.Error) System.IO.File.AppendAllText("/tmp/bag/log2.txt", m + "\n" + st + "\n"); };
         Player player = Play.EnterGame();
         lock (GameServerHost.State.Lock)
         {

@@ -22,11 +22,6 @@ using Xunit;
 /// </summary>
 public class ChatTests
 {
-    static ChatTests()
-    {
-        Application.logMessageReceived += (m, st, t) => { if (t == LogType.Error || t == LogType.Exception) File.AppendAllText("/tmp/social/log.txt", m + "\n" + st + "\n"); };
-    }
-
     /// <summary>
     /// A second player on another phone: sends game commands over HTTP with its token in the X-Token
     /// header, and once OpenPush is called receives its pushes on its own socket.
@@ -210,7 +205,7 @@ public class ChatTests
     }
 
     /// <summary>
-    /// The rows (name text) of a list of pooled row views, top to bottom.
+    /// The shown rows of a list of pooled row views, top to bottom.
     /// </summary>
     static List<GameObject> Rows<T>(GameObject list) where T : Component
     {

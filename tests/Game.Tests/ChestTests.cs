@@ -48,7 +48,12 @@ public class ChestTests
         Input.SetMouse(spot, true);
         Play.Frames(0.1f);
         Input.SetMouse(spot, false);
-        Play.Until(() => UI_Chest.IsBuild && UI_Chest.GetIns.IsShow, 2);
+        if (!EngineHost.RunUntil(() => UI_Chest.IsBuild && UI_Chest.GetIns.IsShow, 2))
+        {
+            RaycastHit hit;
+            bool got = Physics.Raycast(CameraCtrl.GetIns.mCamera3D.ScreenPointToRay(spot), out hit);
+            Assert.Fail("spot " + spot + " screen " + Screen.width + "x" + Screen.height + " hit " + got + " " + (got ? hit.collider.name + "/" + hit.transform.parent?.name : "") + " gui " + PCanvasMgr.GetIns.CheckGuiRaycastObjects() + " input " + Main.Ins.mInputEnable + " monsterui " + (UI_MapMonsterUI.IsBuild && UI_MapMonsterUI.GetIns.IsShow) + " layer " + PCanvasMgr.GetIns.mCurEnableLayer + " chestpos " + chest.transform.position + " player " + MainRole.GetIns.transform.position + " chestobj " + chest.transform.childCount);
+        }
         Assert.Same(chest, DATA_PlayerInfo.GetIns.mCurChoseChest);
         return UI_Chest.GetIns.gameObject;
     }
@@ -212,6 +217,8 @@ public class ChestTests
         {
             Assert.Equal(4, player.Bag.Where(b => b.TbId == ServerState.CrystalItem).Sum(b => b.Num));
         }
+        // The close button waits for the chest's open animation.
+        Play.Until(() => Play.Clickable(UI_ItemDetail.GetIns.gameObject, "ButtonBack"), 2);
         Play.Click(UI_ItemDetail.GetIns.gameObject, "ButtonBack");
         Assert.DoesNotContain(chest, MapCopyCtrl.GetIns.mMapChestList);
     }

@@ -234,8 +234,6 @@ public class FortressCopyTests
     {
         Fortress f = null;
         Player player = FortressTests.EnterAmong((s, p) => f = EnemyFortress(s, p));
-        Play.Frames(10);
-        Log("layer " + PCanvasMgr.GetIns.mCurEnableLayer + " gui " + PCanvasMgr.GetIns.CheckGuiRaycastObjects() + " shown " + string.Join(",", Object.FindObjectsOfType<PUIBase>().Where(u => u.IsShow).Select(u => u.GetType().Name)) + " box " + Play.Text(UI_MessageBox.GetIns.gameObject, "wenzi") + " hp " + DATA_PlayerInfo.GetIns.mTData.electricEnergy + " id " + typeof(UI_WaitNetConnet).GetField("connectid", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(UI_WaitNetConnet.GetIns));
         GameObject copy = EnterCopy(f.Id);
         Assert.Equal(EStationCopyType.EnemyFortress, DATA_StationCopyInfo.GetIns.mCurCopyType);
         CopyBuildBase turret = BuildingAt(3, 0);

@@ -284,8 +284,6 @@ public class FortressLinkTests
         // The player stands in the tower's range (Fortress row 1: 60 m), out of the others'.
         Play.Until(() => (role = DATA_FortressInfo.GetIns.mFortressRoleList.FirstOrDefault(r => r.mEntityInfo.id == tower.Id)) != null && role.mModelRole != null
             && DATA_FortressInfo.GetIns.mCurEnterFortressID == tower.Id);
-        Play.Frames(1);
-        foreach (PUIBase ui in UnityEngine.Object.FindObjectsOfType<PUIBase>()) if (ui.IsShow) System.IO.File.AppendAllText("/tmp/links/dbg.txt", "shown " + ui.GetType().Name + " layer " + PCanvasMgr.GetIns.mCurEnableLayer + " in " + PCanvasMgr.GetIns.CheckGuiRaycastObjects() + (ui is UI_MessageBox ? Play.Text(ui.gameObject, "wenzi") : "") + "\n");
         BoxCollider box = role.mModelRole.GetComponentsInChildren<BoxCollider>(true).First(b => b.GetComponent<ColliderTrigger>() != null);
         Tap(box.transform.TransformPoint(box.center));
         Play.Until(() => UI_BStationNInfo.IsBuild && Play.Clickable(UI_BStationNInfo.GetIns.gameObject, "lj_botton"));

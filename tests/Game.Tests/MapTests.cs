@@ -68,7 +68,10 @@ public class MapTests
 
     /// <summary>
     /// A returning player (the server's world set up first, if asked) drags his ID card down and
-    /// closes the epic window the first visit opens once the entry animation is over.
+    /// closes the epic window the first visit opens once the entry animation is over. The desktop
+    /// has no GPS fix, so he stands at 0,0 among the things the server seeds there; its neutral
+    /// fortress is moved 300 m off, out of his reach, so it neither starts an occupation nor shoots
+    /// the monsters coming for him.
     /// </summary>
     static Player EnterMap(Action<Player> world = null)
     {
@@ -76,6 +79,8 @@ public class MapTests
         Player player;
         lock (GameServerHost.State.Lock)
         {
+            GameServerHost.State.SeedWorld(0, 0);
+            GameServerHost.State.FindFortress(1).Lat = 0.003;
             player = GameServerHost.State.CreatePlayer("13900000021");
             player.Name = "Hunter";
             player.Camp = 2;
@@ -126,10 +131,13 @@ public class MapTests
         Tap(() => item.transform.position + Vector3.up * 3f);
     }
 
-    static bool OnScreen(Vector3 world)
+    /// <summary>Whether the thing shows on the screen with nothing in front of it.</summary>
+    static bool InSight(GameObject body)
     {
-        Vector3 screen = CameraCtrl.GetIns.mCamera3D.WorldToScreenPoint(world);
-        return screen.z > 0 && screen.x > 0 && screen.x < Screen.width && screen.y > 0 && screen.y < Screen.height;
+        Vector3 screen = CameraCtrl.GetIns.mCamera3D.WorldToScreenPoint(body.transform.position);
+        RaycastHit hit;
+        return screen.z > 0 && screen.x > 0 && screen.x < Screen.width && screen.y > 0 && screen.y < Screen.height
+            && Physics.Raycast(CameraCtrl.GetIns.mCamera3D.ScreenPointToRay(screen), out hit) && hit.collider.gameObject == body;
     }
 
     static string Str(int id)
@@ -319,8 +327,7 @@ public class MapTests
     [Fact]
     public void MapMonstersComeForThePlayerHurtHisEnergyAndDieForGoldAndExperience()
     {
-        // A spot with nothing else around, so no fortress turret takes the kills.
-        Player player = EnterMap(p => GameServerHost.State.WorldSeeded = true);
+        Player player = EnterMap();
 
         Play.Until(() => player.Money > 1000 && player.Exp > 0, 120);
         Play.Until(() => Money() == player.Money.ToString() && DATA_PlayerInfo.GetIns.mTData.currentExperience == player.Exp, 10);
@@ -334,7 +341,7 @@ public class MapTests
         EnterMap();
         TurnMapNorth();
         MonsterMapRole monster = null;
-        Play.Until(() => (monster = MapCopyCtrl.GetIns.mMapNPCList.Cast<MonsterMapRole>().FirstOrDefault(m => m.mIsLoadObj == 2 && !m.mIsDeath && m.mPosOffset.magnitude > 20 && OnScreen(m.transform.position))) != null, 60);
+        Play.Until(() => (monster = MapCopyCtrl.GetIns.mMapNPCList.Cast<MonsterMapRole>().FirstOrDefault(m => m.mIsLoadObj == 2 && !m.mIsDeath && InSight(m.mBattleRoleBase.gameObject))) != null, 60);
 
         Tap(() => monster.mBattleRoleBase.transform.position);
 

@@ -196,6 +196,8 @@ public class StartupTests
         string config = System.IO.Path.Combine(root, "Resources", "Table", "SysConfig.txt");
         System.IO.File.WriteAllText(config, System.IO.File.ReadAllText(config).Replace("UseLocalRes\t1", "UseLocalRes\t0"));
 
+        // A new program holds no bundles yet; the loader's cache would otherwise outlive the earlier runs in this process.
+        PResMgr.Release();
         string persistent = Engine.NewPersistent();
         Program.LoadScene(root, persistent);
         return persistent;
