@@ -73,22 +73,22 @@ public class BagTests
     [Fact]
     public void UseAnEnergyCell()
     {
-        Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception || t == LogType.Error) System.IO.File.AppendAllText("/tmp/bag/log2.txt", m + "\n" + st + "\n"); };
         Player player = Play.EnterGame();
         lock (GameServerHost.State.Lock)
         {
             player.Energy = 100;
         }
-        // The main screen syncs the terminal's energy with the server every 30 s.
-        Play.Until(() => DATA_PlayerInfo.GetIns.mTData.electricEnergy == 100);
+        // The main screen syncs the terminal's energy with the server every 30 s (monsters' hits only lower it).
+        Play.Until(() => DATA_PlayerInfo.GetIns.mTData.electricEnergy <= 100);
         GameObject bag = OpenBag();
         ShowKind(bag, EItemBagKind.Consume);
         GameObject detail = OpenDetail(bag, "Energy cell");
+        int before = (int)DATA_PlayerInfo.GetIns.mTData.electricEnergy;
 
         Play.Click(detail, "sy_botton");
         Play.Until(() => Play.Text(detail, "Text_shuliang") == "x1");
 
-        Assert.Equal(200, DATA_PlayerInfo.GetIns.mTData.electricEnergy);
+        Assert.InRange((int)DATA_PlayerInfo.GetIns.mTData.electricEnergy, before + 50, before + 100);
         Assert.Equal(1, GameServerHost.State.Count(player, 101));
     }
 

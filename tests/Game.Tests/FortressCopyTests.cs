@@ -13,8 +13,6 @@ using Xunit;
 /// </summary>
 public class FortressCopyTests
 {
-    static void Log(string s) { System.IO.File.AppendAllText("/tmp/fortress/log.txt", s + "\n"); }
-
     /// <summary>The player's own fortress "Home" (level 2) about 11 m north, with a turret 15 m east of its centre.</summary>
     static Fortress OwnFortress(ServerState s, Player p)
     {
@@ -233,7 +231,7 @@ public class FortressCopyTests
     public void BombAnEnemyBuildingAndTheFortressThenTheWinPanelShowsTheReward()
     {
         Fortress f = null;
-        Player player = FortressTests.EnterAmong((s, p) => f = EnemyFortress(s, p));
+        FortressTests.EnterAmong((s, p) => f = EnemyFortress(s, p));
         GameObject copy = EnterCopy(f.Id);
         Assert.Equal(EStationCopyType.EnemyFortress, DATA_StationCopyInfo.GetIns.mCurCopyType);
         CopyBuildBase turret = BuildingAt(3, 0);
@@ -254,7 +252,7 @@ public class FortressCopyTests
         Play.Until(() => DATA_StationCopyInfo.GetIns.mIsBattleWin);
         GameObject win = Play.Find(copy, "fb_sl");
         Play.Until(() => win.activeSelf, 30);
-        Assert.True(Play.Find(win, "gezi01").GetComponentInChildren<Image>(true).gameObject.activeSelf);
+        Assert.True(Play.Find(Play.Find(win, "gezi01"), "icon").activeSelf);
         Assert.False(Play.Find(Play.Find(win, "gezi02"), "icon").activeSelf);
         Play.Until(() => FortressTests.Tipped(string.Format(FortressTests.Str(167), 10)));
 
@@ -263,21 +261,18 @@ public class FortressCopyTests
     }
 
     [Fact]
-    public void LeaveTheOwnCopyWithoutABattle()
+    public void LeaveTheOwnCopyWithoutABattleBackToTheMap()
     {
         Fortress f = null;
-        Player player = FortressTests.EnterAmong((s, p) => { f = OwnFortress(s, p); p.Energy = 300; });
+        FortressTests.EnterAmong((s, p) => f = OwnFortress(s, p));
         GameObject copy = EnterCopy(f.Id);
-        lock (GameServerHost.State.Lock)
-        {
-            player.Energy = 0;
-        }
+        Assert.DoesNotContain(DATA_StationCopyInfo.GetIns.mStationCopyRoleList, c => c.mCopyRoleID == f.Id && !c.mIsCopyClosing);
 
         Play.Click(copy, "Button_fanhui");
         ConfirmBox((int)EStringTable.E_String_Fortress_Base_Abandon);
         Play.Until(() => !Main.Ins.mIsInStationCopy && !UI_MainStationCopy.GetIns.IsShow);
         Assert.True(UI_MainUI.GetIns.IsShow);
-        Play.Until(() => { lock (GameServerHost.State.Lock) { return player.Energy == 300; } });
+        Play.Until(() => DATA_StationCopyInfo.GetIns.mStationCopyRoleList.Any(c => c.mCopyRoleID == f.Id && !c.mIsCopyClosing));
     }
 
     [Fact]

@@ -13,8 +13,6 @@ using Xunit;
 /// </summary>
 public class FortressTests
 {
-    static void Log(string s) { System.IO.File.AppendAllText("/tmp/fortress/log.txt", s + "\n"); }
-
     public static string Str(int id)
     {
         return Table.StrDicManager.Instance.GetItem(id).Str;
@@ -60,7 +58,7 @@ public class FortressTests
         ally.Camp = 2;
         Fortress f = new Fortress
         {
-            Id = s.NextFortressId++, Name = "Tower", Description = "A tower", Lat = p.Lat + 0.0001, Lng = p.Lng, Camp = 2, Energy = 100,
+            Id = s.NextFortressId++, Name = "Tower", Description = "A tower", Lat = 0.0001, Camp = 2, Energy = 100,
             Creator = ally.Id, CreatorName = ally.Name, CreatorCamp = 2, Controller = ally.Id, ControllerName = ally.Name,
         };
         s.Fortresses.Add(f);
@@ -87,6 +85,7 @@ public class FortressTests
         Play.Frames(0.05f);
     }
 
+    /// <summary>A tap on the thing whose click box (a collider with a ColliderTrigger) is under model.</summary>
     public static void TapCollider(GameObject model)
     {
         BoxCollider box = model.GetComponentsInChildren<BoxCollider>(true).First(b => b.GetComponent<ColliderTrigger>() != null);
@@ -108,6 +107,7 @@ public class FortressTests
         row.GetComponent<Button>().onClick.Invoke();
     }
 
+    /// <summary>Waits until the player stands in the fortress's range, taps it and gets its info window.</summary>
     public static GameObject OpenInfo(int id)
     {
         TapCollider(Role(id).mModelRole.gameObject);

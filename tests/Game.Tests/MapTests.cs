@@ -140,6 +140,15 @@ public class MapTests
             && Physics.Raycast(CameraCtrl.GetIns.mCamera3D.ScreenPointToRay(screen), out hit) && hit.collider.gameObject == body;
     }
 
+    static string Diag(Player player)
+    {
+        return "money " + player.Money + " ui " + Money() + " data " + DATA_PlayerInfo.GetIns.mData.attrib.money + " energy " + DATA_PlayerInfo.GetIns.mTData.electricEnergy + " layer " + PCanvasMgr.GetIns.mCurEnableLayer + " gui " + PCanvasMgr.GetIns.CheckGuiRaycastObjects()
+            + " tips " + string.Join(",", UI_SysMsgTip.GetIns.GetComponentsInChildren<UI_SysMsgTipItem>(true).Where(t => t.mIsInUse).Select(t => t.mTipStr))
+            + " items " + string.Join(",", DATA_SceneData.GetIns.mSceneObjList.Select(r => r.mEntityInfo.type + ":" + r.mEntityInfo.id + "@" + r.transform.position))
+            + " cam " + CameraCtrl.GetIns.mCamera3D.transform.position + " state " + Main.Ins.mForwardState + " input " + Main.Ins.mInputEnable
+            + " npcs " + string.Join(",", MapCopyCtrl.GetIns.mMapNPCList.Select(m => m.transform.position.ToString()));
+    }
+
     static string Str(int id)
     {
         return Table.StrDicManager.Instance.GetItem(id).Str;
@@ -361,7 +370,7 @@ public class MapTests
         TurnMapNorth();
 
         TapItem(ServerState.GoldItem);
-        Play.Until(() => player.Money == 1010 && Money() == "1010", 10);
+        if (!EngineHost.RunUntil(() => player.Money == 1010 && Money() == "1010", 10)) Assert.Fail(Diag(player));
         Assert.Equal(1010, (int)DATA_PlayerInfo.GetIns.mData.attrib.money);
 
         TapItem(ServerState.EnergyFragmentItem);

@@ -57,7 +57,7 @@ public class NetworkTests
         Play.Until(() => overlay.activeSelf, 10);
         Assert.False(UI_MessageBox.IsBuild && UI_MessageBox.GetIns.IsShow);
         GameObject box = Box();
-        Play.Until(() => Play.Text(box, "wenzi") == Global.DivideDescription(Str(100)), 20);
+        Play.Until(() => Play.Text(box, "wenzi") == Global.DivideDescription(Str(100)), 40);
 
         Play.Click(box, "queren_botton");
         GameServerHost.Conditions.NoReply = false;

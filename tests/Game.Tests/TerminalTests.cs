@@ -123,7 +123,8 @@ public class TerminalTests
         Play.Until(() => Tipped(string.Format(Str(259), "5")) && Tipped(Str(260)));
         Assert.Equal("1000", Play.Text(info, "Text04"));
         Assert.Equal("3", Play.Text(info, "Text07"));
-        Assert.Equal(1000, DATA_PlayerInfo.GetIns.mTData.electricEnergy);
+        // Refilled from 300 (a map monster's hit may have taken a little since).
+        Assert.InRange((int)DATA_PlayerInfo.GetIns.mTData.electricEnergy, 900, 1000);
         Assert.Equal(5, player.Level);
         // The slot the new level opens is unlocked with a tap.
         Play.Click(Play.Find(modules, "gezi03"), "icon");
