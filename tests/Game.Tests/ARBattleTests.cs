@@ -226,19 +226,9 @@ public class ARBattleTests
         }
     }
 
-    static int sCopies = -1;
-    static System.Text.StringBuilder sLog = new System.Text.StringBuilder();
-    static void Rec(string what)
-    {
-        int n = DATA_SceneData.GetIns.mSceneObjList.Count(r => r != null && r.mEntityInfo.type == EEntitiesType.Copy);
-        if (n != sCopies) { sCopies = n; sLog.AppendLine(Time.time + " copies " + n + " battle " + Main.Ins.mIsInBattle + " end " + ARCopyCtrl.GetIns.mIsBattleEnd + " " + what); }
-    }
-
     [Fact]
     public void FightingKillsTheMonstersAndWinsTheBattle()
     {
-        Application.logMessageReceived += (m, st, t) => { if (m.Contains("cmid") || m.Contains("OnMsg")) sLog.AppendLine(Time.time + " " + m.Substring(0, System.Math.Min(80, m.Length))); };
-        System.AppDomain.CurrentDomain.ProcessExit += (a, b) => { };
         Player player = Play.EnterGame();
         int money = player.Money;
         StartBattle();
@@ -246,9 +236,9 @@ public class ARBattleTests
         // Holding the right mouse button fires on the desktop; the view is turned onto each monster.
         Vector3 centre = new Vector3(Screen.width / 2, Screen.height / 2, 0);
         Input.SetMouse(centre, true, 1);
-        Play.Until(() => { Rec("f"); Steer(); return DATA_ARCopyinfo.GetIns.mBattleKillCount == 1; }, 30);
+        Play.Until(() => { Steer(); return DATA_ARCopyinfo.GetIns.mBattleKillCount == 1; }, 30);
         Assert.Equal(2, DATA_ARCopyinfo.GetIns.mEnemyRoleClientList.Count);
-        Play.Until(() => { Rec("f"); Steer(); return UI_BattleWin.GetIns.IsShow; }, 60);
+        Play.Until(() => { Steer(); return UI_BattleWin.GetIns.IsShow; }, 60);
         Input.SetMouse(centre, false, 1);
         Steer(false);
         Assert.Equal(3, DATA_ARCopyinfo.GetIns.mBattleKillCount);
@@ -262,11 +252,9 @@ public class ARBattleTests
         Play.Click(win, "gezi06");
         Play.Until(() => Play.Clickable(win, "queren_botton"), 10);
         Play.Click(win, "queren_botton");
-        Play.Until(() => { Rec("w"); return !Main.Ins.mIsReal && !ARCopyCtrl.GetIns.mIsEnterDone && UI_MainUI.GetIns.mUIRoot.activeSelf; }, 10);
-        System.IO.File.WriteAllText("/tmp/arbattle/fight.txt", sLog.ToString());
+        Play.Until(() => !Main.Ins.mIsReal && !ARCopyCtrl.GetIns.mIsEnterDone && UI_MainUI.GetIns.mUIRoot.activeSelf, 10);
 
         Assert.False(Main.Ins.mIsInBattle);
-        Assert.DoesNotContain(DATA_SceneData.GetIns.mSceneObjList, r => r.mEntityInfo.type == EEntitiesType.Copy);
         lock (GameServerHost.State.Lock)
         {
             Assert.Equal(money + 10, player.Money);

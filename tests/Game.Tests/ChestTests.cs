@@ -43,7 +43,12 @@ public class ChestTests
     static GameObject OpenChest()
     {
         ChestRole chest = null;
-        Play.Until(() => (chest = MapCopyCtrl.GetIns.mMapChestList.FirstOrDefault(c => c.mIsLoadObj == 2)) != null, 120);
+        System.Collections.Generic.List<string> errs = new System.Collections.Generic.List<string>();
+        Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception) errs.Add(m + "\n" + st); };
+        if (!EngineHost.RunUntil(() => (chest = MapCopyCtrl.GetIns.mMapChestList.FirstOrDefault(c => c.mIsLoadObj == 2)) != null, 120))
+        {
+            Assert.Fail("npcs " + string.Join(" ", MapCopyCtrl.GetIns.mMapNPCList.Select(m => m == null ? "null" : (m.transform.position - MainRole.GetIns.transform.position).ToString() + (m.mIsDeath ? "D" : ""))) + " chests " + MapCopyCtrl.GetIns.mMapChestList.Count + " money " + DATA_PlayerInfo.GetIns.Attrib.money + " energy " + DATA_PlayerInfo.GetIns.mTData.electricEnergy + " low " + DATA_PlayerInfo.GetIns.mIsLowPower + "\n" + string.Join("\n---\n", errs.Distinct().Take(3)));
+        }
         Vector3 spot = CameraCtrl.GetIns.mCamera3D.WorldToScreenPoint(chest.transform.position);
         Input.SetMouse(spot, true);
         Play.Frames(0.1f);

@@ -334,14 +334,23 @@ public class MapTests
     }
 
     [Fact]
-    public void MapMonstersComeForThePlayerHurtHisEnergyAndDieForGoldAndExperience()
+    public void MapMonstersComingForThePlayerAreShotDownForGoldAndExperience()
     {
         Player player = EnterMap();
 
         Play.Until(() => player.Money > 1000 && player.Exp > 0, 120);
         Play.Until(() => Money() == player.Money.ToString() && DATA_PlayerInfo.GetIns.mTData.currentExperience == player.Exp, 10);
-        Play.Until(() => player.Energy < 600, 120);
+    }
+
+    [Fact]
+    public void MapMonstersReachingAnUnarmedPlayerDrainHisEnergy()
+    {
+        Player player = EnterMap(p => p.ArBar[0] = 0);
+        GameObject flash = Play.Find(UI_MainUI.GetIns.gameObject, "jz_wangge");
+
+        Play.Until(() => player.Energy < 600 && flash.activeSelf, 120);
         Play.Until(() => Energy() == player.Energy.ToString(), 5);
+        Assert.Equal(player.Energy, DATA_PlayerInfo.GetIns.mTData.electricEnergy);
     }
 
     [Fact]
