@@ -64,9 +64,15 @@ public class PMonoBase : MonoBehaviour
         return root.GetChild(name, includeInactive);
     }
 
+    /// <summary>
+    /// Shows or hides obj when it changes; an object that was never made (null) is left alone.
+    /// </summary>
     public void PSetActive(GameObject obj, bool isActive)
     {
-        obj.GSetActive(isActive);
+        if (obj != null)
+        {
+            obj.GSetActive(isActive);
+        }
     }
 
     public T PAddComponentOnce<T>(GameObject obj) where T : Component

@@ -39,26 +39,42 @@ public class ChestTests
         return player;
     }
 
-    /// <summary>The first monster the player shoots down leaves its chest; a finger taps it.</summary>
+    /// <summary>
+    /// Where a finger can tap the chest: a point of it on the screen whose ray meets the chest first
+    /// (not an AR copy in front of it), while no window covers the map.
+    /// </summary>
+    static bool Tappable(ChestRole chest, out Vector3 spot)
+    {
+        Camera camera = CameraCtrl.GetIns.mCamera3D;
+        foreach (Vector3 offset in new[] { Vector3.zero, Vector3.up * 4, Vector3.left * 4, Vector3.right * 4, Vector3.back * 4 })
+        {
+            spot = camera.WorldToScreenPoint(chest.transform.position + offset);
+            RaycastHit hit;
+            if (spot.z > 0 && spot.x > 0 && spot.x < Screen.width && spot.y > 0 && spot.y < Screen.height
+                && Physics.Raycast(camera.ScreenPointToRay(spot), out hit) && hit.transform.IsChildOf(chest.transform))
+            {
+                return !PCanvasMgr.GetIns.CheckGuiRaycastObjects();
+            }
+        }
+        spot = Vector3.zero;
+        return false;
+    }
+
+    /// <summary>A monster the player shoots down leaves its chest; a finger taps it.</summary>
     static GameObject OpenChest()
     {
         ChestRole chest = null;
+        Vector3 spot = Vector3.zero;
         System.Collections.Generic.List<string> errs = new System.Collections.Generic.List<string>();
         Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception) errs.Add(m + "\n" + st); };
-        if (!EngineHost.RunUntil(() => (chest = MapCopyCtrl.GetIns.mMapChestList.FirstOrDefault(c => c.mIsLoadObj == 2)) != null, 120))
+        if (!EngineHost.RunUntil(() => (chest = MapCopyCtrl.GetIns.mMapChestList.FirstOrDefault(c => c.mIsLoadObj == 2 && Tappable(c, out spot))) != null, 120))
         {
-            Assert.Fail("npcs " + string.Join(" ", MapCopyCtrl.GetIns.mMapNPCList.Select(m => m == null ? "null" : (m.transform.position - MainRole.GetIns.transform.position).ToString() + (m.mIsDeath ? "D" : ""))) + " chests " + MapCopyCtrl.GetIns.mMapChestList.Count + " money " + DATA_PlayerInfo.GetIns.Attrib.money + " energy " + DATA_PlayerInfo.GetIns.mTData.electricEnergy + " low " + DATA_PlayerInfo.GetIns.mIsLowPower + "\n" + string.Join("\n---\n", errs.Distinct().Take(3)));
+            Assert.Fail("npcs " + string.Join(" ", MapCopyCtrl.GetIns.mMapNPCList.Select(m => m == null ? "null" : (m.transform.position - MainRole.GetIns.transform.position).ToString() + (m.mIsDeath ? "D" : ""))) + " chests " + string.Join(" ", MapCopyCtrl.GetIns.mMapChestList.Select(c => c.transform.position + "/" + c.mIsLoadObj)) + " gui " + PCanvasMgr.GetIns.mCurEnableLayer + " money " + DATA_PlayerInfo.GetIns.Attrib.money + " energy " + DATA_PlayerInfo.GetIns.mTData.electricEnergy + " low " + DATA_PlayerInfo.GetIns.mIsLowPower + "\n" + string.Join("\n---\n", errs.Distinct().Take(3)));
         }
-        Vector3 spot = CameraCtrl.GetIns.mCamera3D.WorldToScreenPoint(chest.transform.position);
         Input.SetMouse(spot, true);
         Play.Frames(0.1f);
         Input.SetMouse(spot, false);
-        if (!EngineHost.RunUntil(() => UI_Chest.IsBuild && UI_Chest.GetIns.IsShow, 2))
-        {
-            RaycastHit hit;
-            bool got = Physics.Raycast(CameraCtrl.GetIns.mCamera3D.ScreenPointToRay(spot), out hit);
-            Assert.Fail("spot " + spot + " screen " + Screen.width + "x" + Screen.height + " hit " + got + " " + (got ? hit.collider.name + "/" + hit.transform.parent?.name : "") + " gui " + PCanvasMgr.GetIns.CheckGuiRaycastObjects() + " input " + Main.Ins.mInputEnable + " monsterui " + (UI_MapMonsterUI.IsBuild && UI_MapMonsterUI.GetIns.IsShow) + " layer " + PCanvasMgr.GetIns.mCurEnableLayer + " chestpos " + chest.transform.position + " player " + MainRole.GetIns.transform.position + " chestobj " + chest.transform.childCount);
-        }
+        Play.Until(() => UI_Chest.IsBuild && UI_Chest.GetIns.IsShow, 2);
         Assert.Same(chest, DATA_PlayerInfo.GetIns.mCurChoseChest);
         return UI_Chest.GetIns.gameObject;
     }
