@@ -42,10 +42,18 @@ public class ARBattleTests
         }
     }
 
-    /// <summary>A finger tapping the map where a world point shows.</summary>
-    static void Tap(Vector3 world)
+    /// <summary>
+    /// A finger tapping the map where the marker named name shows at world, on a spot of it that
+    /// nothing else on the map covers.
+    /// </summary>
+    static void Tap(Vector3 world, string name)
     {
-        Vector3 screen = CameraCtrl.GetIns.mCamera3D.WorldToScreenPoint(world);
+        Camera camera = CameraCtrl.GetIns.mCamera3D;
+        Vector3 centre = camera.WorldToScreenPoint(world);
+        RaycastHit hit;
+        Vector3 screen = Enumerable.Range(0, 49).Select(i => centre + new Vector3(i % 7 - 3, i / 7 - 3, 0) * 10f)
+            .OrderBy(v => (v - centre).sqrMagnitude)
+            .FirstOrDefault(v => Physics.Raycast(camera.ScreenPointToRay(v), out hit) && hit.transform.parent != null && hit.transform.parent.name == name);
         Input.SetMouse(screen, true);
         Play.Frames(0.15f);
         Input.SetMouse(screen, false);
@@ -68,7 +76,7 @@ public class ARBattleTests
             Play.Click(UI_MainUI.GetIns.gameObject, "di02");
             Play.Frames(0.5f);
         }
-        Tap(mark);
+        Tap(mark, "Copy");
         Play.Until(() => UI_ARCopyInfo.IsBuild && UI_ARCopyInfo.GetIns.IsShow, 5);
         return UI_ARCopyInfo.GetIns.gameObject;
     }

@@ -175,7 +175,6 @@ public class ChatTests
 
     public static GameObject OpenChat()
     {
-        File.AppendAllText("/tmp/social/dbpath.txt", "DBG " + Global.DBPath + " exists=" + Directory.Exists(Global.DBPath) + " persist=" + Application.persistentDataPath + " files=" + (Directory.Exists(Global.DBPath) ? string.Join(",", Directory.GetFiles(Global.DBPath)) : "") + "\n");
         Play.Click(UI_MainUI.GetIns.gameObject, "xiaoxi_Button");
         Play.Until(() => UI_ChatWindow.IsBuild && UI_ChatWindow.GetIns.IsShow);
         return UI_ChatWindow.GetIns.gameObject;

@@ -15,7 +15,9 @@ public class ChestTests
 {
     /// <summary>
     /// A returning player on a spot with nothing else around (no fortress turret takes the kills),
-    /// past the epic story that opens after the first login.
+    /// past the epic story that opens after the first login. A hunter of level 10 with a full
+    /// battery, so the monsters that come at him from behind (his gun fires ahead) don't drain him
+    /// before one comes from the front.
     /// </summary>
     static Player EnterMap()
     {
@@ -29,6 +31,8 @@ public class ChestTests
             player.Camp = 2;
             player.HasHead = true;
             player.HeadImage = "default";
+            player.Level = 10;
+            player.Energy = 1500;
         }
         PlayerPrefs.SetString("LoginUniqueToken", player.Token);
         Play.Until(() => UI_IDCard.IsBuild && UI_IDCard.GetIns.IsShow && !Play.Find(UI_IDCard.GetIns.gameObject, "idka").GetComponent<Animator>().enabled);
@@ -41,7 +45,7 @@ public class ChestTests
 
     /// <summary>
     /// Where a finger can tap the chest: a point of it on the screen whose ray meets the chest first
-    /// (not an AR copy in front of it), while no window covers the map.
+    /// (not an AR copy in front of it).
     /// </summary>
     static bool Tappable(ChestRole chest, out Vector3 spot)
     {
@@ -53,24 +57,41 @@ public class ChestTests
             if (spot.z > 0 && spot.x > 0 && spot.x < Screen.width && spot.y > 0 && spot.y < Screen.height
                 && Physics.Raycast(camera.ScreenPointToRay(spot), out hit) && hit.transform.IsChildOf(chest.transform))
             {
-                return !PCanvasMgr.GetIns.CheckGuiRaycastObjects();
+                return true;
             }
         }
         spot = Vector3.zero;
         return false;
     }
 
-    /// <summary>A monster the player shoots down leaves its chest; a finger taps it.</summary>
+    /// <summary>The right mouse button drags the map round the player a little.</summary>
+    static void TurnMap()
+    {
+        Vector3 at = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+        Input.SetMouse(at, true, 1);
+        Play.Frames(0.05f);
+        Input.SetMouse(at + Vector3.right * 150, true, 1);
+        Play.Frames(0.05f);
+        Input.SetMouse(at + Vector3.right * 150, false, 1);
+        Play.Frames(0.05f);
+    }
+
+    /// <summary>
+    /// A monster the player shoots down leaves its chest; a finger taps it, once the player has
+    /// turned the map so that nothing stands in front of it.
+    /// </summary>
     static GameObject OpenChest()
     {
         ChestRole chest = null;
-        Vector3 spot = Vector3.zero;
-        System.Collections.Generic.List<string> errs = new System.Collections.Generic.List<string>();
-        Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception) errs.Add(m + "\n" + st); };
-        if (!EngineHost.RunUntil(() => (chest = MapCopyCtrl.GetIns.mMapChestList.FirstOrDefault(c => c.mIsLoadObj == 2 && Tappable(c, out spot))) != null, 120))
+        Play.Until(() => (chest = MapCopyCtrl.GetIns.mMapChestList.FirstOrDefault(c => c.mIsLoadObj == 2)) != null, 300);
+        Vector3 spot;
+        for (int turn = 0; !Tappable(chest, out spot); turn++)
         {
-            Assert.Fail("npcs " + string.Join(" ", MapCopyCtrl.GetIns.mMapNPCList.Select(m => m == null ? "null" : (m.transform.position - MainRole.GetIns.transform.position).ToString() + (m.mIsDeath ? "D" : ""))) + " chests " + string.Join(" ", MapCopyCtrl.GetIns.mMapChestList.Select(c => c.transform.position + "/" + c.mIsLoadObj)) + " gui " + PCanvasMgr.GetIns.mCurEnableLayer + " money " + DATA_PlayerInfo.GetIns.Attrib.money + " energy " + DATA_PlayerInfo.GetIns.mTData.electricEnergy + " low " + DATA_PlayerInfo.GetIns.mIsLowPower + "\n" + string.Join("\n---\n", errs.Distinct().Take(3)));
+            Assert.True(turn < 24, "the chest can't be tapped from any side");
+            TurnMap();
         }
+        // A tip on the screen takes the touch.
+        Play.Until(() => !PCanvasMgr.GetIns.CheckGuiRaycastObjects(), 10);
         Input.SetMouse(spot, true);
         Play.Frames(0.1f);
         Input.SetMouse(spot, false);
@@ -242,5 +263,22 @@ public class ChestTests
         Play.Until(() => Play.Clickable(UI_ItemDetail.GetIns.gameObject, "ButtonBack"), 2);
         Play.Click(UI_ItemDetail.GetIns.gameObject, "ButtonBack");
         Assert.DoesNotContain(chest, MapCopyCtrl.GetIns.mMapChestList);
+    }
+
+
+    [Fact]
+    public void Stats()
+    {
+        string log = "";
+        int fails = 0;
+        for (int k = 0; k < 30; k++)
+        {
+            EnterMap();
+            float t0 = Time.time;
+            bool got = EngineHost.RunUntil(() => MapCopyCtrl.GetIns.mMapChestList.Any(c => c.mIsLoadObj == 2), 900);
+            if (!got) fails++;
+            log += (Time.time - t0).ToString("f0") + (got ? "" : "X") + " e" + DATA_PlayerInfo.GetIns.mTData.electricEnergy + ", ";
+        }
+        Assert.Fail("fails " + fails + ": " + log);
     }
 }

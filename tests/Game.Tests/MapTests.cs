@@ -140,15 +140,6 @@ public class MapTests
             && Physics.Raycast(CameraCtrl.GetIns.mCamera3D.ScreenPointToRay(screen), out hit) && hit.collider.gameObject == body;
     }
 
-    static string Diag(Player player)
-    {
-        return "money " + player.Money + " ui " + Money() + " data " + DATA_PlayerInfo.GetIns.mData.attrib.money + " energy " + DATA_PlayerInfo.GetIns.mTData.electricEnergy + " layer " + PCanvasMgr.GetIns.mCurEnableLayer + " gui " + PCanvasMgr.GetIns.CheckGuiRaycastObjects()
-            + " tips " + string.Join(",", UI_SysMsgTip.GetIns.GetComponentsInChildren<UI_SysMsgTipItem>(true).Where(t => t.mIsInUse).Select(t => t.mTipStr))
-            + " items " + string.Join(",", DATA_SceneData.GetIns.mSceneObjList.Select(r => r.mEntityInfo.type + ":" + r.mEntityInfo.id + "@" + r.transform.position))
-            + " cam " + CameraCtrl.GetIns.mCamera3D.transform.position + " state " + Main.Ins.mForwardState + " input " + Main.Ins.mInputEnable
-            + " npcs " + string.Join(",", MapCopyCtrl.GetIns.mMapNPCList.Select(m => m.transform.position.ToString()));
-    }
-
     static string Str(int id)
     {
         return Table.StrDicManager.Instance.GetItem(id).Str;
@@ -201,6 +192,9 @@ public class MapTests
         Play.Until(() => (role = DATA_OtherPlayerInfo.GetIns.mPlayerRoleList.FirstOrDefault(r => r.mPlayerInfo.playerId == other.Data.Id)) != null, 5);
         Play.Frames(0.5f);
         Assert.Equal(Common.GamePosOfGps(0.0002f, 0.0001f, 0), role.transform.position);
+        // A report from the same area comes as a move (1004): his marker walks there.
+        other.ReportPosition(0.0004, 0.0001);
+        Play.Until(() => (role.transform.position - Common.GamePosOfGps(0.0004f, 0.0001f, 0)).magnitude < 0.1f, 8);
 
         other.GoOffline();
         Play.Until(() => !DATA_OtherPlayerInfo.GetIns.mPlayerRoleList.Any(r => r.mPlayerInfo.playerId == other.Data.Id), 5);
@@ -379,7 +373,7 @@ public class MapTests
         TurnMapNorth();
 
         TapItem(ServerState.GoldItem);
-        if (!EngineHost.RunUntil(() => player.Money == 1010 && Money() == "1010", 10)) Assert.Fail(Diag(player));
+        Play.Until(() => player.Money == 1010 && Money() == "1010", 10);
         Assert.Equal(1010, (int)DATA_PlayerInfo.GetIns.mData.attrib.money);
 
         TapItem(ServerState.EnergyFragmentItem);
