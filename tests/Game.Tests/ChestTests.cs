@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 
 using GameServer;
@@ -83,7 +82,7 @@ public class ChestTests
     static GameObject OpenChest()
     {
         ChestRole chest = null;
-        Play.Until(() => (chest = MapCopyCtrl.GetIns.mMapChestList.FirstOrDefault(c => c.mIsLoadObj == 2)) != null, 300);
+        Play.Until(() => (chest = MapCopyCtrl.GetIns.mMapChestList.FirstOrDefault(c => c.mIsLoadObj == 2)) != null, 600);
         Vector3 spot;
         for (int turn = 0; !Tappable(chest, out spot); turn++)
         {
@@ -263,22 +262,5 @@ public class ChestTests
         Play.Until(() => Play.Clickable(UI_ItemDetail.GetIns.gameObject, "ButtonBack"), 2);
         Play.Click(UI_ItemDetail.GetIns.gameObject, "ButtonBack");
         Assert.DoesNotContain(chest, MapCopyCtrl.GetIns.mMapChestList);
-    }
-
-
-    [Fact]
-    public void Stats()
-    {
-        string log = "";
-        int fails = 0;
-        for (int k = 0; k < 30; k++)
-        {
-            EnterMap();
-            float t0 = Time.time;
-            bool got = EngineHost.RunUntil(() => MapCopyCtrl.GetIns.mMapChestList.Any(c => c.mIsLoadObj == 2), 900);
-            if (!got) fails++;
-            log += (Time.time - t0).ToString("f0") + (got ? "" : "X") + " e" + DATA_PlayerInfo.GetIns.mTData.electricEnergy + ", ";
-        }
-        Assert.Fail("fails " + fails + ": " + log);
     }
 }
