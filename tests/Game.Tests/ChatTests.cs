@@ -383,8 +383,7 @@ public class ChatTests
         Play.Until(() => Messages(chat).Count == 2);
 
         Assert.Equal(new[] { "hi bee", "hi back" }, Messages(chat));
-        // The newest two stored lines (the local store lives for the whole test process).
-        List<stPrivateChatInfo> stored = SQL_LocalMsgManager.GetIns.GetPersonalMessage(friend.Id, 0).TakeLast(2).ToList();
+        List<stPrivateChatInfo> stored = SQL_LocalMsgManager.GetIns.GetPersonalMessage(friend.Id, 0);
         Assert.Equal(new[] { "hi bee", "hi back" }, stored.Select(m => m.message));
         Assert.Equal(new[] { me.Id, friend.Id }, stored.Select(m => m.playerId));
     }
@@ -405,7 +404,8 @@ public class ChatTests
         Play.Until(() => Messages(chat).Count == 2);
 
         Assert.Equal("hello guide", Messages(chat)[0]);
-        List<stPrivateChatInfo> stored = SQL_LocalMsgManager.GetIns.GetPersonalMessage(DATA_PlayerInfo.GetIns.mGuider.playerId, 0).TakeLast(2).ToList();
+        List<stPrivateChatInfo> stored = SQL_LocalMsgManager.GetIns.GetPersonalMessage(DATA_PlayerInfo.GetIns.mGuider.playerId, 0);
+        Assert.Equal(2, stored.Count);
         Assert.Equal("hello guide", stored[0].message);
         Assert.Equal(DATA_PlayerInfo.GetIns.mGuider.playerId, stored[1].playerId);
     }

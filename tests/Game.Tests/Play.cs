@@ -42,6 +42,11 @@ static class Play
         // The window manager is a plain object, not a component the engine resets: a new start in the
         // same test process gets a new one, as a new process would.
         typeof(WindowManager).GetField("Instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        // The local database and photo folders are worked out once from the persistent folder; a new
+        // start uses its own, as a new process would (else a start without a token deletes the
+        // database files an earlier start still holds open).
+        Global.DBPath = persistent + "/DB";
+        Global.PhotoPath = persistent + "/ImageCache";
         Program.LoadScene(Engine.Root, persistent);
         return persistent;
     }
