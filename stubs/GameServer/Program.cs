@@ -68,7 +68,8 @@ namespace GameServer
         {
             if (sApp != null)
             {
-                sApp.StopAsync().GetAwaiter().GetResult();
+                // Open push sockets would hold the shutdown for its 30 s timeout; they are cut after 1 s.
+                sApp.StopAsync(new System.Threading.CancellationTokenSource(1000).Token).GetAwaiter().GetResult();
                 ((IDisposable)sApp).Dispose();
                 sApp = null;
             }

@@ -130,12 +130,12 @@ public class ChatTests
     /// <summary>
     /// The tips UI_SysMsgTip shows at the moment.
     /// </summary>
-    public static List<string> Tips()
+    internal static List<string> Tips()
     {
         return UI_SysMsgTip.GetIns.GetComponentsInChildren<UI_SysMsgTipItem>().Where(t => t.mIsInUse).Select(t => t.mTipStr).ToList();
     }
 
-    public static string Str(int id)
+    internal static string Str(int id)
     {
         return Table.StrDicManager.Instance.GetItem(id).Str;
     }
@@ -156,7 +156,7 @@ public class ChatTests
     /// <summary>
     /// Makes the two players friends on the server, as after an earlier accepted request.
     /// </summary>
-    public static void BeFriends(Player me, OtherPlayer other)
+    internal static void BeFriends(Player me, OtherPlayer other)
     {
         lock (GameServerHost.State.Lock)
         {
@@ -168,12 +168,12 @@ public class ChatTests
     /// <summary>
     /// Waits until the game has its push socket open, so pushes to the player reach it.
     /// </summary>
-    public static void Online(Player me)
+    internal static void Online(Player me)
     {
         Play.Until(() => GameServerHost.Hub.IsOnline(me.Id));
     }
 
-    public static GameObject OpenChat()
+    internal static GameObject OpenChat()
     {
         Play.Click(UI_MainUI.GetIns.gameObject, "xiaoxi_Button");
         Play.Until(() => UI_ChatWindow.IsBuild && UI_ChatWindow.GetIns.IsShow);
@@ -224,7 +224,7 @@ public class ChatTests
     /// <summary>
     /// A finger tapping a player's name in a chat line.
     /// </summary>
-    public static void TapName(GameObject panel, string name)
+    internal static void TapName(GameObject panel, string name)
     {
         TextPicUp line = Play.Find(panel, "MoveGrid").GetComponentsInChildren<TextPicUp>().First(t => t.text.Contains(name));
         line.OnPointerClick(new PointerEventData(null));
