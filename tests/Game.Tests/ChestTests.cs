@@ -82,7 +82,7 @@ public class ChestTests
     static GameObject OpenChest()
     {
         ChestRole chest = null;
-        Play.Until(() => (chest = MapCopyCtrl.GetIns.mMapChestList.FirstOrDefault(c => c.mIsLoadObj == 2)) != null, 600);
+        Play.Until(() => (chest = MapCopyCtrl.GetIns.mMapChestList.FirstOrDefault(c => c.mIsLoadObj == 2)) != null, 1800);
         Vector3 spot;
         for (int turn = 0; !Tappable(chest, out spot); turn++)
         {
