@@ -224,6 +224,23 @@ public class ChatTests
     /// <summary>
     /// A finger tapping a player's name in a chat line.
     /// </summary>
+    /// <summary>
+    /// The friend Bee and the stranger have each said something in world chat, shown in the open
+    /// public panel.
+    /// </summary>
+    static void WorldChatWithAFriendAndAStranger(Player me, OtherPlayer stranger, out GameObject chat, out GameObject panel)
+    {
+        OtherPlayer friend = new OtherPlayer("13900000002", "Bee");
+        BeFriends(me, friend);
+        chat = OpenChat();
+        panel = Play.Find(chat, "liaotianlan_nr");
+        Play.Click(chat, "fl_World");
+        stranger.Send(9, "{\"channel\":1,\"message\":\"meow\"}");
+        friend.Send(9, "{\"channel\":1,\"message\":\"buzz\"}");
+        GameObject lines = panel;
+        Play.Until(() => Lines(lines).Count == 2);
+    }
+
     internal static void TapName(GameObject panel, string name)
     {
         TextPicUp line = Play.Find(panel, "MoveGrid").GetComponentsInChildren<TextPicUp>().First(t => t.text.Contains(name));
@@ -337,15 +354,9 @@ public class ChatTests
     public void ANameInChatOpensItsCardTakesAFriendRequestOrBeginsAChat()
     {
         Player me = Play.EnterGame();
-        OtherPlayer friend = new OtherPlayer("13900000002", "Bee");
         OtherPlayer stranger = new OtherPlayer("13900000003", "Cat");
-        BeFriends(me, friend);
-        GameObject chat = OpenChat();
-        GameObject panel = Play.Find(chat, "liaotianlan_nr");
-        Play.Click(chat, "fl_World");
-        stranger.Send(9, "{\"channel\":1,\"message\":\"meow\"}");
-        friend.Send(9, "{\"channel\":1,\"message\":\"buzz\"}");
-        Play.Until(() => Lines(panel).Count == 2);
+        GameObject chat, panel;
+        WorldChatWithAFriendAndAStranger(me, stranger, out chat, out panel);
 
         TapName(panel, "Cat");
         Play.Click(panel, "ButtonDetail");
@@ -515,15 +526,9 @@ public class ChatTests
     public void APlayersCardTakesAFriendRequestOrOpensAChatWithAFriend()
     {
         Player me = Play.EnterGame();
-        OtherPlayer friend = new OtherPlayer("13900000002", "Bee");
         OtherPlayer stranger = new OtherPlayer("13900000003", "Cat");
-        BeFriends(me, friend);
-        GameObject chat = OpenChat();
-        GameObject panel = Play.Find(chat, "liaotianlan_nr");
-        Play.Click(chat, "fl_World");
-        stranger.Send(9, "{\"channel\":1,\"message\":\"meow\"}");
-        friend.Send(9, "{\"channel\":1,\"message\":\"buzz\"}");
-        Play.Until(() => Lines(panel).Count == 2);
+        GameObject chat, panel;
+        WorldChatWithAFriendAndAStranger(me, stranger, out chat, out panel);
 
         TapName(panel, "Cat");
         Play.Click(panel, "ButtonDetail");
