@@ -20,15 +20,20 @@ public static class Program
     }
 
     /// <summary>
-    /// The scene: Canvas, Camera2D, the main camera under the root the camera control moves, and the Main object (Main and the share SDK
-    /// component SDK_Share looks for on it); Main's Awake starts the game.
+    /// The scene: Canvas with the debug panel (UI_TestGUICtrl on its view, collapsed by its own Awake), Camera2D, the main camera under
+    /// the root the camera control moves, and the Main object (Main and the share SDK component SDK_Share looks for on it); Main's Awake
+    /// starts the game.
     /// </summary>
     public static Main LoadScene(string root, string persistent)
     {
         Directory.CreateDirectory(persistent);
         EngineHost.Init(Path.Combine(root, "Resources"), Path.Combine(root, "StreamingAssets"), persistent);
 
-        new GameObject("Canvas").AddComponent<RectTransform>();
+        GameObject canvas = new GameObject("Canvas");
+        canvas.AddComponent<RectTransform>();
+        GameObject panel = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("TestUI/TestGUI"));
+        panel.name = "TestGUI";
+        panel.transform.SetParent(canvas.transform, false);
         new GameObject("Camera2D").AddComponent<Camera>().orthographic = true;
         GameObject mainCamera = new GameObject("Main Camera");
         mainCamera.transform.SetParent(new GameObject("Camera3DRoot").transform, false);

@@ -15,8 +15,8 @@ namespace UnityEngine
     {
         // Simulated length of one frame.
         public const float FrameTime = 1f / 30f;
-        // Simulated time runs no more than this many times the real clock.
-        public const float MaxSpeedUp = 10f;
+        // Simulated time runs no more than this many times the real clock: real time unless a test raises it.
+        public static float MaxSpeedUp = 1f;
 
         static readonly HashSet<GameObject> s_Objects = new HashSet<GameObject>();
         static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();

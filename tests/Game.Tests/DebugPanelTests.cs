@@ -7,39 +7,17 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The debug panel UI_TestGUICtrl, which a debug scene holds: the cheat window, the log switch, logout.
+/// The debug panel UI_TestGUICtrl, which the scene holds: the cheat window, the log switch, logout.
 /// </summary>
 public class DebugPanelTests
 {
-    /// <summary>The panel's objects in the debug scene: the nodes UI_TestGUICtrl looks up.</summary>
-    const string PanelView =
-        "TestGUI\n" +
-        "  Swtich: Button\n" +
-        "    Text: Text\n" +
-        "  CtrlRoot\n" +
-        "    GlodFinger: Button\n" +
-        "    Logout: Button\n" +
-        "    LogSwitch: Button\n" +
-        "    testDefend: Button\n" +
-        "    Scan: Button\n" +
-        "    ARCOPY: Button\n" +
-        "    ARPass: Button\n" +
-        "    EnableAllPar: Button\n" +
-        "    CloseMap: Button\n" +
-        "    CloseArea: Button\n" +
-        "    InputBtn: Button\n" +
-        "    CheckStation: Button\n" +
-        "    InputField: InputField\n";
-
     /// <summary>
-    /// Places the panel as the debug scene does (its script on the panel's object, under the Canvas) and
-    /// shows its buttons with its switch.
+    /// The panel the program placed under the Canvas, collapsed: its switch shows its buttons.
     /// </summary>
-    static GameObject PlacePanel()
+    static GameObject OpenPanel()
     {
-        GameObject panel = Object.Instantiate(ViewLoader.Parse(PanelView, "debug scene")) as GameObject;
-        panel.transform.SetParent(GameObject.Find("Canvas").transform, false);
-        panel.AddComponent<UI_TestGUICtrl>();
+        GameObject panel = Play.Find(GameObject.Find("Canvas"), "TestGUI");
+        Assert.False(Play.Find(panel, "CtrlRoot").activeSelf);
         Play.Click(panel, "Swtich");
         return panel;
     }
@@ -57,7 +35,7 @@ public class DebugPanelTests
         Player player = Play.EnterGame();
         GameObject main = UI_MainUI.GetIns.gameObject;
         Play.Frames(8);
-        GameObject panel = PlacePanel();
+        GameObject panel = OpenPanel();
 
         Play.Click(panel, "GlodFinger");
         Play.Until(() => UI_CheatWindow.IsBuild && UI_CheatWindow.GetIns.IsShow);
@@ -89,7 +67,7 @@ public class DebugPanelTests
     public void TheLogSwitchTurnsLoggingOnAndLogoutForgetsTheLogin()
     {
         NetworkTests.AtTheIdCard();
-        GameObject panel = PlacePanel();
+        GameObject panel = OpenPanel();
 
         Play.Click(panel, "LogSwitch");
         Assert.True(Debuger.EnableLog);

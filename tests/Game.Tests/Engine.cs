@@ -12,6 +12,12 @@ static class Engine
 {
     public static readonly string Root = Program.FindRoot(SourceDir());
 
+    static Engine()
+    {
+        // The tests run the game up to ten times faster than the clock.
+        EngineHost.MaxSpeedUp = 10f;
+    }
+
     static string SourceDir([CallerFilePath] string path = null)
     {
         return Path.GetDirectoryName(path);

@@ -53,9 +53,10 @@ static class Play
 
     /// <summary>
     /// A returning player: the server holds a ready character and the program has its token saved,
-    /// as after an earlier login. The player drags the ID card down and the main screen opens.
+    /// as after an earlier login, set up further by <paramref name="setup"/>. The player drags the ID
+    /// card down and the main screen opens.
     /// </summary>
-    public static Player EnterGame(string phone = "13900000001", string name = "Hunter", int camp = 2)
+    public static Player EnterGame(string phone = "13900000001", string name = "Hunter", int camp = 2, Action<Player> setup = null)
     {
         Start();
         Player player;
@@ -66,6 +67,7 @@ static class Play
             player.Camp = camp;
             player.HasHead = true;
             player.HeadImage = "default";
+            setup?.Invoke(player);
         }
 
         PlayerPrefs.SetString("LoginUniqueToken", player.Token);
