@@ -18,26 +18,11 @@ public class FortressLinkTests
     /// </summary>
     static Player Enter(Action<ServerState, Player> world = null)
     {
-        Play.Start();
-        Player player;
-        lock (GameServerHost.State.Lock)
+        return Play.EnterGame(setup: player =>
         {
-            player = GameServerHost.State.CreatePlayer("13900000001");
-            player.Name = "Hunter";
-            player.Camp = 2;
-            player.HasHead = true;
-            player.HeadImage = "default";
-            if (world != null)
-            {
-                world(GameServerHost.State, player);
-            }
-        }
-        PlayerPrefs.SetString("LoginUniqueToken", player.Token);
-        PlayerPrefs.SetString("ShowEpicOnce", "Y");
-        Play.Until(() => UI_IDCard.IsBuild && UI_IDCard.GetIns.IsShow && !Play.Find(UI_IDCard.GetIns.gameObject, "idka").GetComponent<Animator>().enabled);
-        Play.DragDown(Play.Find(UI_IDCard.GetIns.gameObject, "idka_hd"));
-        Play.Until(() => Global.GameState == EGameState.GAME_Gaming && UI_MainUI.IsBuild && UI_MainUI.GetIns.IsShow, 120);
-        return player;
+            world?.Invoke(GameServerHost.State, player);
+            PlayerPrefs.SetString("ShowEpicOnce", "Y");
+        });
     }
 
     /// <summary>
