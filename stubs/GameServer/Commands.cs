@@ -58,7 +58,7 @@ namespace GameServer
                 case 20: return DeleteNoStack(p, q);
                 case 21: return DeleteStack(p, q);
                 case 27: return new JsonObject { ["terminalInfo"] = TerminalJson(p) };
-                case 28: return new JsonObject { ["detectStatus"] = 200, ["energy"] = p.Energy, ["data"] = new JsonObject { ["energy"] = p.Energy, ["items"] = new JsonArray() } };
+                case 28: return Scan(p, q);
                 case 30:
                 case 97: return Recharge(p, q);
                 case 32: return new JsonObject { ["money"] = p.Money };
@@ -100,8 +100,8 @@ namespace GameServer
                 case 78: return LockTrade(p, q);
                 case 79: return ConfirmTrade(p);
                 case 80: return CloseTrade(p);
-                case 81: S.TakeItem(p, Int(q, "equipmentId"), 1); return new JsonObject { ["treatmentStatus"] = 200, ["termianlEnergy"] = p.Energy };
-                case 82: S.TakeItem(p, Int(q, "equipmentId"), 1); return new JsonObject { ["useStatus"] = 200 };
+                case 81: return Heal(p, Int(q, "equipmentId"));
+                case 82: return new JsonObject { ["useStatus"] = S.TakeItem(p, Int(q, "equipmentId"), 1) ? 200 : 1 };
                 case 83: p.Energy = Math.Max(0, Int(q, "terminalEnergy")); return new JsonObject { ["terminalEnergy"] = p.Energy };
                 case 84: return OtherInfo(q);
                 case 85: return ConnectKeys(p, q);
@@ -113,7 +113,7 @@ namespace GameServer
                 case 92: return UseArEquip(p, q);
                 case 93: return new JsonObject { ["terminalEnergy"] = p.Energy };
                 case 94: return DestroyEnemyBuilding(p, q);
-                case 95: Fortress(q); return new JsonObject { ["buildAVS"] = AvsJson() };
+                case 95: return new JsonObject { ["buildAVS"] = AvsJson(Fortress(q)) };
                 case 96: return ExtractKeys(p, q);
                 case 98: return StoredMsgs(p, q);
                 case 99: { Fortress f = Fortress(q); return new JsonObject { ["fortress"] = StationJson(f), ["buildInfo"] = CopyJson(f) }; }
@@ -122,7 +122,7 @@ namespace GameServer
                 case 103: return new JsonObject { ["createStatus"] = 200, ["token"] = "put-" + p.Token, ["key"] = NewHeadKey(p) };
                 case 104: return FirstCamp(p, q);
                 case 105: return FirstPhotoBack(p);
-                case 106: S.AddItem(p, ServerState.CrystalItem, 1); return new JsonObject { ["openStatus"] = 200, ["openChestInfo"] = new JsonObject { ["itemArr"] = new JsonArray(new JsonObject { ["itemId"] = ServerState.CrystalItem, ["num"] = 1 }) } };
+                case 106: return OpenChest(p, q);
                 case 107: return SpeedUp(p, q);
                 case 108: return BuildingDone(p, q);
                 case 109: p.Money += Int(q, "addMoney"); return new JsonObject { ["money"] = p.Money };
@@ -279,19 +279,42 @@ namespace GameServer
             }
             foreach (MapObj o in S.MapObjects)
             {
-                objs.Add(new JsonObject
-                {
-                    ["type"] = o.Type,
-                    ["id"] = o.Id,
-                    ["latitude"] = o.Lat,
-                    ["longitude"] = o.Lng,
-                    ["detectionIndex"] = o.DetectionIndex,
-                    ["posIndex"] = o.PosIndex,
-                    ["timeStamp"] = "0",
-                    ["fortressId"] = o.FortressId,
-                });
+                objs.Add(MapObjJson(o));
             }
             return new JsonObject { ["lines"] = lines, ["areas"] = areas, ["objs"] = objs };
+        }
+
+        static JsonObject MapObjJson(MapObj o)
+        {
+            return new JsonObject
+            {
+                ["type"] = o.Type,
+                ["id"] = o.Id,
+                ["latitude"] = o.Lat,
+                ["longitude"] = o.Lng,
+                ["detectionIndex"] = o.DetectionIndex,
+                ["posIndex"] = o.PosIndex,
+                ["timeStamp"] = "0",
+                ["fortressId"] = o.FortressId,
+            };
+        }
+
+        /// <summary>The items, NPC copies and fortress keys within the terminal's ViewRadius of the spot, for its PerDetectEnergyUse.</summary>
+        JsonObject Scan(Player p, JsonObject q)
+        {
+            JsonObject battle = BattleJson(p.Level);
+            if (p.Energy < (int)battle["PerDetectEnergyUse"])
+            {
+                return new JsonObject { ["detectStatus"] = 4, ["energy"] = p.Energy };
+            }
+            p.Energy -= (int)battle["PerDetectEnergyUse"];
+            double reach = (int)battle["ViewRadius"] / 111000.0;
+            JsonObject data = new JsonObject { ["energy"] = p.Energy, ["items"] = new JsonArray(), ["copys"] = new JsonArray(), ["fortressKeys"] = new JsonArray() };
+            foreach (MapObj o in S.MapObjects.Where(o => Math.Abs(o.Lat - Dbl(q, "latitude")) <= reach && Math.Abs(o.Lng - Dbl(q, "longitude")) <= reach))
+            {
+                ((JsonArray)data[o.Type == 3 ? "items" : o.Type == 7 ? "copys" : "fortressKeys"]).Add(MapObjJson(o));
+            }
+            return new JsonObject { ["detectStatus"] = 200, ["data"] = data };
         }
 
         JsonObject PickUp(Player p, JsonObject q)
@@ -348,20 +371,41 @@ namespace GameServer
             {
                 S.MapObjects.RemoveAll(m => m.Type == 7 && m.DetectionIndex == Int(q, "detectionIndex") && m.PosIndex == Int(q, "posIndex"));
             }
-            p.Money += 10;
-            p.Exp += 10;
-            S.AddItem(p, ServerState.CrystalItem, 2);
+            // The battle's length in seconds since its arBattleFlag (cmd 41's start time); the first
+            // rating row (S to C) the fight meets grades it, else C.
+            int time = ServerState.Now() - Int(q, "arBattleFlag");
+            int grade = Array.FindIndex(Ratings, r => time < r[0] && Dbl(q, "killTotal") >= r[1] && Dbl(q, "battleBlood") < r[2] && Dbl(q, "hitRate") >= r[3]);
+            grade = grade < 0 ? Ratings.Length - 1 : grade;
+            int reward = (int)((20 + 5 * Int(q, "copyId")) * Ratings[grade][4]);
+            int[] trophies = Ratings.Skip(grade).Select(r => (int)r[5]).ToArray();
+            p.Money += reward;
+            p.Exp += reward;
+            foreach (int id in CopyAwards.Concat(trophies))
+            {
+                S.AddItem(p, id, 1);
+            }
             return new JsonObject
             {
                 ["settlementStatus"] = 200,
-                ["timeStamp"] = ServerState.Now(),
-                ["settlement"] = 4,
-                ["addMoney"] = 10,
-                ["addExp"] = 10,
-                ["itemArr"] = new JsonArray((JsonNode)ServerState.CrystalItem),
-                ["settlementItemArr"] = new JsonArray((JsonNode)ServerState.CrystalItem),
+                ["timeStamp"] = time,
+                ["settlement"] = grade + 1,
+                ["addMoney"] = reward,
+                ["addExp"] = reward,
+                ["itemArr"] = IntArray(CopyAwards),
+                ["settlementItemArr"] = IntArray(trophies),
             };
         }
+
+        /// <summary>Copy rows (ID 1 to 40): Exp and Money 20 + 5 * ID, CopyDetailAwards 301, 101, 302, RateID 1.</summary>
+        static readonly int[] CopyAwards = { 301, 101, 302 };
+        /// <summary>CopyBattleRating rows of RateID 1, S to C: CleanTime, KillMonster, EnergyLoss, HitRate, Bonus, TrophyID.</summary>
+        static readonly double[][] Ratings =
+        {
+            new double[] { 60, 3, 10, 0.8, 2, 301 },
+            new double[] { 90, 3, 30, 0.6, 1.5, 101 },
+            new double[] { 120, 3, 50, 0.4, 1.2, 302 },
+            new double[] { 180, 1, 100, 0, 1, 303 },
+        };
 
         // ---------------------------------------------------------------- fortresses
 
@@ -426,11 +470,11 @@ namespace GameServer
             {
                 return new JsonObject { ["rechargeStatus"] = 2, ["terminalEnergy"] = p.Energy };
             }
-            if (p.Energy <= 0)
+            int amount = (int)BattleJson(p.Level)["Recharge"];
+            if (p.Energy < amount)
             {
                 return new JsonObject { ["rechargeStatus"] = 3, ["terminalEnergy"] = p.Energy };
             }
-            int amount = Math.Min(10, p.Energy);
             p.Energy -= amount;
             f.Energy += amount;
             p.Records["energyTotal"] += amount;
@@ -467,16 +511,19 @@ namespace GameServer
                 return new JsonObject { ["collectStatus"] = 10, ["timeStamp"] = CollectWait(f, p) };
             }
             f.NextCollect[p.Id] = ServerState.Now() + CollectCooldown;
+            // All the fortress holds is paid out: its resource item (FortressRes row 301, crystal).
+            int num = f.ResourceNum;
+            f.ResourceNum = 0;
             S.AddKey(p, f, 1);
-            S.AddItem(p, ServerState.CrystalItem, 1);
+            S.AddItem(p, ServerState.CrystalItem, num);
             return new JsonObject
             {
                 ["collectStatus"] = 200,
                 ["timeStamp"] = ServerState.Now(),
-                ["percentage"] = 100,
+                ["percentage"] = num > 0 ? 100 : 0,
                 ["collectInfo"] = new JsonArray(
                     new JsonObject { ["itemId"] = ServerState.KeyItem, ["itemNum"] = 1 },
-                    new JsonObject { ["itemId"] = ServerState.CrystalItem, ["itemNum"] = 1 }),
+                    new JsonObject { ["itemId"] = ServerState.CrystalItem, ["itemNum"] = num }),
             };
         }
 
@@ -670,16 +717,17 @@ namespace GameServer
 
         JsonObject Build(Player p, JsonObject q)
         {
-            Fortress f = S.FindFortress(Int(q, "fortressId"));
+            Fortress f = Fortress(q);
             JsonObject info = q["buildingInfo"] as JsonObject ?? new JsonObject();
             JsonObject pos = info["pos"] as JsonObject ?? new JsonObject();
-            if (f == null)
+            // 1: a neutral fortress's copy, 2: no terminal energy (OnStationCopyBuild's meanings).
+            if (f.Camp == 3 || p.Energy <= 0)
             {
-                return new JsonObject { ["createStatus"] = 2 };
+                return new JsonObject { ["createStatus"] = f.Camp == 3 ? 1 : 2 };
             }
             if (!S.TakeItem(p, Int(q, "itemId"), 1))
             {
-                return new JsonObject { ["createStatus"] = 1 };
+                throw new Fail(1);
             }
             Building b = new Building
             {
@@ -794,19 +842,51 @@ namespace GameServer
         {
             Fortress f = Fortress(q);
             Building b = FindBuilding(f, q["buildInfo"] as JsonObject);
-            if (b != null)
+            if (b == null || b.PlayerId == p.Id || S.FindById(b.PlayerId)?.Camp == p.Camp)
             {
-                f.Buildings.Remove(b);
+                return new JsonObject { ["item"] = new JsonObject { ["itemId"] = -1, ["itemNum"] = 0 } };
             }
-            S.AddItem(p, ServerState.CrystalItem, 1);
-            return new JsonObject { ["item"] = new JsonObject { ["itemId"] = ServerState.CrystalItem, ["itemNum"] = 1 } };
+            f.Buildings.Remove(b);
+            // Building rows: Booty (of the fortress's resource, crystal) is 50 a level, none for the foundation (13).
+            int booty = b.BuildId == 13 ? 0 : 50 * b.Level;
+            S.AddItem(p, ServerState.CrystalItem, booty);
+            return new JsonObject { ["item"] = new JsonObject { ["itemId"] = booty > 0 ? ServerState.CrystalItem : -1, ["itemNum"] = booty } };
         }
 
+        /// <summary>
+        /// The fortress keeps the energy and the buildings the client reports; at energy 0 it turns
+        /// neutral, its lines and areas break (link and area exp as cmd 46 gives them) and the other
+        /// players are told with push 1020.
+        /// </summary>
         JsonObject CopyResult(Player p, JsonObject q)
         {
+            Fortress f = Fortress(q);
+            List<Building> left = new List<Building>();
+            foreach (JsonObject i in (q["buildInfos"] as JsonArray ?? new JsonArray()).OfType<JsonObject>())
+            {
+                Building b = FindBuilding(f, i);
+                if (b != null)
+                {
+                    b.Hp = Int(i, "hp");
+                    left.Add(b);
+                }
+            }
+            f.Buildings = left;
+            f.Energy = Math.Max(0, Int(q, "fortressEnergy"));
             int exp = Int(q, "settlementStatusCode") == 1 ? 10 : 0;
-            p.Exp += exp;
-            return new JsonObject { ["addFortressExp"] = exp, ["addLinkEXP"] = 0, ["addAreaEXP"] = 0 };
+            int linkExp = 0;
+            int areaExp = 0;
+            if (f.Energy == 0)
+            {
+                linkExp = 10 * S.Lines.RemoveAll(l => l.S == f.Id || l.E == f.Id);
+                areaExp = 20 * S.Areas.RemoveAll(a => a.A == f.Id || a.B == f.Id || a.C == f.Id);
+                f.Camp = 3;
+                f.Controller = 0;
+                f.ControllerName = string.Empty;
+                Hub.SendAll(1020, new JsonObject { ["fortressId"] = f.Id, ["camp"] = f.Camp, ["playerId"] = p.Id }, p.Id);
+            }
+            p.Exp += exp + linkExp + areaExp;
+            return new JsonObject { ["addFortressExp"] = exp, ["addLinkEXP"] = linkExp, ["addAreaEXP"] = areaExp };
         }
 
         // ---------------------------------------------------------------- bag, items, terminal
@@ -834,6 +914,17 @@ namespace GameServer
                 return new JsonObject { ["deleteStatus"] = 2, ["extractItemNum"] = 0, ["extractItemId"] = 0 };
             }
             return new JsonObject { ["deleteStatus"] = 200, ["extractItemNum"] = 0, ["extractItemId"] = 0 };
+        }
+
+        /// <summary>A med kit used in a fortress copy adds its Equip.CurEnergy (ARCure rows), up to the terminal's MaxEnergy.</summary>
+        JsonObject Heal(Player p, int id)
+        {
+            if (!S.TakeItem(p, id, 1))
+            {
+                return new JsonObject { ["treatmentStatus"] = 1, ["termianlEnergy"] = p.Energy };
+            }
+            p.Energy = Math.Min(ServerState.MaxEnergy(p.Level), p.Energy + (id == 1000005 ? 100 : 0));
+            return new JsonObject { ["treatmentStatus"] = 200, ["termianlEnergy"] = p.Energy };
         }
 
         JsonObject UseItem(Player p, JsonObject q)
@@ -1019,6 +1110,23 @@ namespace GameServer
                 ["terminalStrengthenAVS"] = Avs(p),
                 ["terminalElectricEnergy"] = p.Energy,
             };
+        }
+
+        /// <summary>Chest rows: Trophy1 to Trophy4, the items an opened chest gives one of each.</summary>
+        static readonly Dictionary<int, int[]> ChestLoot = new Dictionary<int, int[]> { { 1, new[] { 302, 303, 101, 301 } } };
+
+        JsonObject OpenChest(Player p, JsonObject q)
+        {
+            int[] loot;
+            if (!ChestLoot.TryGetValue(Int(q, "chestId"), out loot))
+            {
+                return new JsonObject { ["openStatus"] = 1 };
+            }
+            foreach (int id in loot)
+            {
+                S.AddItem(p, id, 1);
+            }
+            return new JsonObject { ["openStatus"] = 200, ["openChestInfo"] = new JsonObject { ["itemArr"] = new JsonArray(loot.Select(id => (JsonNode)new JsonObject { ["itemId"] = id, ["num"] = 1 }).ToArray()) } };
         }
 
         JsonObject CloudCrack(Player p, JsonObject q)
@@ -1497,12 +1605,14 @@ namespace GameServer
             return new JsonArray(values.Select(v => (JsonNode)v).ToArray());
         }
 
-        static JsonObject AvsJson()
+        /// <summary>The sums of the Building rows' AV0 to AV10 over the fortress's finished buildings: AV0 1 and AV1 100 in every row, the others 0.</summary>
+        static JsonObject AvsJson(Fortress f)
         {
             JsonObject avs = new JsonObject();
+            int built = f.Buildings.Count(b => b.Status != 1);
             for (int i = 0; i <= 10; i++)
             {
-                avs["av" + i] = i == 0 ? 1 : i == 1 ? 100 : 0;
+                avs["av" + i] = i == 0 ? built : i == 1 ? 100 * built : 0;
             }
             return avs;
         }
@@ -1559,7 +1669,7 @@ namespace GameServer
 
         static JsonObject CopyJson(Fortress f)
         {
-            return new JsonObject { ["buildInfos"] = new JsonArray(f.Buildings.Select(b => (JsonNode)BuildJson(b)).ToArray()), ["avs"] = AvsJson() };
+            return new JsonObject { ["buildInfos"] = new JsonArray(f.Buildings.Select(b => (JsonNode)BuildJson(b)).ToArray()), ["avs"] = AvsJson(f) };
         }
 
         static JsonObject Point(Fortress f, string idName)

@@ -9,7 +9,8 @@ namespace GameServer
 {
     /// <summary>
     /// One bag entry. Equipment (id above 1000000) is kept one per entry with its own Index; other items
-    /// stack (Index 0); fortress keys are item 18 with the fortress they open.
+    /// and consumable equipment (ServerState.StackedEquip) stack (Index 0); fortress keys are item 18
+    /// with the fortress they open.
     /// </summary>
     public class BagItem
     {
@@ -169,6 +170,8 @@ namespace GameServer
         public const int MaxTerminalLevel = 10;
         public const int MaxFortressLevel = 10;
         public const int MaxBuildingLevel = 3;
+        /// <summary>The consumable equipment, the Equip rows whose OverlayNum is above 1.</summary>
+        public static readonly int[] StackedEquip = { 1000004, 1000005, 1000006, 1000007, 1000011, 1000012 };
 
         public static readonly string[] RecordNames =
         {
@@ -275,7 +278,7 @@ namespace GameServer
 
         public void AddItem(Player p, int tbId, int num)
         {
-            if (tbId > 1000000)
+            if (tbId > 1000000 && !StackedEquip.Contains(tbId))
             {
                 for (int i = 0; i < num; i++)
                 {
@@ -301,7 +304,7 @@ namespace GameServer
             {
                 return false;
             }
-            if (tbId > 1000000)
+            if (tbId > 1000000 && !StackedEquip.Contains(tbId))
             {
                 for (int i = 0; i < num; i++)
                 {

@@ -197,7 +197,7 @@ public class FortressCopyTests
     }
 
     [Fact]
-    public void RepairADamagedBuildingAndHealTheTerminal()
+    public void HealTheTerminalThenRepairADamagedBuilding()
     {
         Fortress f = null;
         Player player = FortressTests.EnterAmong((s, p) =>
@@ -205,12 +205,17 @@ public class FortressCopyTests
             f = OwnFortress(s, p);
             f.Buildings[0].Hp = 100;
             p.Energy = 300;
-            s.AddItem(p, MedKit, 1);
+            s.AddItem(p, MedKit, 3);
             p.ArBar[5] = MedKit;
         });
         GameObject copy = EnterCopy(f.Id);
         CopyBuildBase turret = BuildingAt(3, 0);
-        Assert.Equal("1", Play.Text(Play.Find(copy, "nl"), "Text"));
+        Assert.Equal("3", Play.Text(Play.Find(copy, "nl"), "Text"));
+
+        Play.Click(Play.Find(copy, "nl"), "ditu02");
+        Assert.Equal(400, DATA_PlayerInfo.GetIns.mCurHp);
+        Assert.Equal("2", Play.Text(Play.Find(copy, "nl"), "Text"));
+        Play.Until(() => { lock (GameServerHost.State.Lock) { return GameServerHost.State.Count(player, MedKit) == 2; } });
 
         Play.Click(copy, "Button_weixiu");
         FortressTests.TapCollider(turret.mBuildModObj);
@@ -219,19 +224,24 @@ public class FortressCopyTests
         {
             Assert.Equal(200, f.Buildings[0].Hp);
         }
-
-        Play.Click(Play.Find(copy, "nl"), "ditu02");
         Assert.Equal(400, DATA_PlayerInfo.GetIns.mCurHp);
-        Assert.Equal("0", Play.Text(Play.Find(copy, "nl"), "Text"));
         Assert.Equal(400f / 600f, Play.Find(copy, "nl_tiao").GetComponent<Image>().fillAmount, 3);
-        Play.Until(() => { lock (GameServerHost.State.Lock) { return GameServerHost.State.Count(player, MedKit) == 0; } });
     }
 
     [Fact]
     public void BombAnEnemyBuildingAndTheFortressThenTheWinPanelShowsTheReward()
     {
         Fortress f = null;
-        FortressTests.EnterAmong((s, p) => f = EnemyFortress(s, p));
+        FortressTests.EnterAmong((s, p) =>
+        {
+            // The Keep closes an area with two more fortresses of its camp 330 m off.
+            f = EnemyFortress(s, p);
+            Fortress a = new Fortress { Id = s.NextFortressId++, Name = "A", Lat = 0.003, Camp = 1, Energy = 100 };
+            Fortress b = new Fortress { Id = s.NextFortressId++, Name = "B", Lat = 0.003, Lng = 0.003, Camp = 1, Energy = 100 };
+            s.Fortresses.AddRange(new[] { a, b });
+            s.Lines.AddRange(new[] { new Line { S = f.Id, E = a.Id, Camp = 1 }, new Line { S = a.Id, E = b.Id, Camp = 1 }, new Line { S = b.Id, E = f.Id, Camp = 1 } });
+            s.Areas.Add(new Area { A = f.Id, B = a.Id, C = b.Id, Camp = 1 });
+        });
         GameObject copy = EnterCopy(f.Id);
         Assert.Equal(EStationCopyType.EnemyFortress, DATA_StationCopyInfo.GetIns.mCurCopyType);
         CopyBuildBase turret = BuildingAt(3, 0);
@@ -239,7 +249,7 @@ public class FortressCopyTests
 
         Play.Click(bomb, "ditu02");
         FortressTests.Tap(Cell(3, 0));
-        Play.Until(() => DATA_StationCopyInfo.GetIns.mRewardList.Any(r => r.tbId == ServerState.CrystalItem));
+        Play.Until(() => DATA_StationCopyInfo.GetIns.mRewardList.Any(r => r.tbId == ServerState.CrystalItem && r.num == 50));
         Assert.DoesNotContain(turret, DATA_StationCopyInfo.GetIns.mCopyBuildList);
         lock (GameServerHost.State.Lock)
         {
@@ -254,10 +264,36 @@ public class FortressCopyTests
         Play.Until(() => win.activeSelf, 30);
         Assert.True(Play.Find(Play.Find(win, "gezi01"), "icon").activeSelf);
         Assert.False(Play.Find(Play.Find(win, "gezi02"), "icon").activeSelf);
-        Play.Until(() => FortressTests.Tipped(string.Format(FortressTests.Str(167), 10)));
+        // At energy 0 the Keep falls neutral and its two lines and the area break.
+        Play.Until(() => FortressTests.Tipped(string.Format(FortressTests.Str(167), 10))
+            && FortressTests.Tipped(string.Format(FortressTests.Str(169), 20)) && FortressTests.Tipped(string.Format(FortressTests.Str(171), 20)));
 
         Play.Click(win, "close_Button");
         Play.Until(() => !Main.Ins.mIsInStationCopy && !UI_MainStationCopy.GetIns.IsShow && UI_MainUI.GetIns.IsShow);
+        Play.Until(() => DATA_FortressInfo.GetIns.mFortressRoleList.Any(r => r.mEntityInfo.id == f.Id && r.mEntityInfo.campType == ECampType.CampNone)
+            && DATA_SceneData.GetIns.mLinesList.Count == 1 && DATA_SceneData.GetIns.mAreasList.Count == 0);
+    }
+
+    [Fact]
+    public void ARivalTakingTheOwnFortressToZeroEnergyTurnsItNeutralOnTheMap()
+    {
+        Fortress f = null;
+        Player rival = null;
+        FortressTests.EnterAmong((s, p) =>
+        {
+            f = OwnFortress(s, p);
+            rival = s.CreatePlayer("13900000003");
+            rival.Camp = 1;
+        });
+        FortressRole role = null;
+        Play.Until(() => (role = DATA_FortressInfo.GetIns.mFortressRoleList.FirstOrDefault(r => r.mEntityInfo.id == f.Id)) != null && role.mEntityInfo.campType == ECampType.CampBlue);
+
+        // The rival's phone settles his battle in the fortress's copy.
+        System.Net.Http.HttpRequestMessage settle = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, "http://127.0.0.1:" + GameServerHost.DefaultPort + "/g/65");
+        settle.Headers.Add("X-Token", rival.Token);
+        settle.Content = new System.Net.Http.StringContent("{\"fortressId\":" + f.Id + ",\"fortressEnergy\":0,\"settlementStatusCode\":1,\"buildInfos\":[],\"attackOperations\":[]}");
+        new System.Net.Http.HttpClient().Send(settle);
+        Play.Until(() => role.mEntityInfo.campType == ECampType.CampNone);
     }
 
     [Fact]

@@ -182,8 +182,8 @@ public class FortressTests
         Assert.False(UI_BStationNInfo.GetIns.IsShow);
         lock (GameServerHost.State.Lock)
         {
-            Assert.Equal(110, f.Energy);
-            Assert.Equal(player.Energy.ToString(), Play.Text(Play.Find(UI_MainUI.GetIns.gameObject, "ar_nl"), "Text01"));
+            Assert.Equal(112, f.Energy);
+            Assert.Equal("588", Play.Text(Play.Find(UI_MainUI.GetIns.gameObject, "ar_nl"), "Text01"));
         }
     }
 
@@ -240,13 +240,35 @@ public class FortressTests
         Play.Click(info, "sj_botton");
         Play.Until(() => Tipped(string.Format(Str(244), 100)), 30);
         Play.Until(() => DATA_PlayerInfo.GetIns.GetPackItemNumByTid(ServerState.KeyItem, f.Id) == 1
-            && DATA_PlayerInfo.GetIns.GetPackItemNumByTid(ServerState.CrystalItem, 0) == 4);
+            && DATA_PlayerInfo.GetIns.GetPackItemNumByTid(ServerState.CrystalItem, 0) == 8);
 
         info = OpenInfo(f.Id);
-        Play.Until(() => Play.Clickable(info, "sj_botton"));
+        Play.Until(() => Play.Clickable(info, "sj_botton") && Play.Text(Play.Find(info, "nr_Text02"), "Text01") == "0个");
         Play.Click(info, "sj_botton");
         Play.Until(() => Tipped(Str(141)));
         Assert.Contains(UI_SysMsgTip.GetIns.GetComponentsInChildren<UI_SysMsgTipItem>(true), t => t.mIsInUse && t.mTipStr.StartsWith(Str(226).Split('{')[0]));
+    }
+
+    [Fact]
+    public void TheStorageCapShowsTheBonusOfTheFinishedBuildings()
+    {
+        Fortress f = null;
+        EnterAmong((s, p) =>
+        {
+            f = AllyFortress(s, p);
+            f.Buildings.Add(new Building { BuildId = 1, X = 3, Y = 0, Level = 1, Hp = 200, PlayerId = f.Controller });
+            f.Buildings.Add(new Building { BuildId = 10, X = 0, Y = 4, Level = 1, Hp = 200, PlayerId = f.Controller, Status = 1 });
+        });
+        GameObject info = OpenInfo(f.Id);
+        Play.Until(() => Play.Text(Play.Find(info, "nr_Text02"), "Text02") == "50(+100)个");
+
+        Play.Click(info, "close_Button");
+        lock (GameServerHost.State.Lock)
+        {
+            f.Buildings.Clear();
+        }
+        info = OpenInfo(f.Id);
+        Play.Until(() => Play.Text(Play.Find(info, "nr_Text02"), "Text02") == "50个");
     }
 
     [Fact]
