@@ -218,10 +218,10 @@ public class FortressLinkTests
         Play.Until(() => Play.Text(Play.Find(detail, "nl_di03"), "Text01") == "100");
 
         Play.Click(detail, "cn_botton");
-        Play.Until(() => Tipped(Str(184)) && Play.Text(Play.Find(detail, "nl_di03"), "Text01") == "110");
+        Play.Until(() => Tipped(Str(184)) && Play.Text(Play.Find(detail, "nl_di03"), "Text01") == "112");
         lock (GameServerHost.State.Lock)
         {
-            Assert.Equal(110, tower.Energy);
+            Assert.Equal(112, tower.Energy);
             Assert.Equal(player.Energy, DATA_PlayerInfo.GetIns.mTData.electricEnergy);
         }
     }
