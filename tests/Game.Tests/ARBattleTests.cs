@@ -240,6 +240,7 @@ public class ARBattleTests
         Player player = Play.EnterGame();
         int money = player.Money;
         StartBattle();
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
 
         // Holding the right mouse button fires on the desktop; the view is turned onto each monster.
         Vector3 centre = new Vector3(Screen.width / 2, Screen.height / 2, 0);
@@ -254,10 +255,26 @@ public class ARBattleTests
 
         GameObject win = UI_BattleWin.GetIns.gameObject;
         Play.Until(() => Play.Clickable(win, "gezi06"), 10);
-        Assert.Equal("10", Play.Text(win, "nr_Text01"));
-        Assert.Equal("10", Play.Text(win, "nr_Text02"));
+        // Graded S to C by the first of the copy's rating rows the fight met (else C), over the
+        // battle's length; gold and exp are the copy's, times the grade's bonus.
+        DATA_ARCopyinfo ar = DATA_ARCopyinfo.GetIns;
+        Table.Copy copy = Table.CopyManager.Instance.GetItem(1);
+        Table.CopyBattleRating[] rows = new[] { 10, 20, 30, 50 }.Select(l => Table.CopyBattleRatingManager.Instance.GetItem(copy.RateID, l)).ToArray();
+        int time = ar.mBattleResult.time;
+        Assert.InRange(time, 0, clock.Elapsed.TotalSeconds + 1);
+        Assert.StartsWith((time / 60 == 0 ? "00" : (time / 60).ToString()) + ":", Play.Text(Play.Find(win, "zd_xinxi"), "nr_Text02"));
+        int grade = System.Array.FindIndex(rows, r => time < r.CleanTime && ar.mBattleKillCount >= r.KillMonster && ar.mBattleHurtAccum < r.EnergyLoss && ar.mBattleHitRate >= r.HitRate);
+        grade = grade < 0 ? 3 : grade;
+        Assert.Same(SpriteIconManger.GetIns.GetSprite("sprite__sl_" + "sabc"[grade]), Play.Find(win, "pingji").GetComponent<UnityEngine.UI.Image>().sprite);
+        int reward = (int)(copy.Money * rows[grade].Bonus);
+        Assert.Equal(reward.ToString(), Play.Text(win, "nr_Text01"));
+        Assert.Equal(reward.ToString(), Play.Text(win, "nr_Text02"));
         Assert.True(Play.Find(Play.Find(win, "gezi01"), "icon").activeSelf);
-        Play.Click(win, "gezi06");
+        for (int card = 6; card < 10 - grade; card++)
+        {
+            Play.Until(() => Play.Clickable(win, "gezi0" + card), 10);
+            Play.Click(win, "gezi0" + card);
+        }
         Play.Until(() => Play.Clickable(win, "queren_botton"), 10);
         Play.Click(win, "queren_botton");
         Play.Until(() => !Main.Ins.mIsReal && !ARCopyCtrl.GetIns.mIsEnterDone && UI_MainUI.GetIns.mUIRoot.activeSelf, 10);
@@ -265,7 +282,7 @@ public class ARBattleTests
         Assert.False(Main.Ins.mIsInBattle);
         lock (GameServerHost.State.Lock)
         {
-            Assert.Equal(money + 10, player.Money);
+            Assert.Equal(money + reward, player.Money);
             Assert.DoesNotContain(GameServerHost.State.MapObjects, o => o.Type == 7);
             Assert.Equal(GameServerHost.State.Count(player, ServerState.CrystalItem), DATA_PlayerInfo.GetIns.GetPackItemNumByTid(ServerState.CrystalItem));
         }

@@ -138,9 +138,9 @@ public class ChestTests
         }
     }
 
-    static int Crystals()
+    static int Count(int item)
     {
-        return DATA_PlayerInfo.GetIns.mPackItemDataList.Where(i => i.tbId == ServerState.CrystalItem).Sum(i => i.num);
+        return DATA_PlayerInfo.GetIns.mPackItemDataList.Where(i => i.tbId == item).Sum(i => i.num);
     }
 
     [Fact]
@@ -246,21 +246,26 @@ public class ChestTests
         ChestRole chest = DATA_PlayerInfo.GetIns.mCurChoseChest;
         Play.Click(window, "mm_botton");
         Guess(Play.Find(window, "mima"), "2580", true);
-        int crystals = Crystals();
+        // The loot is one of each item the chest's row names.
+        int[] loot = { chest.ChestInfo.Trophy1, chest.ChestInfo.Trophy2, chest.ChestInfo.Trophy3, chest.ChestInfo.Trophy4 };
+        int[] held = loot.Select(Count).ToArray();
 
         Play.Click(window, "huoqu_Button");
         Play.Until(() => UI_ItemDetail.IsBuild && UI_ItemDetail.GetIns.IsShow, 5);
 
         Assert.False(UI_Chest.GetIns.IsShow);
-        Assert.Equal(ItemManager.Instance.GetItem(ServerState.CrystalItem).Name, Play.Text(UI_ItemDetail.GetIns.gameObject, "Text_name"));
-        Assert.Equal(crystals + 1, Crystals());
+        Assert.Equal(held.Select(n => n + 1), loot.Select(Count));
         lock (GameServerHost.State.Lock)
         {
-            Assert.Equal(4, player.Bag.Where(b => b.TbId == ServerState.CrystalItem).Sum(b => b.Num));
+            Assert.Equal(held.Select(n => n + 1), loot.Select(id => GameServerHost.State.Count(player, id)));
         }
-        // The close button waits for the chest's open animation.
-        Play.Until(() => Play.Clickable(UI_ItemDetail.GetIns.gameObject, "ButtonBack"), 2);
-        Play.Click(UI_ItemDetail.GetIns.gameObject, "ButtonBack");
+        // Each item shows in turn; the close button waits for the chest's open animation.
+        foreach (int item in loot)
+        {
+            Play.Until(() => Play.Clickable(UI_ItemDetail.GetIns.gameObject, "ButtonBack"), 2);
+            Assert.Equal(ItemManager.Instance.GetItem(item).Name, Play.Text(UI_ItemDetail.GetIns.gameObject, "Text_name"));
+            Play.Click(UI_ItemDetail.GetIns.gameObject, "ButtonBack");
+        }
         Assert.DoesNotContain(chest, MapCopyCtrl.GetIns.mMapChestList);
     }
 }

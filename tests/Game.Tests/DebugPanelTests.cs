@@ -64,6 +64,23 @@ public class DebugPanelTests
     }
 
     [Fact]
+    public void TheScanPlacesTheThingsNearByForItsEnergy()
+    {
+        // Besides the world seeded round the player (three items, a fortress key and an NPC copy
+        // within 30 m), a crystal lies 1.1 km off, out of the terminal's view.
+        Play.EnterGame(setup: p => GameServerHost.State.MapObjects.Add(new MapObj { Type = 3, Id = ServerState.CrystalItem, Lat = 0.01, DetectionIndex = 2, PosIndex = 1 }));
+        Play.Until(() => DATA_SceneData.GetIns.mSceneObjList.Count == 6);
+        int energy = DATA_PlayerInfo.GetIns.mTData.electricEnergy;
+
+        Play.Click(OpenPanel(), "Scan");
+        Play.Until(() => FortressTests.Tipped(FortressTests.Str(164)));
+        Assert.Equal(energy - DATA_PlayerInfo.GetIns.mTBattleInfo.PerDetectEnergyUse, DATA_PlayerInfo.GetIns.mTData.electricEnergy);
+        Play.Until(() => DATA_SceneData.GetIns.mSceneObjList.Count == 11);
+        Assert.Equal(new[] { EEntitiesType.Item, EEntitiesType.Item, EEntitiesType.Item, EEntitiesType.Copy, EEntitiesType.FortressKey },
+            DATA_SceneData.GetIns.mSceneObjList.Skip(6).Select(r => r.mEntityInfo.type));
+    }
+
+    [Fact]
     public void TheLogSwitchTurnsLoggingOnAndLogoutForgetsTheLogin()
     {
         NetworkTests.AtTheIdCard();
