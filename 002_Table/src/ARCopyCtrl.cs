@@ -252,13 +252,11 @@ public class ARCopyCtrl : PCompSingleTon<ARCopyCtrl>
     /// </summary>
     public void ShowEnterARCover()
     {
-        // A finished entry means this call leaves AR. StartLeaveARCopy runs at once and the
-        // delayed Invoke runs it a second time 1.3 seconds later.
+        // A finished entry means this call leaves AR, 1.3 seconds later as entry does.
         if (mIsEnterDone)
         {
             UI_MainUI.GetIns.OnShowEnterCover();
             Invoke(StartLeaveARCopy, 1.3f);
-            StartLeaveARCopy();
         }
         else
         {

@@ -282,7 +282,8 @@ public class FortressRole : PMonoBase
         mModelRole.mBloodBar.transform.position = transform.position + Vector3.up * (this.mStationTbData.ModelHeight + 5);
         mModelRole.mConnectChoseUI.transform.position = transform.position + Vector3.up * 3;
 
-        mModelRole.mShootPar.transform.position = transform.position + Vector3.up * this.mStationTbData.ModelHeight;
+        if (mModelRole.mShootPar != null)
+            mModelRole.mShootPar.transform.position = transform.position + Vector3.up * this.mStationTbData.ModelHeight;
 
         mModelRole.mIsUsing = true;
         mModelRole.OnChoseModel = OnChose;

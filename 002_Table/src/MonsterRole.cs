@@ -548,9 +548,7 @@ public class MonsterRole : MonsterBase
         // directly once per second.
         if (mModelKind == 2 && Time.time - mReShootTime > mShootRate) {
             PCompSingleTon<SoundCtrl>.GetIns.PlayAudio("sound__yx_c003_att01");
-            CancelInvoke("FarShoot");
-            // The projectile is fired 2 seconds after the attack effect starts. Cancelling first
-            // keeps only one pending shot when attacks restart.
+            // The projectile is fired 2 seconds after the attack effect starts.
             this.Invoke("FarShoot", 2);
             mAttackPar.GSetActive(true);
             mAttackPar.PlayParticle();

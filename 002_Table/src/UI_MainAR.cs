@@ -1221,8 +1221,8 @@ public class UI_MainAR : PUISingleTon<UI_MainAR>
         temp["equipmentIndex"] = (int)ETermianlItemType.ARBuffSpecial;
         PCompSingleTon<GameClient>.GetIns.SendHttpReq((int)EHttpType.UseTerminalEquip, temp);
         // Fury doubles damage until the cooldown ends, when OnBuffEnd sets the rate back to 1.
-        // OnBuffEnd is the cooldown's end callback, so when the last charge is used no cooldown is
-        // started here and this step does not reset the rate.
+        // When the last charge is used no cooldown is started, so OnBuffEnd is called after that
+        // time instead.
         PCompSingleTon<DATA_ARCopyinfo>.GetIns.mBattleHurtRate = 2;
         PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARBuffNum--;
         mBtnBuffNumTxt.text = PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARBuffNum.ToString();
@@ -1230,6 +1230,7 @@ public class UI_MainAR : PUISingleTon<UI_MainAR>
         {
             mBtnBuff.interactable = false;
             mBtnBuffImage.color = Global.SetIntRGBAColor(255, 0, 0, 255);
+            Invoke(OnBuffEnd, PCompSingleTon<DATA_ARCopyinfo>.GetIns.mAREquipTbData[6].AttackSpeed);
         }
         else
         {
@@ -1253,7 +1254,7 @@ public class UI_MainAR : PUISingleTon<UI_MainAR>
         temp["equipmentIndex"] = (int)ETermianlItemType.ARSpecial1;
         PCompSingleTon<GameClient>.GetIns.SendHttpReq((int)EHttpType.UseTerminalEquip, temp);
         // Defend stays on until the Sp01 cooldown end callback turns it off; when the last charge
-        // is used no cooldown is started here.
+        // is used no cooldown is started, so OnSp01End is called after that time instead.
         PCompSingleTon<DATA_ARCopyinfo>.GetIns.mBattleDefend = true;
         PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARSpe1Num--;
         mBtnSp01NumTxt.text = PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARSpe1Num.ToString();
@@ -1261,6 +1262,7 @@ public class UI_MainAR : PUISingleTon<UI_MainAR>
         {
             mBtnSp01.interactable = false;
             mBtnSp01Image.color = Global.SetIntRGBAColor(255, 0, 0, 255);
+            Invoke(OnSp01End, PCompSingleTon<DATA_ARCopyinfo>.GetIns.mAREquipTbData[3].AttackSpeed);
 
         }
         else

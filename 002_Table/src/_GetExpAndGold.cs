@@ -286,6 +286,8 @@ public class LightningLine : PMonoBase {
             Destroy(mLineObj);
             mLineObj = null;
         }
+        // The object goes at the end of the frame; this frame's update must not draw it again.
+        mEnable = false;
 
         Destroy(this.gameObject);
     }

@@ -61,12 +61,17 @@ public class ARBattleTests
     }
 
     /// <summary>
-    /// Closes the first-time epic window and taps the NPC copy the around-info placed (turning the
-    /// map north with the compass first when the copy is not on screen); the copy's window opens.
+    /// Closes the first-time epic window (on the first visit) and, once nothing covers the map, taps
+    /// the NPC copy the around-info placed (turning the map north with the compass first when the
+    /// copy is not on screen); the copy's window opens.
     /// </summary>
-    static GameObject OpenCopyInfo()
+    static GameObject OpenCopyInfo(bool first = true)
     {
-        CloseEpic();
+        if (first)
+        {
+            CloseEpic();
+        }
+        Play.Until(() => !PCanvasMgr.GetIns.CheckGuiRaycastObjects());
         SceneRole copy = null;
         Play.Until(() => (copy = DATA_SceneData.GetIns.mSceneObjList.FirstOrDefault(r => r.mEntityInfo.type == EEntitiesType.Copy && r.mIsLoadObj == 1)) != null);
         Vector3 mark = copy.transform.position + Vector3.up * 3f;
@@ -81,9 +86,9 @@ public class ARBattleTests
         return UI_ARCopyInfo.GetIns.gameObject;
     }
 
-    static GameObject StartBattle()
+    static GameObject StartBattle(bool first = true)
     {
-        Play.Click(OpenCopyInfo(), "tz_botton");
+        Play.Click(OpenCopyInfo(first), "tz_botton");
         Play.Until(() => UI_MainAR.GetIns.IsShow && ARCopyCtrl.GetIns.mIsEnterDone && DATA_ARCopyinfo.GetIns.mEnemyLoadedlist.Count > 0);
         return UI_MainAR.GetIns.gameObject;
     }
@@ -106,12 +111,11 @@ public class ARBattleTests
         Input.SetKey(KeyCode.Z, turn && pitch < -0.5f);
     }
 
-    /// <summary>The first-time epic window closed and the main screen's map ready for taps.</summary>
+    /// <summary>The first-time epic window closed.</summary>
     static void CloseEpic()
     {
         Play.Until(() => UI_EpicWindow.IsBuild && UI_EpicWindow.GetIns.IsShow);
         Play.Click(UI_EpicWindow.GetIns.gameObject, "CloseBtn");
-        Play.Until(() => !PCanvasMgr.GetIns.CheckGuiRaycastObjects());
     }
 
     static bool TipShown(int strId)
@@ -315,6 +319,55 @@ public class ARBattleTests
             Assert.Equal(DATA_PlayerInfo.GetIns.mCurHp, player.Energy);
             Assert.Contains(GameServerHost.State.MapObjects, o => o.Type == 7);
         }
+    }
+
+    [Fact]
+    public void TheLastFuryChargeEndsAfterItsTime()
+    {
+        EnterWith(p =>
+        {
+            p.Bag.Add(new BagItem { TbId = 1000006, Num = 1, Index = GameServerHost.State.NextIndex++ });
+            Equip(p, 1000002, 0, 0, 0, 0, 0, 1000006);
+        });
+        GameObject fury = Play.Find(Play.Find(StartBattle(), "zhandou"), "wuqi04");
+
+        Play.Click(fury, "ditu02");
+        Assert.Equal(2, DATA_ARCopyinfo.GetIns.mBattleHurtRate);
+        Assert.Equal("0", Play.Text(fury, "Text"));
+        Play.Until(() => DATA_ARCopyinfo.GetIns.mBattleHurtRate == 1, 5);
+        Assert.False(Play.Clickable(fury, "ditu02"));
+    }
+
+    [Fact]
+    public void APlayerWhoseEnergyRunsOutInTheNextBattleSeesTheDefeat()
+    {
+        EnterWith(p =>
+        {
+            p.Energy = 5;
+            GameServerHost.State.MapObjects.Add(new MapObj { Type = 7, Id = 1, Lat = 0.0002, Lng = -0.0002, DetectionIndex = 1, PosIndex = 6 });
+        });
+        // A first battle, left at once; the second copy is fought next.
+        Play.Click(StartBattle(), "ar_Button");
+        Play.Click(UI_MessageBox.GetIns.gameObject, "queren_botton");
+        Play.Until(() => UI_BattleFail.IsBuild && UI_BattleFail.GetIns.IsShow && Play.Clickable(UI_BattleFail.GetIns.gameObject, "close_Button"), 10);
+        Play.Click(UI_BattleFail.GetIns.gameObject, "close_Button");
+        Play.Until(() => !Main.Ins.mIsReal && UI_MainUI.GetIns.mUIRoot.activeSelf, 10);
+        // The map's markers show again on the next physics step.
+        Play.Frames(0.2f);
+        StartBattle(false);
+
+        // The player fires while no monster comes for him; a monster once hit fires back from range.
+        Vector3 centre = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+        Play.Until(() =>
+        {
+            bool chased = DATA_ARCopyinfo.GetIns.mEnemyRoleClientList.Any(m => m != null && m.mAI.mTarget != null);
+            Input.SetMouse(centre, !chased, 1);
+            Steer(!chased);
+            return UI_BattleFail.GetIns.IsShow;
+        }, 60);
+        Input.SetMouse(centre, false, 1);
+        Assert.Equal(0, DATA_PlayerInfo.GetIns.mCurHp);
+        Assert.False(UI_MainAR.GetIns.IsShow);
     }
 
     [Fact]

@@ -123,6 +123,22 @@ public class FortressCopyTests
     }
 
     [Fact]
+    public void TheCopyOfAnAllysFortressLetsAGreenPlayerBuild()
+    {
+        Fortress f = null;
+        FortressTests.EnterAmong((s, p) =>
+        {
+            f = FortressTests.AllyFortress(s, p);
+            p.Camp = s.FindById(f.Controller).Camp = f.Camp = f.CreatorCamp = 1;
+        });
+
+        GameObject copy = EnterCopy(f.Id);
+        Assert.Equal(EStationCopyType.CampFortress, DATA_StationCopyInfo.GetIns.mCurCopyType);
+        Assert.True(Play.Clickable(copy, "Button_jianzao"));
+        Assert.False(Play.Find(copy, "Button_gongji").activeSelf || Play.Find(copy, "tnt").activeSelf);
+    }
+
+    [Fact]
     public void PlaceABuildingFromTheDefenceTabAndItsConstructionFinishes()
     {
         Fortress f = null;

@@ -294,6 +294,24 @@ public class FortressTests
     }
 
     [Fact]
+    public void TappingANeutralFortressOutOfReachOpensItsInfo()
+    {
+        Fortress f = null;
+        EnterAmong((s, p) =>
+        {
+            f = new Fortress { Id = s.NextFortressId++, Name = "Ruin", Lat = 0.0006, Camp = 3 };
+            s.Fortresses.Add(f);
+        });
+        FortressRole role = null;
+        Play.Until(() => (role = DATA_FortressInfo.GetIns.mFortressRoleList.FirstOrDefault(r => r.mEntityInfo.id == f.Id)) != null && role.mModelRole != null);
+
+        TapCollider(role.mModelRole.gameObject);
+        Play.Until(() => UI_BStationNInfo.IsBuild && UI_BStationNInfo.GetIns.IsShow);
+        Play.Until(() => Play.Text(UI_BStationNInfo.GetIns.gameObject, "name") == "Ruin");
+        Assert.Equal(ECampType.CampNone, role.mEntityInfo.campType);
+    }
+
+    [Fact]
     public void TheCopyOfACampFortressShowsOnTheMapAndItsBuildingsOpenTheirDetail()
     {
         Fortress f = null;

@@ -224,7 +224,7 @@ public class RecordInfo : ICommand
 [ProtoContract()]
 public class StationData : ICommand
 {
-    public enum ECamp { Red = 1, Neutral = 3 }
+    public enum ECamp { Red = 4, Neutral = 3 }
 
     [ProtoMember(1)]
     public SmartInt id { get; set; }
