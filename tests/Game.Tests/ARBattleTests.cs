@@ -11,22 +11,7 @@ public class ARBattleTests
     /// </summary>
     static Player EnterWith(System.Action<Player> setup)
     {
-        Play.Start();
-        Player player;
-        lock (GameServerHost.State.Lock)
-        {
-            player = GameServerHost.State.CreatePlayer("13900000011");
-            player.Name = "Hunter";
-            player.Camp = 2;
-            player.HasHead = true;
-            player.HeadImage = "default";
-            setup(player);
-        }
-        PlayerPrefs.SetString("LoginUniqueToken", player.Token);
-        Play.Until(() => UI_IDCard.IsBuild && UI_IDCard.GetIns.IsShow && !Play.Find(UI_IDCard.GetIns.gameObject, "idka").GetComponent<Animator>().enabled);
-        Play.DragDown(Play.Find(UI_IDCard.GetIns.gameObject, "idka_hd"));
-        Play.Until(() => Global.GameState == EGameState.GAME_Gaming && UI_MainUI.IsBuild && UI_MainUI.GetIns.IsShow, 120);
-        return player;
+        return Play.EnterGame("13900000011", setup: setup);
     }
 
     /// <summary>The AR bar holding the given equipment, two of each in the bag.</summary>

@@ -20,23 +20,12 @@ public class ChestTests
     /// </summary>
     static Player EnterMap()
     {
-        Play.Start();
-        Player player;
-        lock (GameServerHost.State.Lock)
+        Player player = Play.EnterGame("13900000031", setup: p =>
         {
             GameServerHost.State.WorldSeeded = true;
-            player = GameServerHost.State.CreatePlayer("13900000031");
-            player.Name = "Hunter";
-            player.Camp = 2;
-            player.HasHead = true;
-            player.HeadImage = "default";
-            player.Level = 10;
-            player.Energy = 1500;
-        }
-        PlayerPrefs.SetString("LoginUniqueToken", player.Token);
-        Play.Until(() => UI_IDCard.IsBuild && UI_IDCard.GetIns.IsShow && !Play.Find(UI_IDCard.GetIns.gameObject, "idka").GetComponent<Animator>().enabled);
-        Play.DragDown(Play.Find(UI_IDCard.GetIns.gameObject, "idka_hd"));
-        Play.Until(() => Global.GameState == EGameState.GAME_Gaming && UI_MainUI.IsBuild && UI_MainUI.GetIns.IsShow, 120);
+            p.Level = 10;
+            p.Energy = 1500;
+        });
         Play.Until(() => UI_EpicWindow.IsBuild && UI_EpicWindow.GetIns.IsShow);
         Play.Click(UI_EpicWindow.GetIns.gameObject, "CloseBtn");
         return player;

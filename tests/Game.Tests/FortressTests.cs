@@ -29,25 +29,12 @@ public class FortressTests
     /// </summary>
     public static Player EnterAmong(Action<ServerState, Player> world)
     {
-        Play.Start();
-        Player player;
-        lock (GameServerHost.State.Lock)
+        return Play.EnterGame(setup: player =>
         {
             GameServerHost.State.WorldSeeded = true;
-            player = GameServerHost.State.CreatePlayer("13900000001");
-            player.Name = "Hunter";
-            player.Camp = 2;
-            player.HasHead = true;
-            player.HeadImage = "default";
             world(GameServerHost.State, player);
-        }
-
-        PlayerPrefs.SetString("LoginUniqueToken", player.Token);
-        PlayerPrefs.SetString("ShowEpicOnce", "Y");
-        Play.Until(() => UI_IDCard.IsBuild && UI_IDCard.GetIns.IsShow && !Play.Find(UI_IDCard.GetIns.gameObject, "idka").GetComponent<Animator>().enabled);
-        Play.DragDown(Play.Find(UI_IDCard.GetIns.gameObject, "idka_hd"));
-        Play.Until(() => Global.GameState == EGameState.GAME_Gaming && UI_MainUI.IsBuild && UI_MainUI.GetIns.IsShow, 120);
-        return player;
+            PlayerPrefs.SetString("ShowEpicOnce", "Y");
+        });
     }
 
     /// <summary>A fortress of camp 2 (the player's) held by another player, about 11 m north.</summary>

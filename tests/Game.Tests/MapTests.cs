@@ -75,26 +75,12 @@ public class MapTests
     /// </summary>
     static Player EnterMap(Action<Player> world = null)
     {
-        Play.Start();
-        Player player;
-        lock (GameServerHost.State.Lock)
+        Player player = Play.EnterGame("13900000021", setup: p =>
         {
             GameServerHost.State.SeedWorld(0, 0);
             GameServerHost.State.FindFortress(1).Lat = 0.003;
-            player = GameServerHost.State.CreatePlayer("13900000021");
-            player.Name = "Hunter";
-            player.Camp = 2;
-            player.HasHead = true;
-            player.HeadImage = "default";
-            if (world != null)
-            {
-                world(player);
-            }
-        }
-        PlayerPrefs.SetString("LoginUniqueToken", player.Token);
-        Play.Until(() => UI_IDCard.IsBuild && UI_IDCard.GetIns.IsShow && !Play.Find(UI_IDCard.GetIns.gameObject, "idka").GetComponent<Animator>().enabled);
-        Play.DragDown(Play.Find(UI_IDCard.GetIns.gameObject, "idka_hd"));
-        Play.Until(() => Global.GameState == EGameState.GAME_Gaming && UI_MainUI.IsBuild && UI_MainUI.GetIns.IsShow, 120);
+            world?.Invoke(p);
+        });
         Play.Until(() => UI_EpicWindow.IsBuild && UI_EpicWindow.GetIns.IsShow);
         Play.Click(UI_EpicWindow.GetIns.gameObject, "CloseBtn");
         return player;

@@ -18,24 +18,7 @@ public class TerminalTests
     /// </summary>
     static Player EnterTerminal(Action<Player> setup = null)
     {
-        Play.Start();
-        Player player;
-        lock (GameServerHost.State.Lock)
-        {
-            player = GameServerHost.State.CreatePlayer("13900000016");
-            player.Name = "Hunter";
-            player.Camp = 2;
-            player.HasHead = true;
-            player.HeadImage = "default";
-            if (setup != null)
-            {
-                setup(player);
-            }
-        }
-        PlayerPrefs.SetString("LoginUniqueToken", player.Token);
-        Play.Until(() => UI_IDCard.IsBuild && UI_IDCard.GetIns.IsShow && !Play.Find(UI_IDCard.GetIns.gameObject, "idka").GetComponent<Animator>().enabled);
-        Play.DragDown(Play.Find(UI_IDCard.GetIns.gameObject, "idka_hd"));
-        Play.Until(() => Global.GameState == EGameState.GAME_Gaming && UI_MainUI.IsBuild && UI_MainUI.GetIns.IsShow, 120);
+        Player player = Play.EnterGame("13900000016", setup: setup);
         Play.Click(UI_MainUI.GetIns.gameObject, "zhongduan_Button");
         Play.Until(() => UI_TerminalWindow.IsBuild && UI_TerminalWindow.GetIns.IsShow);
         return player;
