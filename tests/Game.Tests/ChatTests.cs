@@ -247,6 +247,15 @@ public class ChatTests
         line.OnPointerClick(new PointerEventData(null));
     }
 
+    /// <summary>The card of the player named in the chat panel: his name tapped, then the detail button.</summary>
+    internal static GameObject OpenCard(GameObject panel, string name)
+    {
+        TapName(panel, name);
+        Play.Click(panel, "ButtonDetail");
+        Play.Until(() => UI_OtherPlayerInfo.IsBuild && Play.Text(UI_OtherPlayerInfo.GetIns.gameObject, "wanjia_name") == name);
+        return UI_OtherPlayerInfo.GetIns.gameObject;
+    }
+
     /// <summary>
     /// A finger held on a row until it counts as a long press, then lifted.
     /// </summary>
@@ -358,10 +367,7 @@ public class ChatTests
         GameObject chat, panel;
         WorldChatWithAFriendAndAStranger(me, stranger, out chat, out panel);
 
-        TapName(panel, "Cat");
-        Play.Click(panel, "ButtonDetail");
-        Play.Until(() => UI_OtherPlayerInfo.IsBuild && Play.Text(UI_OtherPlayerInfo.GetIns.gameObject, "wanjia_name") == "Cat");
-        Play.Click(UI_OtherPlayerInfo.GetIns.gameObject, "ButtonBack");
+        Play.Click(OpenCard(panel, "Cat"), "ButtonBack");
 
         TapName(panel, "Cat");
         Play.Click(panel, "ButtonAddFriend");
@@ -530,19 +536,14 @@ public class ChatTests
         GameObject chat, panel;
         WorldChatWithAFriendAndAStranger(me, stranger, out chat, out panel);
 
-        TapName(panel, "Cat");
-        Play.Click(panel, "ButtonDetail");
-        GameObject card = UI_OtherPlayerInfo.GetIns.gameObject;
-        Play.Until(() => Play.Text(card, "wanjia_name") == "Cat");
+        GameObject card = OpenCard(panel, "Cat");
         Assert.Equal(Vector3.zero, Play.Find(card, "siliao_botton").transform.localScale);
         Play.Click(card, "haoyou_botton");
         Play.Until(() => Tips().Contains(Str(126)));
         Assert.Contains(me.Id, stranger.Data.Applicants);
         Play.Click(card, "ButtonBack");
 
-        TapName(panel, "Bee");
-        Play.Click(panel, "ButtonDetail");
-        Play.Until(() => Play.Text(card, "wanjia_name") == "Bee");
+        OpenCard(panel, "Bee");
         Assert.Equal(Vector3.zero, Play.Find(card, "haoyou_botton").transform.localScale);
         Play.Click(card, "siliao_botton");
 

@@ -83,7 +83,7 @@ public class DebugPanelTests
     [Fact]
     public void TheLogSwitchTurnsLoggingOnAndLogoutForgetsTheLogin()
     {
-        NetworkTests.AtTheIdCard();
+        Play.AtTheIdCard("13900000002");
         GameObject panel = OpenPanel();
 
         Play.Click(panel, "LogSwitch");

@@ -12,28 +12,6 @@ using Xunit;
 /// </summary>
 public class NetworkTests
 {
-    /// <summary>
-    /// A returning player (a ready character on the server, its token saved) at the ID card, which
-    /// can be dragged once its animators let go of it.
-    /// </summary>
-    internal static Player AtTheIdCard()
-    {
-        Play.Start();
-        Player player;
-        lock (GameServerHost.State.Lock)
-        {
-            player = GameServerHost.State.CreatePlayer("13900000002");
-            player.Name = "Hunter";
-            player.Camp = 2;
-            player.HasHead = true;
-            player.HeadImage = "default";
-        }
-
-        PlayerPrefs.SetString("LoginUniqueToken", player.Token);
-        Play.Until(() => UI_IDCard.IsBuild && UI_IDCard.GetIns.IsShow && !Play.Find(UI_IDCard.GetIns.gameObject, "idka").GetComponent<Animator>().enabled);
-        return player;
-    }
-
     static GameObject Box()
     {
         Play.Until(() => UI_MessageBox.IsBuild && UI_MessageBox.GetIns.IsShow);
@@ -48,7 +26,7 @@ public class NetworkTests
     [Fact]
     public void ALateReplyShowsTheWaitOverlayThenTheBoxWhichGoesBackToLogin()
     {
-        AtTheIdCard();
+        Play.AtTheIdCard("13900000002");
         GameServerHost.Conditions.NoReplyCmd = 1;
         GameServerHost.Conditions.NoReply = true;
         GameObject overlay = Play.Find(UI_WaitNetConnet.GetIns.gameObject, "xt_duanxuan(Clone)");

@@ -58,6 +58,18 @@ static class Play
     /// </summary>
     public static Player EnterGame(string phone = "13900000001", string name = "Hunter", int camp = 2, Action<Player> setup = null)
     {
+        Player player = AtTheIdCard(phone, name, camp, setup);
+        DragDown(Find(UI_IDCard.GetIns.gameObject, "idka_hd"));
+        Until(() => Global.GameState == EGameState.GAME_Gaming && UI_MainUI.IsBuild && UI_MainUI.GetIns.IsShow, 120);
+        return player;
+    }
+
+    /// <summary>
+    /// The returning player of EnterGame at the ID card, which can be dragged once its entry
+    /// animation is over and the animators let go of it.
+    /// </summary>
+    public static Player AtTheIdCard(string phone = "13900000001", string name = "Hunter", int camp = 2, Action<Player> setup = null)
+    {
         Start();
         Player player;
         lock (GameServerHost.State.Lock)
@@ -71,10 +83,7 @@ static class Play
         }
 
         PlayerPrefs.SetString("LoginUniqueToken", player.Token);
-        // The card can be dragged once its entry animation is over and the animators let go of it.
         Until(() => UI_IDCard.IsBuild && UI_IDCard.GetIns.IsShow && !Find(UI_IDCard.GetIns.gameObject, "idka").GetComponent<Animator>().enabled);
-        DragDown(Find(UI_IDCard.GetIns.gameObject, "idka_hd"));
-        Until(() => Global.GameState == EGameState.GAME_Gaming && UI_MainUI.IsBuild && UI_MainUI.GetIns.IsShow, 120);
         return player;
     }
 

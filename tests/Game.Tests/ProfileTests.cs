@@ -135,18 +135,7 @@ public class ProfileTests
     [Fact]
     public void ChooseACampLater()
     {
-        Play.Start();
-        Player player;
-        lock (GameServerHost.State.Lock)
-        {
-            player = GameServerHost.State.CreatePlayer("13900000001");
-            player.Name = "Hunter";
-            player.Camp = 2;
-            player.HasHead = true;
-            player.HeadImage = "default";
-        }
-        PlayerPrefs.SetString("LoginUniqueToken", player.Token);
-        Play.Until(() => UI_IDCard.IsBuild && UI_IDCard.GetIns.IsShow && !Play.Find(UI_IDCard.GetIns.gameObject, "idka").GetComponent<Animator>().enabled);
+        Player player = Play.AtTheIdCard();
         // Meanwhile the server has taken the player out of the camp.
         lock (GameServerHost.State.Lock)
         {

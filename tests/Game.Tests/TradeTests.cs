@@ -91,20 +91,23 @@ public class TradeTests
         return Table.ItemManager.Instance.GetItem(tbId).Name;
     }
 
+    /// <summary>The player's card, opened from the message he sends to the world chat.</summary>
+    static GameObject CardFromWorldChat(OtherPlayer who, string message)
+    {
+        GameObject chat = ChatTests.OpenChat();
+        GameObject panel = Play.Find(chat, "liaotianlan_nr");
+        Play.Click(chat, "fl_World");
+        who.Send(9, "{\"channel\":1,\"message\":\"" + message + "\"}");
+        Play.Until(() => Play.Find(panel, "MoveGrid").GetComponentsInChildren<TextPicUp>().Length == 1);
+        return ChatTests.OpenCard(panel, who.Data.Name);
+    }
+
     [Fact]
     public void AskingAPlayerFromHisCardSendsHimTheRequest()
     {
         Player me;
         OtherPlayer bee = EnterWithBee(out me);
-        GameObject chat = ChatTests.OpenChat();
-        GameObject panel = Play.Find(chat, "liaotianlan_nr");
-        Play.Click(chat, "fl_World");
-        bee.Send(9, "{\"channel\":1,\"message\":\"trade?\"}");
-        Play.Until(() => Play.Find(panel, "MoveGrid").GetComponentsInChildren<TextPicUp>().Length == 1);
-        ChatTests.TapName(panel, "Bee");
-        Play.Click(panel, "ButtonDetail");
-        GameObject card = UI_OtherPlayerInfo.GetIns.gameObject;
-        Play.Until(() => Play.Text(card, "wanjia_name") == "Bee");
+        GameObject card = CardFromWorldChat(bee, "trade?");
 
         Play.Click(card, "jiaoyi_botton");
         Play.Until(() => ChatTests.Tips().Contains(ChatTests.Str(129)));
@@ -234,15 +237,7 @@ public class TradeTests
         cat.OpenPush();
         cat.Send(76, "{\"playerBId\":" + bee.Id + "}");
         bee.Send(77, "{\"playerBId\":" + cat.Id + "}");
-        GameObject chat = ChatTests.OpenChat();
-        GameObject panel = Play.Find(chat, "liaotianlan_nr");
-        Play.Click(chat, "fl_World");
-        bee.Send(9, "{\"channel\":1,\"message\":\"busy\"}");
-        Play.Until(() => Play.Find(panel, "MoveGrid").GetComponentsInChildren<TextPicUp>().Length == 1);
-        ChatTests.TapName(panel, "Bee");
-        Play.Click(panel, "ButtonDetail");
-        GameObject card = UI_OtherPlayerInfo.GetIns.gameObject;
-        Play.Until(() => Play.Text(card, "wanjia_name") == "Bee");
+        GameObject card = CardFromWorldChat(bee, "busy");
 
         Play.Click(card, "jiaoyi_botton");
         Play.Until(() => ChatTests.Tips().Contains("\u5bf9\u65b9\u6b63\u5728\u4ea4\u6613"));
