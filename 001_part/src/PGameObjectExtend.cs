@@ -197,8 +197,8 @@ public static class PGameObjectExtend {
         // Matching the target height to our own keeps LookAt from tilting the object up or down.
         position.y = obj.transform.position.y;
         obj.transform.LookAt(position);
-        // Moves one unit per second along the new local forward.
-        obj.transform.Translate(Vector3.forward * Time.deltaTime);
+        // Moves speed units per second along the new local forward.
+        obj.transform.Translate(Vector3.forward * speed * Time.deltaTime);
     }
 
     public static void GMoveToForward(this GameObject obj) {
