@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;//编码需要
 
 using UnityEngine;
@@ -61,8 +62,12 @@ public static class PStringExtend{
     {
         try
         {
-            // float.Parse uses the current culture, so the decimal separator depends on device
-            // settings.
+            // Dotted text (the tables) is read with the invariant culture whatever the device's
+            // settings; other text, such as a number written in the current culture, as
+            // JsonData.ToString does, falls back to the current culture.
+            float value;
+            if (float.TryParse(str, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+                return value;
             return float.Parse(str);
         }
         catch
@@ -76,6 +81,9 @@ public static class PStringExtend{
     {
         try
         {
+            double value;
+            if (double.TryParse(str, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+                return value;
             return double.Parse(str);
         }
         catch
