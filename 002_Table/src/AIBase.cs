@@ -124,12 +124,12 @@ public abstract class AIBase
 	{
 		AttackDistance = UnityEngine.Random.Range (MinAttackDistance, MaxAttackDistance);
 	}
+	private static readonly System.Random sRandom=new System.Random ();
 	public int getRandom(int count)
 	{
-		// A new generator per call is seeded from the clock, so calls made close together can
-		// return the same number.
-		System.Random _Random=new System.Random ();
-		return _Random.Next (count);
+		// All calls share one generator, so calls made close together still return independent
+		// numbers.
+		return sRandom.Next (count);
 	}
 	public bool isAIthank()
 	{
