@@ -318,6 +318,7 @@ public class CameraCtrl : PCompSingleTon<CameraCtrl> {
 
                 if (mCameraAnimList.Count <= 0)
                 {
+                    mCurAnimTime = 0;
                     return;
                 }
                 if (mCameraAnimList[0].TargetPos != Vector3.zero)
