@@ -17,6 +17,7 @@ public class CannonBullet : PMonoBase
     private int mHurtValue = 0;
     private int mCriticalValue = 0;
     private CannonBoom cannonBoom;
+    private bool mBoomed = false;
 
     public void SetValue(int val, int critical)
     {
@@ -53,6 +54,8 @@ public class CannonBullet : PMonoBase
 	/// </summary>
 	void Boom()
     {
+        if (mBoomed) return;
+        mBoomed = true;
         if (mBoomPar != null)
         {
 		    mBoomPar.transform.position = transform.position;
