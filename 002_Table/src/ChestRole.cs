@@ -260,6 +260,7 @@ public class ChestRole : PMonoBase {
 
     public void TooFarDisappearAndInformPlayer()
     {
+        PCompSingleTon<MapCopyCtrl>.GetIns.mMapChestList.Remove(this);
         RemoveChest();
         // The player is told only when a crack was running and had not finished.
         if (isCloudCrack == 1 || isCrack)
