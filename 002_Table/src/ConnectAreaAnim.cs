@@ -28,6 +28,7 @@ public class ConnectAreaAnim : PMonoBase
     private Vector3 forward;
     private float tempdistance;
     private Vector3 tempend;
+    private Mesh mLastMesh;
 
 
     public PAction<stAreasInfo> OnCreateAreaDone;
@@ -134,6 +135,9 @@ public class ConnectAreaAnim : PMonoBase
         t_mesh.vertices = verTtices;
         t_mesh.triangles = tRianGles;
         t_mesh.uv = uv;
+        if (mLastMesh != null)
+            Destroy(mLastMesh);
+        mLastMesh = t_mesh;
         mAreaFilter.mesh = t_mesh;
     }
 
