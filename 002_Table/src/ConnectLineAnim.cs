@@ -183,13 +183,14 @@ public class ConnectLineAnim : PMonoBase
         tuv[10] = new Vector2(tempdistance * temprate, 1);
 
 
-        // A new Mesh is built every frame and the previous one is never destroyed.
+        // A new Mesh is built every frame and the previous one is destroyed.
         Mesh tempmesh = new Mesh();
         tempmesh.Clear();
         tempmesh.vertices = tvertics;
         tempmesh.triangles = mLineMesh.triangles;
         tempmesh.uv = tuv;
         mLineMeshFilter.mesh = tempmesh;
+        Destroy(mLineMesh);
         mLineMesh = mLineMeshFilter.mesh;
     }
 
@@ -247,6 +248,7 @@ public class ConnectLineAnim : PMonoBase
         tempmesh.triangles = mLineMesh.triangles;
         tempmesh.uv = tuv;
         mLineMeshFilter.mesh = tempmesh;
+        Destroy(mLineMesh);
         mLineMesh = mLineMeshFilter.mesh;
     }
     /// <summary>
