@@ -122,10 +122,12 @@ public class CopyBlock : PMonoBase
         }
     }
     /// <summary>
-    /// The two markers are not children of this tile and stay behind after it is destroyed.
+    /// The two markers are not children of this tile, so they are destroyed along with it here.
     /// </summary>
     public void DestorySelf()
     {
+        Destroy(mAvailableObj);
+        Destroy(mHasBuildObj);
         Destroy(gameObject);
     }
 
