@@ -813,7 +813,7 @@ public class CopyBuildBase : PCompBase
     private void OnAttacking(float val)
     {
         //蜘蛛炮护盾逻辑
-        if (mTableBuildInfo.BuildId == 1 && !mLoopPar.activeSelf && val > 1f)
+        if (mTableBuildInfo.BuildId == 1 && !mLoopPar.activeSelf && val > 1f && mBuildAI.mCurTarget != null)
         {
             mLoopPar.SetActive(true);
             mLoopPar.transform.localScale = new Vector3(1, 1, (mBuildAI.mCurTarget.transform.position - mBuildModObj.transform.position).magnitude * 0.002f);
