@@ -114,7 +114,7 @@ public class DATA_SceneData: PCompSingleTon<DATA_SceneData>
     {
         for (int i = 0; i < mAreasList.Count; i++)
         {
-            if (mAreasList[i].mAreaInfo.strKey.IndexOf(idValue.ToString()) > -1)
+            if (("_" + mAreasList[i].mAreaInfo.strKey + "_").IndexOf("_" + idValue.ToString() + "_") > -1)
             {
                 return true;
             }
