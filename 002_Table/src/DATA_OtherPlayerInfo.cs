@@ -69,7 +69,8 @@ public class DATA_OtherPlayerInfo : PCompSingleTon<DATA_OtherPlayerInfo>
 		
 		if (www.isDone && www.error == null)
 		{
-			mPhotoSprite = Sprite.Create(www.texture,new Rect(0f,0f,www.texture.width,www.texture.height), Vector2.zero);
+			Texture2D tex = www.texture;
+			mPhotoSprite = Sprite.Create(tex,new Rect(0f,0f,tex.width,tex.height), Vector2.zero);
 			// Remove then Add replaces any older sprite for the same player instead of throwing on
 			// a duplicate key.
 			if(mPlayerHeadDic.ContainsKey(index.id))
@@ -77,7 +78,7 @@ public class DATA_OtherPlayerInfo : PCompSingleTon<DATA_OtherPlayerInfo>
 				mPlayerHeadDic.Remove(index.id);
 			}
 			mPlayerHeadDic.Add(index.id,mPhotoSprite);
-			PCompSingleTon<PhotoCacheCtrl>.GetIns.ChangePCache(index,www.texture);
+			PCompSingleTon<PhotoCacheCtrl>.GetIns.ChangePCache(index,tex);
 		}
 		else
 		{
