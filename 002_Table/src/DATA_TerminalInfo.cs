@@ -413,11 +413,13 @@ public class DATA_TerminalInfo : PCompSingleTon<DATA_TerminalInfo>
     /// </summary>
     int BuildListSort(PackItem itemA, PackItem itemB)
     {
-        if (ItemManager.Instance.GetItem((int)itemA.tbId).KindValue == 50)
+        bool isA50 = ItemManager.Instance.GetItem((int)itemA.tbId).KindValue == 50;
+        bool isB50 = ItemManager.Instance.GetItem((int)itemB.tbId).KindValue == 50;
+        if (isA50 && !isB50)
         {
             return -1;
         }
-        else if (ItemManager.Instance.GetItem((int)itemB.tbId).KindValue == 50)
+        else if (isB50 && !isA50)
         {
             return 1;
         }
