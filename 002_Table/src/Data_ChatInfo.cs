@@ -139,11 +139,14 @@ public class DATA_ChatContactInfo : PCompSingleTon<DATA_ChatContactInfo>
         
         for (int i = 0; i < mConListCount; i++)
         {
-            // The guider conversation is skipped, so its index key is not rewritten here. It is
+            // The guider conversation is skipped, so its index key is deleted here. It is
             // still counted in mConListCount, and LoadConversationData skips indices that have no
             // key.
             if (mConversationInfoList[i].mContactInfo.playerId == PCompSingleTon<DATA_PlayerInfo>.GetIns.mGuider.playerId) //军师不保存了，离线数据库有了
+            {
+                PlayerPrefs.DeleteKey("ConListCount" + i);
                 continue;
+            }
 
             string info = mConversationInfoList[i].mContactInfo.playerId + "|" + mConversationInfoList[i].mContactInfo.playerName + "|" 
                 + mConversationInfoList[i].mContactInfo.playerHeadImage + "|" + mConversationInfoList[i].mContactInfo.playerCamp;
