@@ -134,6 +134,7 @@ public class FCtrl_Line : PMonoBase {
         // these 12 vertices.
         me.triangles = mLineMesh.triangles;
         me.uv = uvs;
+        GameObject.Destroy(mLineMesh);
         mLineMeshFilter.mesh = me;
         // Kept so the next rebuild can read the triangles back.
         mLineMesh = mLineMeshFilter.mesh; 
