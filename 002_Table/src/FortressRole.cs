@@ -364,7 +364,7 @@ public class FortressRole : PMonoBase
 
     private void PlayLoop()
     {
-        if (this.mEntityInfo.id < 100000)
+        if (this.mEntityInfo.id < 100000 && mModelRole != null)
         {
             mModelRole.mAnimator.Play("jz_blue_lv10");
         }
@@ -372,7 +372,7 @@ public class FortressRole : PMonoBase
 
     private void PlayStopLoop()
     {
-        if (this.mEntityInfo.id < 100000)
+        if (this.mEntityInfo.id < 100000 && mModelRole != null)
         {
             mModelRole.mAnimator.Play("jz_qiji_001_zl_stop");
         }
