@@ -428,12 +428,12 @@ public class Global
 	{
 		mSb.Length = 0;
 
-		if ((timecount / 3600) < 10)
+		if (((int)timecount / 3600) < 10)
 		{
 			mSb.Append("0");
 		}
 
-		mSb.Append((timecount / 3600).ToString("f0"));
+		mSb.Append(((int)timecount / 3600).ToString());
 		mSb.Append(":");
 
 		if (((int)timecount % 3600 / 60).ToInt() < 10)
@@ -457,12 +457,12 @@ public class Global
 	{
 		mSb.Length = 0;
 
-		if (timecount / 3600f < 10)
+		if (timecount / 3600 < 10)
 		{
 			mSb.Append("0");
 		}
 
-		mSb.Append((timecount / 3600f).ToString("f0"));
+		mSb.Append((timecount / 3600).ToString());
 		mSb.Append(":");
 
 		if ((timecount % 3600 / 60).ToInt() < 10)
