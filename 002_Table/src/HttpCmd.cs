@@ -69,7 +69,7 @@ public class MoveCmd : RequestCmd
     {
         paths = new PathInfo[2];
     }
-    [ProtoBuf.ProtoMemberAttribute(1)]
+    [ProtoBuf.ProtoMemberAttribute(1, OverwriteList = true)]
     public PathInfo[] paths { get; set; }
 
     /// <summary>
@@ -102,6 +102,9 @@ public class LeaveBattleCmd : RequestCmd
 [ProtoBuf.ProtoContractAttribute()]
 public class AttackCmd : RequestCmd
 {
+    public AttackCmd()
+    {
+    }
     public AttackCmd(int targetId)
     {
         this.targetId = targetId;
