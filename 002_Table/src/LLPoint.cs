@@ -6,13 +6,13 @@ public class LLPoint
 	private double lat;
 	private double lng;
 
-	public double Lat{get;set;}
-	public double Lng{get;set;}
+	public double Lat{get{return lat;}set{lat = value;}}
+	public double Lng{get{return lng;}set{lng = value;}}
 		
 	public double RadLat { 
 		get
 		{
-			// Converts degrees to radians using the constructor's latitude: 180 gives π, 90 gives
+			// Converts degrees to radians using the stored latitude: 180 gives π, 90 gives
 			// π/2.
 			return lat * Math.PI / 180.0;
 		}
