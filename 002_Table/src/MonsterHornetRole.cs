@@ -26,6 +26,8 @@ public class MonsterHornetRole : PMonoBase
         for (int i = 0; i < tempstrs.Length; i++)
         {
             string[] tempstrps = tempstrs[i].Split(',');
+            if (tempstrps.Length < 3)
+                continue;
             Vector3 tempv3 = new Vector3(tempstrps[0].ToFloat(), tempstrps[1].ToFloat(), tempstrps[2].ToFloat());
             waypoints.Add(tempv3 + PCompSingleTon<DATA_ARCopyinfo>.GetIns.mBattleCenterPos);
         }
@@ -42,7 +44,8 @@ public class MonsterHornetRole : PMonoBase
         mHornetAI.buildFormation(mBrushTBInfo.MobNum, 3f);
 
         mHornetAI.SetWayPoints(waypoints);
-        mHornetAI.patrol();
+        if (waypoints.Count > 0)
+            mHornetAI.patrol();
 
         // Each hornet shares the one swarm AI and starts at the swarm position under the enemy
         // root.
