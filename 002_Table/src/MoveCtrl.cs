@@ -75,7 +75,7 @@ public class MoveCtrl : PMonoBase
         if (mIsBegin)
         {
             mTime += Time.deltaTime;
-            // If mMoveTime is 0, mRate is infinite and the move ends at once without snapping the
+            // If mMoveTime is 0, mRate is infinite and the move ends at once, snapping the
             // object to the target.
             mRate = mTime / mMoveTime;
             if (mRate <= 1)
@@ -84,8 +84,8 @@ public class MoveCtrl : PMonoBase
             }
             else
             {
-                // The object stops at the position of the last frame that was not yet complete,
-                // not exactly on the target.
+                // The object is placed exactly on the target when the move ends.
+                transform.position = mMoveTarget;
                 if (OnMoveEnd != null)
                 {
                     OnMoveEnd();
