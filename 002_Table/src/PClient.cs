@@ -292,7 +292,14 @@ public class PClient
             {
                 byte[] data = mCommandList[i];
                 MemoryStream stream = new MemoryStream(data);
-                Response response = ProtoBuf.Serializer.Deserialize<Response>(stream);
+                Response response = null;
+                try
+                {
+                    response = ProtoBuf.Serializer.Deserialize<Response>(stream);
+                }
+                catch (Exception)
+                {
+                }
 
                 if (response == null)
                 {
