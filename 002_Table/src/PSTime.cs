@@ -54,11 +54,12 @@ public class PSTime : PCompSingleTon<PSTime>
         // There are no error checks. A failed or non-numeric reply throws in long.Parse, and the
         // earlier sync values stay in place.
         yield return www;
-        mEndSyncRTime = Time.realtimeSinceStartup;
+        float endSyncRTime = Time.realtimeSinceStartup;
 
-        float elapsed = mEndSyncRTime - mBeginSyncRTime;
+        float elapsed = endSyncRTime - mBeginSyncRTime;
         string tempsv = www.text;
         mServerTime = long.Parse(tempsv);
+        mEndSyncRTime = endSyncRTime;
         // Half of the round trip is added as the estimated one-way delay. A 0.2 s round trip adds
         // 100 ms.
         mLocalsServerTime = mServerTime + (long)((elapsed / 2) * 1000);
