@@ -59,8 +59,8 @@ public class ParticelManager : PCompSingleTon<ParticelManager>
     }
 
     /// <summary>
-    /// Starts a coroutine every frame while the pool holds any instance. Each one checks only the
-    /// most recently listed instance and despawns it if it is inactive; the wait that follows
+    /// Starts a coroutine every frame while the pool holds any instance. Each one checks every
+    /// listed instance and despawns those that are inactive; the wait that follows
     /// delays nothing.
     /// </summary>
     protected override void UpdateCallback()
@@ -73,10 +73,13 @@ public class ParticelManager : PCompSingleTon<ParticelManager>
 
     IEnumerator Despawner()
     {
-        Transform instance = mPool[mPool.Count - 1];
-        if (!instance.gameObject.activeSelf)
+        for (int i = mPool.Count - 1; i >= 0; i--)
         {
-            mPool.Despawn(instance);
+            Transform instance = mPool[i];
+            if (!instance.gameObject.activeSelf)
+            {
+                mPool.Despawn(instance);
+            }
         }
         yield return new WaitForSeconds(0.5f);
     }
