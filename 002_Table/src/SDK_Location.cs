@@ -254,8 +254,8 @@ public class SDK_Location : PCompSingleTon<SDK_Location> {
 	    ;
 		// Inverse of bd09_To_Gcj02 below; it uses the same constants, 0.0065 and 0.006, with
 		// opposite signs.
-		float z = Mathf.Sqrt(x * x + y * y) + 0.00002f * Mathf.Sin(y * pi);
-		float theta = Mathf.Atan2(y, x) + 0.000003f * Mathf.Cos(x * pi);
+		float z = Mathf.Sqrt(x * x + y * y) + 0.00002f * Mathf.Sin(y * pi * 3000.0f / 180.0f);
+		float theta = Mathf.Atan2(y, x) + 0.000003f * Mathf.Cos(x * pi * 3000.0f / 180.0f);
 		float bd_lon = z * Mathf.Cos(theta) + 0.0065f;
 		float bd_lat = z * Mathf.Sin(theta) + 0.006f;
 
@@ -266,8 +266,8 @@ public class SDK_Location : PCompSingleTon<SDK_Location> {
 		float x = bd_lon - 0.0065f
 
 		, y = bd_lat - 0.006f;
-		float z = Mathf.Sqrt(x * x + y * y) - 0.00002f * Mathf.Sin(y * pi);
-		float theta = Mathf.Atan2(y, x) - 0.000003f * Mathf.Cos(x * pi);
+		float z = Mathf.Sqrt(x * x + y * y) - 0.00002f * Mathf.Sin(y * pi * 3000.0f / 180.0f);
+		float theta = Mathf.Atan2(y, x) - 0.000003f * Mathf.Cos(x * pi * 3000.0f / 180.0f);
 		float gg_lon = z * Mathf.Cos(theta);
 		float gg_lat = z * Mathf.Sin(theta);
 		return new Vector2 (gg_lat,gg_lon);
