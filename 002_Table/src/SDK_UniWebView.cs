@@ -58,7 +58,7 @@ public class SDK_UniWebView : PCompSingleTon<SDK_UniWebView>
             mUniWebView.url = "https://mobilemap.example/mobile1.html?token=" + Global.AuthToken + "&gpslat=" + PCompSingleTon<SDK_Location>.GetIns.mLocationPos.x + "&gpslng=" + PCompSingleTon<SDK_Location>.GetIns.mLocationPos.y + "&camp=" + (int)PCompSingleTon<DATA_PlayerInfo>.GetIns.Attrib.camp;
             GGUIBugLog.Log(string.IsNullOrEmpty(Global.AuthToken) ? mUniWebView.url : mUniWebView.url.Replace(Global.AuthToken, "***"));
             mUniWebView.CleanCache();
-            mUniWebView.Reload();
+            mUniWebView.Load();
         }
     }
     void OnLoadComplete(UniWebView webView, bool success, string errorMessage)
