@@ -20,10 +20,10 @@ public class Sp2Bullet : PMonoBase
 	{
 		if (misSp2LetItGo)
 			Sp2FlyToMonster();
-        // Runs every frame even before launch, so a bullet parked within 0.5 units of the monster
-        // would hit it.
-        if (Vector3.Distance(transform.position, PCompSingleTon<DATA_ARCopyinfo>.GetIns.mCurSelectedMonster.transform.position) < 0.5f)
+        // Only checked while the bullet is in flight; the first hit ends the flight.
+        if (misSp2LetItGo && Vector3.Distance(transform.position, PCompSingleTon<DATA_ARCopyinfo>.GetIns.mCurSelectedMonster.transform.position) < 0.5f)
         {
+            misSp2LetItGo = false;
             mBoomShakalaka.transform.position = transform.position;
             // The hit effect is parented to the bullet, so hiding the bullet 1.5 seconds later
             // also hides the effect.
