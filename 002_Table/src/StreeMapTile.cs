@@ -40,6 +40,7 @@ public class StreeMapTile : MonoBehaviour
     private bool mStartCheck;               //开始进行距离检测与销毁
     private GameObject mRoadsMesh;
     private GameObject mBuildsMesh;
+    private Mesh mRoadMesh;
 
     Color mHighwayColor = new Color(37.0f / 255.0f, 44.0f / 255.0f, 64.0f / 255.0f);
     Color mRoadColor = new Color(20.0f / 255.0f, 23.0f / 255.0f, 32.0f / 255.0f);
@@ -82,6 +83,9 @@ public class StreeMapTile : MonoBehaviour
             Destroy((mBuildings[i]));
         }
         Destroy(mRoadsMesh);
+        Destroy(mRoadMesh);
+        Destroy(mBuildsMesh);
+        mBuildsMesh = null;
         mBuildings.Clear();
         mIsMapOn = false;
     }
@@ -155,7 +159,7 @@ public class StreeMapTile : MonoBehaviour
             CreateMap();
 
         mIsLoadTile = false;
-        mIsMapOn = true;
+        mIsMapOn = dataok;
         mStartCheck = true;
     }
 
@@ -298,6 +302,8 @@ public class StreeMapTile : MonoBehaviour
                 #endif
             }
 
+            if (vertlist.Count == 0)
+                continue;
             verteslist.Add(vertlist);
             totalOriginalPointNum += vertlist.Count - 1;
             if (vertlist.Count > 2)
@@ -313,6 +319,7 @@ public class StreeMapTile : MonoBehaviour
     {
         Mesh mesh = new Mesh();
         mesh.Clear();
+        mRoadMesh = mesh;
 
         MeshFilter mf = mRoadsMesh.AddComponent<MeshFilter>();
         MeshRenderer mr = mRoadsMesh.AddComponent<MeshRenderer>();
@@ -440,6 +447,11 @@ public class StreeMapTile : MonoBehaviour
         mesh.triangles = triangles;
 
         mf.mesh = mesh;
+    }
+
+    void OnDestroy()
+    {
+        Destroy(mRoadMesh);
     }
 
     void FixedUpdate()
