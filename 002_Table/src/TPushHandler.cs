@@ -189,11 +189,11 @@ public class TPushHandler : PCompSingleTon<TPushHandler>
 		}
 		else
 		{
-			// A new conversation takes its contact from the friend list by info.playerId. This is
-			// the sender's id even when this player sent the message.
+			// A new conversation takes its contact from the friend list by mCheckId. This is
+			// the partner's id whether this player sent or received the message.
 			ConversationDataClass conversation = new ConversationDataClass();
 			conversation.Init();
-			conversation.mContactInfo = PCompSingleTon<DATA_ChatContactInfo>.GetIns.GetFriendInfoById(info.playerId);
+			conversation.mContactInfo = PCompSingleTon<DATA_ChatContactInfo>.GetIns.GetFriendInfoById(PCompSingleTon<DATA_ChatContactInfo>.GetIns.mCheckId);
 			conversation.AddChatInfo(info, true);
 			PCompSingleTon<DATA_ChatContactInfo>.GetIns.mIsHaveNewChat = true;
 
