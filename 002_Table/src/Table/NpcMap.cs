@@ -53,8 +53,9 @@ namespace Table
                     list.Add(pm[i]);
                 }
             }
-            // With no row at this level, Range(0, 0) gives 0 and list[0] throws
-            // ArgumentOutOfRangeException.
+            // With no row at this level there is nothing to pick, so null is returned.
+            if (list.Count == 0)
+                return null;
             int no = Random.Range(0, list.Count);
             return list[no];
         }
