@@ -58,6 +58,7 @@ public class TileClient : PCompSingleTon<TileClient>
     #endregion
 
     bool mIsAutoLink = false;
+    bool mIsUserClosed = false;
 
     public bool IsAutoLink
     {
@@ -94,6 +95,7 @@ public class TileClient : PCompSingleTon<TileClient>
     /// </summary>
     public void Open(string ip, int port, UnityEngine.Vector2 intipos)
     {
+        mIsUserClosed = false;
         if(mWebSocket != null)
         {
             mWebSocket.Close();
@@ -226,6 +228,8 @@ public class TileClient : PCompSingleTon<TileClient>
     #region
     public void Close()
     {
+        mIsUserClosed = true;
+        mIsAutoLink = false;
         mCommandMap.Clear();
         if (mWebSocket != null)
         {
@@ -234,6 +238,8 @@ public class TileClient : PCompSingleTon<TileClient>
     }
     public void GodClose()
     {
+        mIsUserClosed = true;
+        mIsAutoLink = false;
         mCommandMap.Clear();
         if (mWebSocket != null)
         {
@@ -270,7 +276,8 @@ public class TileClient : PCompSingleTon<TileClient>
     private void OnClosed(WebSocket ws, UInt16 code, string message)
     {
         // Close code 3500 shows a single-button message box whose confirm quits the app, and no
-        // reconnect is attempted; every other close code turns auto-reconnect on.
+        // reconnect is attempted; every other close code turns auto-reconnect on, unless the
+        // close came from Close or GodClose.
         if (code == 3500)
         {
             PUISingleTon<UI_MessageBox>.GetIns.mTipContent = EMSGBOX_CONTENT.SingleBtn;
@@ -278,7 +285,7 @@ public class TileClient : PCompSingleTon<TileClient>
             PUISingleTon<UI_MessageBox>.GetIns.OpenUI();
             PUISingleTon<UI_MessageBox>.GetIns.OnConfirmClk = ExitByKickOff;
         }
-        else
+        else if (!mIsUserClosed)
         {
             mIsAutoLink = true;
         }
@@ -292,8 +299,10 @@ public class TileClient : PCompSingleTon<TileClient>
                                         ws.InternalRequest.Response.StatusCode,
                                         ws.InternalRequest.Response.Message);
 
-        // Any error turns auto-reconnect on; errorMsg is built but not used.
-        mIsAutoLink = true;
+        // Any error turns auto-reconnect on, unless the socket was closed by Close or GodClose;
+        // errorMsg is built but not used.
+        if (!mIsUserClosed)
+            mIsAutoLink = true;
     }
 
     private void ExitByKickOff()
