@@ -268,6 +268,7 @@ public class UI_AndroidTakePhoto : PCompSingleTon<UI_AndroidTakePhoto>
         }
 
         webCameraTexture = null;
+        mConfirmPanel.SetActive(false);
         DisableComp();
         // Lets Unity release textures left without references after the camera closes.
         Resources.UnloadUnusedAssets();
