@@ -207,8 +207,8 @@ public class UI_BuildingDetail : PUISingleTon<UI_BuildingDetail> {
 		mEnergyBarRect.sizeDelta = new Vector2 (rateTmp * mEnergyRectWight, mEnergyBarRect.sizeDelta.y);
 
 		// Upgrade controls show only for the station's controller in the player's own camp. A
-		// non-controller in the same camp gets the short layout. In another camp the layout stays
-		// as it was.
+		// non-controller in the same camp gets the short layout. Another camp gets the short
+		// layout too.
 		if ((StationDefine.enCamp)PCompSingleTon<DATA_StationCopyInfo>.GetIns.mChoseStationData.camp == (StationDefine.enCamp)PCompSingleTon<DATA_PlayerInfo>.GetIns.Attrib.camp) {
 			if ((ulong)PCompSingleTon<DATA_StationCopyInfo>.GetIns.mChoseStationData.controller == (ulong)PCompSingleTon<DATA_PlayerInfo>.GetIns.mData.playerId) {
 				mLevelUpAbout.GSetActive(true);
@@ -221,6 +221,11 @@ public class UI_BuildingDetail : PUISingleTon<UI_BuildingDetail> {
 				mLevelUpBg.sizeDelta = new Vector2(mLevelUpBg.sizeDelta.x, 500f);
 				mLevelUpBg2.sizeDelta = new Vector2(mLevelUpBg2.sizeDelta.x, 440f);
 			}
+		}
+		else{
+			mLevelUpAbout.GSetActive(false);
+			mLevelUpBg.sizeDelta = new Vector2(mLevelUpBg.sizeDelta.x, 500f);
+			mLevelUpBg2.sizeDelta = new Vector2(mLevelUpBg2.sizeDelta.x, 440f);
 		}
 	}
 	
