@@ -522,6 +522,7 @@ public class UI_Chest : PUISingleTon<UI_Chest>
         mCodeTryPage.GSetActive(true);
         //先将原有的密码清空
         ClearCode();
+        mCodeNumInput = 0;
         //根据密码位数将文字区域隐藏
         if (mChestInfo.PWNum == 3)  //3位数密码，将第四位文字区域隐藏
         {
