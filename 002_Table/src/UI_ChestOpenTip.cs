@@ -99,6 +99,7 @@ public class UI_ChestOpenTip : PUISingleTon<UI_ChestOpenTip>
 
     void OnCoverBtnClk()
     {
+        mCoverBtn.interactable = false;
         mChestOpenAntor.Play("map_baoxiang_close");
         // 获得宝箱奖励
         List<int> rewardList = new List<int>();
