@@ -117,7 +117,8 @@ public class UI_EpicWindow : PUISingleTon<UI_EpicWindow>
     {
         mDownTxt.gameObject.GSetActive(true);
         mDownTxt.text = Singleton<Table.EpicStrManager>.Instance.GetItem(mflowid).Str;
-        // A new TypewriterEffect is added on each call and none is removed here.
+        // The previous TypewriterEffect is removed before a new one is added.
+        mDownTxt.gameObject.DODestroyComponent<TypewriterEffect>();
         TypewriterEffect t = mDownTxt.gameObject.AddComponent<TypewriterEffect>();
         t.charsPerSecond = Singleton<Table.EpicStrManager>.Instance.GetItem(mflowid).Speed;
         t.OnStartWithNoWait();
@@ -131,6 +132,7 @@ public class UI_EpicWindow : PUISingleTon<UI_EpicWindow>
         mLongParagraphTxt.gameObject.GSetActive(true);
         mLongParagraphTxt.text = string.Empty;
         mDownTxt.text = string.Empty;
+        mLongParagraphTxt.gameObject.DODestroyComponent<TypewriterEffect>();
         TypeController = mLongParagraphTxt.gameObject.AddComponent<TypewriterEffect>();
         TypeController.OnStart();
     }
