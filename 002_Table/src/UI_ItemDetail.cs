@@ -413,6 +413,10 @@ public class UI_ItemDetail : PUISingleTon<UI_ItemDetail> {
     public void SetCheckInfo(int itemID)
     {
         mIsCheak = true;
+        if (mTempImage != null)
+        {
+            Destroy(mTempImage);
+        }
         if (itemID == 19)
         {
             PSetActive(mRawImage.gameObject, false);
@@ -1281,6 +1285,7 @@ public class UI_ItemDetail : PUISingleTon<UI_ItemDetail> {
             if (PCompSingleTon<DATA_PlayerInfo>.GetIns.mCurChoseChest.mChestRewardNum <= PCompSingleTon<DATA_PlayerInfo>.GetIns.mCurChoseChest.mChestReward.Count)
             {
                 PCompSingleTon<DATA_PlayerInfo>.GetIns.mCurChoseChest.RewardPop();
+                mCloseBtn.interactable = false;
                 // ToChestOpen must run before SetCheckInfo because it sets mIsChestTip, which
                 // SetCheckInfo reads to pick the shorter chest-tip panel heights.
                 ToChestOpen();
@@ -1292,6 +1297,10 @@ public class UI_ItemDetail : PUISingleTon<UI_ItemDetail> {
             else
             {
                 mIsChestTip = false;
+                if (mTempImage != null)
+                {
+                    Destroy(mTempImage);
+                }
                 closeself();
                 PCompSingleTon<DATA_PlayerInfo>.GetIns.mCurChoseChest.BoomShakalaka();
             }
