@@ -82,33 +82,34 @@ public class UI_Login : PUISingleTon<UI_Login>
 		// the same frame.
 		if (Global.GameState == EGameState.GAME_Loading)
 		{
-			if(mLoadStep == 0 && !StationCopyCtrl.GetIns.mIsInitDone)
+			if(mLoadStep == 0)
 			{
-				StationCopyCtrl.GetIns.StartInit();
+				if (!StationCopyCtrl.GetIns.mIsInitDone)
+					StationCopyCtrl.GetIns.StartInit();
 				mLoadStep += 1;
 				mLoadingPressDown.sizeDelta += Vector2.up * mDeltaLengthDown / mTotalStep;
 				mLoadingPressUp.sizeDelta += Vector2.up * mDeltaLengthUp / mTotalStep;
 			}
-			if(mLoadStep == 1 && StationCopyCtrl.GetIns.mIsInitDone &&
-				!DATA_ChatContactInfo.GetIns.mLocalLoadDone)
+			if(mLoadStep == 1 && StationCopyCtrl.GetIns.mIsInitDone)
 			{
-				DATA_ChatContactInfo.GetIns.LoadConversationList ();
+				if (!DATA_ChatContactInfo.GetIns.mLocalLoadDone)
+					DATA_ChatContactInfo.GetIns.LoadConversationList ();
 				mLoadStep += 1;
 				mLoadingPressDown.sizeDelta += Vector2.up * mDeltaLengthDown / mTotalStep;
 				mLoadingPressUp.sizeDelta += Vector2.up * mDeltaLengthUp / mTotalStep;
 			}
-			if(mLoadStep == 2 && DATA_ChatContactInfo.GetIns.mLocalLoadDone &&
-				!UI_MainAR.GetIns.mIsInitDone)
+			if(mLoadStep == 2 && DATA_ChatContactInfo.GetIns.mLocalLoadDone)
 			{
-				UI_MainAR.GetIns.StartInit();
+				if (!UI_MainAR.GetIns.mIsInitDone)
+					UI_MainAR.GetIns.StartInit();
 				mLoadStep += 1;
 				mLoadingPressDown.sizeDelta += Vector2.up * mDeltaLengthDown / mTotalStep;
 				mLoadingPressUp.sizeDelta += Vector2.up * mDeltaLengthUp / mTotalStep;
 			}
-			if (mLoadStep == 3 && UI_MainAR.GetIns.mIsInitDone &&
-				!UI_MainUI.GetIns.mIsInitDone)
+			if (mLoadStep == 3 && UI_MainAR.GetIns.mIsInitDone)
 			{
-				UI_MainUI.GetIns.StartInit();
+				if (!UI_MainUI.GetIns.mIsInitDone)
+					UI_MainUI.GetIns.StartInit();
 				mLoadStep += 1;
 				mLoadingPressDown.sizeDelta += Vector2.up * mDeltaLengthDown / mTotalStep;
 				mLoadingPressUp.sizeDelta += Vector2.up * mDeltaLengthUp / mTotalStep;
@@ -133,9 +134,10 @@ public class UI_Login : PUISingleTon<UI_Login>
 				
 			}
 			
-			if (mLoadStep == 6 && mIsInitGame && !MainMap.GetIns.mIsInitDone)
+			if (mLoadStep == 6 && mIsInitGame)
 			{
-				MainMap.GetIns.StartInit();
+				if (!MainMap.GetIns.mIsInitDone)
+					MainMap.GetIns.StartInit();
 				mLoadStep += 1;
 				mLoadingPressDown.sizeDelta += Vector2.up * mDeltaLengthDown / mTotalStep;
 				mLoadingPressUp.sizeDelta += Vector2.up * mDeltaLengthUp / mTotalStep;
