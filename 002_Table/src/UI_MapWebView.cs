@@ -282,6 +282,7 @@ public class UI_MapWebView : PUISingleTon<UI_MapWebView>
         byte[] imagebytes = tex.EncodeToPNG();
         tex.Compress(false);
         System.IO.File.WriteAllBytes(Application.persistentDataPath + "/screencapture.png", imagebytes);
+        Destroy(tex);
 
         // On other platforms the file is still written but nothing is shared, and
         // Global.mIsCapture stays true, so later share clicks do nothing.
@@ -302,6 +303,7 @@ public class UI_MapWebView : PUISingleTon<UI_MapWebView>
         byte[] imagebytes = tex.EncodeToPNG();
         tex.Compress(false);
         System.IO.File.WriteAllBytes(Application.persistentDataPath + "/screencapture.png", imagebytes);
+        Destroy(tex);
 
         if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
         {
