@@ -102,6 +102,7 @@ public class UI_MessageTooltip : PUISingleTon<UI_MessageTooltip>
             if (Time.time - starttime > PGlobalSetting.GetIns.mUpPicOutTime)
             {
                 UpFail();
+                return;
             }
             if (Time.time - mLoadingTxtEffectTime > mLoadTxtEffTime)
             {
