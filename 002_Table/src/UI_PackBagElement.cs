@@ -50,6 +50,7 @@ public class UI_PackBagElement
     public void SetData(PackItem data)
     {
         mPackData = data;
+        mIsChosed = false;
 
         if (data.type == ITEMTYPE.KEY)
         {
