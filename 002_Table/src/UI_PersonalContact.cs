@@ -268,8 +268,8 @@ public class UI_PersonalContact : PUIBase
     {
         int tempcount = PCompSingleTon<DATA_ChatContactInfo>.GetIns.mApplayContactInfoList.Count - mContactAddList.Count;
 
-        // The add list height starts at 60 and grows by one cell for each created item. For
-        // example, creating 2 items gives 300.
+        // The add list height is 60 plus one cell for each item held in the list. For
+        // example, 2 items give 300.
         mPanelHeight = 60;//大了这个值锚点就穿透了
         if (tempcount > 0)
         {
@@ -295,6 +295,8 @@ public class UI_PersonalContact : PUIBase
                 mContactAddList.RemoveAt(0);
             }
         }
+        mPanelHeight = 60 + mContactAddList.Count * mCellUIHeight;
+        mAddMoveGrid.sizeDelta = new Vector2(mAddMoveGrid.sizeDelta.x, mPanelHeight);
         // Data is bound one frame after the items are created.
         yield return new WaitForEndOfFrame();
         RefreshContactAddData();
