@@ -120,7 +120,7 @@ public class UI_PrivateChatInfo : PUIBase
             mCompWidth = 455;
         }
 
-        mSelfRect.sizeDelta = new Vector2(mSelfRect.sizeDelta.x, mContentTxt.preferredHeight + 50);
+        mSelfRect.sizeDelta = new Vector2(mSelfRect.sizeDelta.x, mCompHeight + 50);
         // The sender id is compared with the local player's id, cast to int, to choose the
         // mirrored layout.
         if (mData.playerId == (int) PCompSingleTon<DATA_PlayerInfo>.GetIns.mData.playerId)
