@@ -160,9 +160,9 @@ public class UI_PublicChatPanel : PUIBase
         mIsKeyBroadOpen = true;
 
         // Converts the keyboard height from device pixels to UI units, less a 20 pixel margin.
-        // Example: keyboard 620, PScreenSet height 1280, Screen.height 1920 gives 600/1280*1920 =
-        // 900.
-        float tempBroadHeight = (SDKManager.GetIns.GetKeyboardSize() - 20) / PScreenSet.ScreenSize.y * Screen.height;
+        // Example: keyboard 620, PScreenSet height 1280, Screen.height 1920 gives 600/1920*1280 =
+        // 400.
+        float tempBroadHeight = (SDKManager.GetIns.GetKeyboardSize() - 20) / (float)Screen.height * PScreenSet.ScreenSize.y;
         mMsgArea.transform.localPosition = new Vector3(mMsgArea.transform.localPosition.x, tempBroadHeight+mRecordMSGAreaLocY, 0f);
     }
 
