@@ -311,7 +311,7 @@ public class UI_TitleCreat : PUISingleTon<UI_TitleCreat>
 
         // Each page block below schedules its next flow step with Invoke. mIsInvoke stays true
         // until that callback runs and clears it, so later frames do not queue the same step again
-        // while the wait time runs. The blocks for pages 7 to 9 sit outside this gate.
+        // while the wait time runs. The blocks for pages 7 to 9 check the same flag themselves.
         if (mIsInvoke==false)
         {
             //验证TypeWriter是否完成
@@ -410,6 +410,7 @@ public class UI_TitleCreat : PUISingleTon<UI_TitleCreat>
                         }
                         else if (Singleton<Table.RegisteredUserStrManager>.Instance.GetItem(mflowid).Kind == 4)
                         {
+                            mIsInvoke = true;
                             mPhotoTxt1.gameObject.DODestroyComponent<TypewriterEffect>();
                             Invoke(Page5_Photo, Singleton<Table.RegisteredUserStrManager>.Instance.GetItem(mflowid).WaitTime);
                         }
@@ -480,7 +481,7 @@ public class UI_TitleCreat : PUISingleTon<UI_TitleCreat>
 
         if (mPageNum == 7)
         {
-            if (TypeController != null && TypeController.isEnd)
+            if (mIsInvoke == false && TypeController != null && TypeController.isEnd)
             {
                 if (Singleton<Table.RegisteredUserStrManager>.Instance.GetItem(mflowid).Page == 7)
                 {
@@ -504,7 +505,7 @@ public class UI_TitleCreat : PUISingleTon<UI_TitleCreat>
         }
         if (mPageNum == 8)
         {
-            if (TypeController != null && TypeController.isEnd)
+            if (mIsInvoke == false && TypeController != null && TypeController.isEnd)
             {
                 if (Singleton<Table.RegisteredUserStrManager>.Instance.GetItem(mflowid).Page == 8)
                 {
@@ -528,7 +529,7 @@ public class UI_TitleCreat : PUISingleTon<UI_TitleCreat>
         }
         if (mPageNum == 9)
         {
-            if (TypeController != null && TypeController.isEnd)
+            if (mIsInvoke == false && TypeController != null && TypeController.isEnd)
             {
                 if (Singleton<Table.RegisteredUserStrManager>.Instance.GetItem(mflowid).Page == 9)
                 {
