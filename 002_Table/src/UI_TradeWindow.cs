@@ -236,11 +236,16 @@ public class UI_TradeWindow : PUISingleTon<UI_TradeWindow>
         StartCoroutine(ChangeOtherTradeWindowUI());
     }
     /// <summary>
-    /// Unlike the own side, slots are not hidden first, so a slot keeps its old content if the
-    /// other offer shrinks.
+    /// As on the own side, slots are hidden first, so a slot is cleared if the other offer
+    /// shrinks.
     /// </summary>
     IEnumerator ChangeOtherTradeWindowUI()
     {
+        for (int i = 0; i < 4; i++)
+        {
+            PGameObjectExtend.GSetActive(mOtherWindowList[i].mItemIcon.gameObject, false);
+            PGameObjectExtend.GSetActive(mOtherWindowList[i].mItemNum.gameObject, false);
+        }
         for (int i = 0; i < PCompSingleTon<DATA_PlayerInfo>.GetIns.mOtherTradeDataList.Count; i++)
         {
             mOtherWindowList[i].SetData(true, PCompSingleTon<DATA_PlayerInfo>.GetIns.mOtherTradeDataList[i], i);
@@ -368,6 +373,7 @@ public class UI_TradeWindow : PUISingleTon<UI_TradeWindow>
         // its end.
         for (int i = PCompSingleTon<DATA_PlayerInfo>.GetIns.mTradeWindowItemDataList.Count, j = 0; j < i; j++)
         {
+            PGameObjectExtend.GSetActive(mboxicon[j].gameObject, true);
             // Ids above 1000000 are looked up in the equipment table, all others in the item
             // table.
             if ((int)PCompSingleTon<DATA_PlayerInfo>.GetIns.mTradeWindowItemDataList[j].tbId > 1000000)
