@@ -125,7 +125,7 @@ public class UI_TradeWindowBox : PUIBase
     private void OnGetBack()
     {
         bool havestack = false;
-        for (int i = 0; i < DATA_PlayerInfo.GetIns.mPackItemDataList.Count; i++)
+        for (int i = 0; !havestack && i < DATA_PlayerInfo.GetIns.mPackItemDataList.Count; i++)
         {
             // The backpack is searched for the same tbId to merge counts; tbId 18 entries merge
             // only when fortressId also matches.
