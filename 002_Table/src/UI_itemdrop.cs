@@ -178,6 +178,7 @@ public class UI_itemdrop : PUIBase, IPointerDownHandler, IPointerUpHandler, IDra
             Destroy(GameObject.Find("Building" + name.ToString()));
             
             isoutlaw = false;
+            isStartDraw = false;
             MyBuildingData.isBuild = false;
             MyBuildingData.isInstantiate = false;
             MyBuildingData.LocState = BuildingLocState.bag;
