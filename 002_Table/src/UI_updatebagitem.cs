@@ -82,13 +82,13 @@ public class UI_updatebagitem : PUISingleTon<UI_updatebagitem> {
         {
             mBag.GetComponent<RectTransform>().sizeDelta = new Vector2(mBag.GetComponent<RectTransform>().sizeDelta.x + 179, mBag.GetComponent<RectTransform>().sizeDelta.y);
             mNumOfBld = cout;
-            mBag.GetComponent<RectTransform>().Translate(new Vector3(1, 0, 0));
+            mBag.GetComponent<RectTransform>().Translate(new Vector3(179 / 2f, 0, 0));
         }
         if(mNumOfBld > cout && cout >= mShowitemNum)
         {
             mBag.GetComponent<RectTransform>().sizeDelta = new Vector2(mBag.GetComponent<RectTransform>().sizeDelta.x - 179, mBag.GetComponent<RectTransform>().sizeDelta.y);
             mNumOfBld = cout;
-            mBag.GetComponent<RectTransform>().Translate(new Vector3(1, 0, 0));
+            mBag.GetComponent<RectTransform>().Translate(new Vector3(-179 / 2f, 0, 0));
         }
     }
 }
