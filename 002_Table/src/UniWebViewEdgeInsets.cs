@@ -49,11 +49,11 @@ public class UniWebViewEdgeInsets  {
 
     public static bool operator == (UniWebViewEdgeInsets inset1, UniWebViewEdgeInsets inset2)
     {
-        return inset1.Equals(inset2);
+        return System.Object.Equals(inset1, inset2);
     }
 
     public static bool operator != (UniWebViewEdgeInsets inset1, UniWebViewEdgeInsets inset2)
     {
-        return !inset1.Equals(inset2);
+        return !System.Object.Equals(inset1, inset2);
     }
 }
