@@ -34,7 +34,7 @@ public struct UniWebViewMessage {
             string mainBody = string.Empty;
             // Can not ensure there is no "://" in message body, so write this to force combine the rest.
             for (int i = 1; i < strs.Length; i++) {
-                mainBody += strs[i];
+                mainBody += (i > 1 ? "://" : string.Empty) + strs[i];
             }
             string[] paths = mainBody.Split('?');
             // Start parsing.
