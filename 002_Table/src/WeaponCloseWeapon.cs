@@ -36,6 +36,8 @@ public class WeaponCloseWeapon : PCompSingleTon<WeaponCloseWeapon>
 
     private bool isEnable;
 
+    private bool mIsShown;
+
     public bool IsFiring = false;
     // Use this for initialization
     protected override void AwakeCallback()
@@ -119,11 +121,16 @@ public class WeaponCloseWeapon : PCompSingleTon<WeaponCloseWeapon>
         mWeaponAntor.Play("ar_wq_002_hq01");
         // isEnable stays false until ShowWeaponEnd runs 0.633 s later, so firing is ignored while
         // the weapon is being drawn.
+        mIsShown = true;
         Invoke(ShowWeaponEnd, 0.633F);
     }
 
     void ShowWeaponEnd()
     {
+        if (!mIsShown)
+        {
+            return;
+        }
         isEnable = true;
         mWeaponAntor.Play("ar_wq_002_stop");
     }
@@ -134,6 +141,7 @@ public class WeaponCloseWeapon : PCompSingleTon<WeaponCloseWeapon>
         // later, after the put-away clip.
         isEnable = false;
         mWeaponAntor.Play("ar_wq_002_hq02");
+        mIsShown = false;
         Invoke(CloseWeaponEnd, 1.167F);
         mPar1.GSetActive(false);
         
@@ -141,6 +149,10 @@ public class WeaponCloseWeapon : PCompSingleTon<WeaponCloseWeapon>
 
     void CloseWeaponEnd()
     {
+        if (mIsShown)
+        {
+            return;
+        }
         mWeaponBaseObj.GSetActive(false);
     }
 	
