@@ -102,18 +102,20 @@ public class GoldChangeFluency : PMonoBase
     {
         if (mIsChange)
         {
-            if (mRecordGold > (int)PCompSingleTon<DATA_PlayerInfo>.GetIns.mData.attrib.money)
+            int money = (int)PCompSingleTon<DATA_PlayerInfo>.GetIns.mData.attrib.money;
+            if (mTargetGold != money && (mTargetGold < money) == (mRecordGold < money))
             {
-                // This runs only while the shown value is above the real money (a decrease). Each
+                // This runs while the shown value has not yet reached the real money. Each
                 // frame moves the shown value by twice the gap times deltaTime, so at 60 fps a 100
-                // gap moves about 3. Because the step is computed from mRecordGold, which this
-                // class never sets, the step size does not shrink as the value nears the target.
-                mTargetGold += (int)(((int)PCompSingleTon<DATA_PlayerInfo>.GetIns.mData.attrib.money - mRecordGold) * Time.deltaTime * 2);
+                // gap moves about 3, and at least 1. Because the step is computed from mRecordGold,
+                // the starting value, the step size does not shrink as the value nears the target.
+                int step = (int)((money - mRecordGold) * Time.deltaTime * 2);
+                mTargetGold += step != 0 ? step : System.Math.Sign(money - mRecordGold);
                 mGold.text = mTargetGold.ToString();
             }
             else
             {
-                // When the recorded value is not above the real money, the display snaps to the
+                // When the shown value reaches or passes the real money, the display snaps to the
                 // real amount and the animation stops.
                 mTargetGold = (int)PCompSingleTon<DATA_PlayerInfo>.GetIns.mData.attrib.money;
                 mGold.text = mTargetGold.ToString();
@@ -125,6 +127,11 @@ public class GoldChangeFluency : PMonoBase
 
     public void FluencySetMoney(int money)
     {
+        if (!mIsChange)
+        {
+            mTargetGold = (int)PCompSingleTon<DATA_PlayerInfo>.GetIns.mData.attrib.money;
+        }
+        mRecordGold = mTargetGold;
         mIsChange = true;
         // Money is written to player data at once; only the label lags behind it.
         PCompSingleTon<DATA_PlayerInfo>.GetIns.Attrib.money = (SmartInt)money ;
@@ -262,7 +269,7 @@ public class LightningLine : PMonoBase {
         uvList[3] = new Vector2(0.0F, distance * 0.1f);
         uvList[1] = new Vector2(1.0F, distance * 0.1f);
 
-        // A new mesh is made each time the ends move, and the previous one is not destroyed here.
+        // A new mesh is made each time the ends move, and the previous one is destroyed here.
         Mesh mesh = new Mesh();
         mesh.Clear();
         mesh.vertices = vecList;
@@ -271,6 +278,7 @@ public class LightningLine : PMonoBase {
         mesh.triangles = mLineMesh.triangles;
         mesh.uv = uvList;
         mLineMeshFilter.mesh = mesh;
+        Destroy(mLineMesh);
         mLineMesh = mLineMeshFilter.mesh;
     }
 
