@@ -118,7 +118,7 @@ public class UI_PrivateChatPanel : PUIBase
 
         // Converts the keyboard height from screen pixels into the panel's reference space, less a
         // 20-unit margin, and raises the page by that amount so the input stays visible.
-        float tKeyboardSize = ((SDKManager.GetIns.GetKeyboardSize() - 20) / PScreenSet.ScreenSize.y) * Screen.height;
+        float tKeyboardSize = ((SDKManager.GetIns.GetKeyboardSize() - 20) / (float)Screen.height) * PScreenSet.ScreenSize.y;
 
         mPrivatePage.transform.localPosition = new Vector3(mPrivatePage.transform.localPosition.x, tKeyboardSize + mRecordMSGAreaLocY, 0);
     }
