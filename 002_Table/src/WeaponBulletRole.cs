@@ -17,6 +17,8 @@ public class WeaponBulletRole : MonoBehaviour
     float mRate;
     //开始子弹飞
     bool mIsBegin;
+    //已命中
+    bool mIsHit;
     BattleRoleBase mBattleRole;
     public int mHurtValue;
     public int mCriticalValue;
@@ -58,7 +60,7 @@ public class WeaponBulletRole : MonoBehaviour
     {
         // Only the child collider named mColliderName counts, and BattleRoleBase must be on that
         // same object.
-        if (other.gameObject.name == mColliderName) {
+        if (!mIsHit && other.gameObject.name == mColliderName) {
             mBattleRole = other.GetComponent<BattleRoleBase>();
             if (mBattleRole != null) {
                 for (int i = 0; i < mTargetTypeList.Count; i++)
@@ -67,6 +69,7 @@ public class WeaponBulletRole : MonoBehaviour
                     // removed.
                     if (mBattleRole.mBattleRoleType == mTargetTypeList[i])
                     {
+                        mIsHit = true;
                         mBattleRole.GetHurt(mHurtValue, mCriticalValue);
                         DestorySelf();
                         break;
