@@ -578,7 +578,8 @@ public class UI_BStationDetail : PUISingleTon<UI_BStationDetail>
         // On failure the picture keeps Global.HideColor, and only the error is logged.
         if (www.isDone && www.error == null)
         {
-            mPhotoSprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero);
+            Texture2D tex = www.texture;
+            mPhotoSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
             mFortressImage.sprite = mPhotoSprite;
             mFortressImage.color = Global.ShowColor;
             // Only a remote download for an id and version not already cached is written to the
@@ -591,7 +592,7 @@ public class UI_BStationDetail : PUISingleTon<UI_BStationDetail>
                     filename = mStationData.image,
                     version = mStationData.imageVersion
                 };
-                PCompSingleTon<PhotoCacheCtrl>.GetIns.ChangeFCache(temp, www.texture);
+                PCompSingleTon<PhotoCacheCtrl>.GetIns.ChangeFCache(temp, tex);
             }
         }
         else
