@@ -960,7 +960,8 @@ public class UI_BStationNInfo : PUISingleTon<UI_BStationNInfo>
         // fails.
         if (www.isDone && www.error == null)
         {
-            mPhotoSprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+            Texture2D tex = www.texture;
+            mPhotoSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0, 0));
             mFortressImage.sprite = mPhotoSprite;
             mFortressImage.color = Global.ShowColor;
 
@@ -973,7 +974,7 @@ public class UI_BStationNInfo : PUISingleTon<UI_BStationNInfo>
                     temp.id = (int)mStationData.id;
                     temp.filename = mStationData.image;
                     temp.version = (int)mStationData.imageVersion;
-                    PCompSingleTon<PhotoCacheCtrl>.GetIns.ChangeFCache(temp, www.texture);
+                    PCompSingleTon<PhotoCacheCtrl>.GetIns.ChangeFCache(temp, tex);
                 }
 
         }
