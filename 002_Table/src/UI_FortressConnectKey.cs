@@ -141,7 +141,8 @@ public class UI_FortressConnectKey : PUIBase, IPointerDownHandler, IEventSystemH
         yield return www;
         if (www.isDone && www.error == null)
         {
-            mPhotoSprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero);
+            Texture2D tex = www.texture;
+            mPhotoSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
             mStationPicImage.sprite = mPhotoSprite;
             mStationPicImage.color =  Global.ShowColor;
             // Only server-fetched images are written to the cache, and only when no entry exists
@@ -153,7 +154,7 @@ public class UI_FortressConnectKey : PUIBase, IPointerDownHandler, IEventSystemH
                 temp.id = mKeyData.fortressId;
                 temp.filename = mKeyData.image;
                 temp.version = mKeyData.imageVersion;
-                PCompSingleTon<PhotoCacheCtrl>.GetIns.ChangeFCache(temp, www.texture);
+                PCompSingleTon<PhotoCacheCtrl>.GetIns.ChangeFCache(temp, tex);
             }
         }
         else
