@@ -644,7 +644,8 @@ public class UI_FortressKeyDetail : PUISingleTon<UI_FortressKeyDetail>
         {
 
             // The sprite covers the whole texture, with its pivot at the bottom-left corner.
-            mPhotoSprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero);
+            Texture2D tex = www.texture;
+            mPhotoSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
             mFortressImage.sprite = mPhotoSprite;
             mFortressImage.color = Global.ShowColor;
 
@@ -656,7 +657,7 @@ public class UI_FortressKeyDetail : PUISingleTon<UI_FortressKeyDetail>
                 temp.id = (int)mStationData.id;
                 temp.filename = mStationData.image;
                 temp.version = (int)mStationData.imageVersion;
-                PCompSingleTon<PhotoCacheCtrl>.GetIns.ChangeFCache(temp, www.texture);
+                PCompSingleTon<PhotoCacheCtrl>.GetIns.ChangeFCache(temp, tex);
             }
         }
         else
