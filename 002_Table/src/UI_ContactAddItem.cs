@@ -113,7 +113,8 @@ public class UI_ContactAddItem : PUIBase
         yield return www;
         if (www.isDone && www.error == null)
         {
-            mPhotoSprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero);
+            Texture2D tex = www.texture;
+            mPhotoSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
             mHeadPicImg.sprite = mPhotoSprite;
             // The entry is removed before being added, because Dictionary.Add throws on a
             // duplicate key.
@@ -130,7 +131,7 @@ public class UI_ContactAddItem : PUIBase
                 temp.id = mData.playerId;
                 temp.filename = str;
                 temp.version = mData.imagev;
-                PCompSingleTon<PhotoCacheCtrl>.GetIns.ChangePCache(temp, www.texture);
+                PCompSingleTon<PhotoCacheCtrl>.GetIns.ChangePCache(temp, tex);
             }
             // This flag tells the owner of the head dictionary that it has changed.
             PCompSingleTon<DATA_OtherPlayerInfo>.GetIns.mPlayerHeadDicChange = true;
