@@ -111,7 +111,8 @@ public class UI_ContactElement: MonoBehaviour
 
         if (www.isDone && www.error == null)
         {
-            mPhotoSprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero);
+            Texture2D tex = www.texture;
+            mPhotoSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
             
             // The UI may have been released while the download ran, so only the sprite and
             // dictionary are updated then.
@@ -135,7 +136,7 @@ public class UI_ContactElement: MonoBehaviour
                 temp.filename = str;
                 temp.version = mData.imagev;
 
-                PCompSingleTon<PhotoCacheCtrl>.GetIns.ChangePCache(temp, www.texture);
+                PCompSingleTon<PhotoCacheCtrl>.GetIns.ChangePCache(temp, tex);
             }
             // Flags the shared head dictionary as modified for whoever watches this flag.
             PCompSingleTon<DATA_OtherPlayerInfo>.GetIns.mPlayerHeadDicChange = true;
