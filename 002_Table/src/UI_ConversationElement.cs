@@ -106,7 +106,8 @@ public class UI_ConversationElement : MonoBehaviour
 
         if (www.isDone && www.error == null)
         {
-            mPhotoSprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero);
+            Texture2D tex = www.texture;
+            mPhotoSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
             // The row may have been released during the download; the sprite is still stored for
             // later bindings.
             if (mUI != null)
@@ -128,7 +129,7 @@ public class UI_ConversationElement : MonoBehaviour
                 temp.filename = str;
                 temp.version = mData.mContactInfo.imagev;
 
-                PCompSingleTon<PhotoCacheCtrl>.GetIns.ChangePCache(temp, www.texture);
+                PCompSingleTon<PhotoCacheCtrl>.GetIns.ChangePCache(temp, tex);
             }
             PCompSingleTon<DATA_OtherPlayerInfo>.GetIns.mPlayerHeadDicChange = true;
         }
