@@ -304,8 +304,9 @@ public class UI_IDCard : PUISingleTon<UI_IDCard> {
         {
             // On success the texture and sprite are stored on the player data, so later screens
             // can reuse them without another download.
-            PCompSingleTon<DATA_PlayerInfo>.GetIns.mHeadTexture2D = www.texture;
-            PCompSingleTon<DATA_PlayerInfo>.GetIns.mHeadSprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero);
+            Texture2D tex = www.texture;
+            PCompSingleTon<DATA_PlayerInfo>.GetIns.mHeadTexture2D = tex;
+            PCompSingleTon<DATA_PlayerInfo>.GetIns.mHeadSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
             mIDHeadImage.sprite = PCompSingleTon<DATA_PlayerInfo>.GetIns.mHeadSprite;
             mIDHeadImage.color = Global.ShowColor;
 
@@ -330,7 +331,7 @@ public class UI_IDCard : PUISingleTon<UI_IDCard> {
                     temp.filename = str;
                     temp.version = PCompSingleTon<DATA_PlayerInfo>.GetIns.mCreateHeadVersion;
 
-                    PCompSingleTon<PhotoCacheCtrl>.GetIns.ChangePCache(temp, www.texture);
+                    PCompSingleTon<PhotoCacheCtrl>.GetIns.ChangePCache(temp, tex);
                 }
             }
         }
