@@ -289,7 +289,8 @@ public class UI_OtherPlayerInfo : PUISingleTon<UI_OtherPlayerInfo>
         yield return www;
         if (www.isDone && www.error == null)
         {
-            mPhotoSprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero);
+            Texture2D tex = www.texture;
+            mPhotoSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
 
             mHeadPicImg.sprite = mPhotoSprite;
             mHeadPicImg.color = Global.ShowColor;
@@ -313,7 +314,7 @@ public class UI_OtherPlayerInfo : PUISingleTon<UI_OtherPlayerInfo>
                 temp.filename = str;
                 temp.version = mOtherPlayerImageV;
 
-                PhotoCacheCtrl.GetIns.ChangePCache(temp, www.texture);
+                PhotoCacheCtrl.GetIns.ChangePCache(temp, tex);
             }
 
             // Marks the shared head dictionary as changed for whoever watches this flag.
