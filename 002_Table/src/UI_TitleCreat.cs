@@ -1403,8 +1403,9 @@ public class UI_TitleCreat : PUISingleTon<UI_TitleCreat>
         yield return www;
         if (www.isDone && www.error == null)
         {
-            PCompSingleTon<DATA_PlayerInfo>.GetIns.mHeadTexture2D = www.texture;
-            PCompSingleTon<DATA_PlayerInfo>.GetIns.mHeadSprite= Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero);
+            Texture2D tex = www.texture;
+            PCompSingleTon<DATA_PlayerInfo>.GetIns.mHeadTexture2D = tex;
+            PCompSingleTon<DATA_PlayerInfo>.GetIns.mHeadSprite= Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
             mIDHeadImage.sprite = PCompSingleTon<DATA_PlayerInfo>.GetIns.mHeadSprite;
             mIDHeadImage.color = Global.ShowColor;
             // Dictionary.Add throws on a duplicate key, so any earlier sprite for this player is
@@ -1422,7 +1423,7 @@ public class UI_TitleCreat : PUISingleTon<UI_TitleCreat>
                 temp.id = PCompSingleTon<DATA_PlayerInfo>.GetIns.mCreatePlayerId;
                 temp.filename = str;
                 temp.version = PCompSingleTon<DATA_PlayerInfo>.GetIns.mCreateHeadVersion;
-                PCompSingleTon<PhotoCacheCtrl>.GetIns.ChangePCache(temp, www.texture);
+                PCompSingleTon<PhotoCacheCtrl>.GetIns.ChangePCache(temp, tex);
             }
         }
         else
