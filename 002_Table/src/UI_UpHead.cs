@@ -112,8 +112,9 @@ public class UI_UpHead : PUISingleTon<UI_UpHead>
         WWW www = new WWW(str);
         yield return www;
 
-        DATA_PlayerInfo.GetIns.mHeadTexture2D = www.texture;
-        DATA_PlayerInfo.GetIns.mHeadSprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height),
+        Texture2D tex = www.texture;
+        DATA_PlayerInfo.GetIns.mHeadTexture2D = tex;
+        DATA_PlayerInfo.GetIns.mHeadSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height),
             Vector2.zero);
         DATA_PlayerInfo.GetIns.mIsHeadChange = true;
 
@@ -138,7 +139,7 @@ public class UI_UpHead : PUISingleTon<UI_UpHead>
             temp.filename = DATA_PlayerInfo.GetIns.mUpLoadHeadKey;
             temp.version = DATA_PlayerInfo.GetIns.mCreateHeadVersion;
 
-            PCompSingleTon<PhotoCacheCtrl>.GetIns.ChangePCache(temp,www.texture);
+            PCompSingleTon<PhotoCacheCtrl>.GetIns.ChangePCache(temp,tex);
         }
 
         CloseUI();
