@@ -118,8 +118,9 @@ public class UI_UpHeadFirst : PUISingleTon<UI_UpHeadFirst>
         WWW www = new WWW(str);
         yield return www;
 
-        DATA_PlayerInfo.GetIns.mHeadTexture2D = www.texture;
-        DATA_PlayerInfo.GetIns.mHeadSprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height),
+        Texture2D tex = www.texture;
+        DATA_PlayerInfo.GetIns.mHeadTexture2D = tex;
+        DATA_PlayerInfo.GetIns.mHeadSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height),
             Vector2.zero);
         DATA_PlayerInfo.GetIns.mIsHeadChange = true;
 
@@ -142,7 +143,7 @@ public class UI_UpHeadFirst : PUISingleTon<UI_UpHeadFirst>
             temp.filename = DATA_PlayerInfo.GetIns.mUpLoadHeadKey;
             temp.version = 0;
 
-            PCompSingleTon<PhotoCacheCtrl>.GetIns.ChangePCache(temp, www.texture);
+            PCompSingleTon<PhotoCacheCtrl>.GetIns.ChangePCache(temp, tex);
         }
 
         CloseUI();
