@@ -682,7 +682,7 @@ public class UI_PrivateChatPanel : PUIBase
         {
             ConversationDataClass tempconversationInfo = new ConversationDataClass();
             tempconversationInfo.Init();
-            tempconversationInfo.mContactInfo = PCompSingleTon<DATA_ChatContactInfo>.GetIns.GetFriendInfoById(mstPrivateChatInfo.playerId);
+            tempconversationInfo.mContactInfo = PCompSingleTon<DATA_ChatContactInfo>.GetIns.GetFriendInfoById(mstPrivateChatInfo.receiveId);
             tempconversationInfo.AddChatInfo(mstPrivateChatInfo);
             PCompSingleTon<DATA_ChatContactInfo>.GetIns.mIsHaveNewChat = true;
             PCompSingleTon<DATA_ChatContactInfo>.GetIns.mConversationInfoList.Add(tempconversationInfo);
