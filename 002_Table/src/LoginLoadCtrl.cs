@@ -64,37 +64,42 @@ public class LoginLoadCtrl : PCompSingleTon<LoginLoadCtrl>
             // Each stage starts only after the previous one reports done, and it advances
             // mLoadStep exactly once. The target rate becomes step/9*100, e.g. step 3 gives about
             // 33.3.
-            if (mLoadStep == 0 && !PCompSingleTon<StationCopyCtrl>.GetIns.mIsInitDone)
+            if (mLoadStep == 0)
             {
-                PCompSingleTon<StationCopyCtrl>.GetIns.StartInit();
+                if (!PCompSingleTon<StationCopyCtrl>.GetIns.mIsInitDone)
+                    PCompSingleTon<StationCopyCtrl>.GetIns.StartInit();
                 mLoadStep += 1;
                 mTargetRate = (float)(mLoadStep) / (float)(mTotalStep) * 100;
             }
 
-            if (mLoadStep == 1 && PCompSingleTon<StationCopyCtrl>.GetIns.mIsInitDone && !PCompSingleTon<DATA_ChatContactInfo>.GetIns.mLocalLoadDone)
+            if (mLoadStep == 1 && PCompSingleTon<StationCopyCtrl>.GetIns.mIsInitDone)
             {
-                PCompSingleTon<DATA_ChatContactInfo>.GetIns.LoadConversationList();
+                if (!PCompSingleTon<DATA_ChatContactInfo>.GetIns.mLocalLoadDone)
+                    PCompSingleTon<DATA_ChatContactInfo>.GetIns.LoadConversationList();
                 mLoadStep += 1;
                 mTargetRate = (float)(mLoadStep) / (float)(mTotalStep) * 100;
             }
 
-            if (mLoadStep == 2 && PCompSingleTon<DATA_ChatContactInfo>.GetIns.mLocalLoadDone && !PCompSingleTon<MapCopyCtrl>.GetIns.mIsInitDone)
+            if (mLoadStep == 2 && PCompSingleTon<DATA_ChatContactInfo>.GetIns.mLocalLoadDone)
             {
-                PCompSingleTon<MapCopyCtrl>.GetIns.StartInit();
+                if (!PCompSingleTon<MapCopyCtrl>.GetIns.mIsInitDone)
+                    PCompSingleTon<MapCopyCtrl>.GetIns.StartInit();
                 mLoadStep += 1;
                 mTargetRate = (float)(mLoadStep) / (float)(mTotalStep) * 100;
             }
 
-            if (mLoadStep == 3 && PCompSingleTon<MapCopyCtrl>.GetIns.mIsInitDone && !PUISingleTon<UI_MainAR>.GetIns.mIsInitDone)
+            if (mLoadStep == 3 && PCompSingleTon<MapCopyCtrl>.GetIns.mIsInitDone)
             {
-                PUISingleTon<UI_MainAR>.GetIns.StartInit();
+                if (!PUISingleTon<UI_MainAR>.GetIns.mIsInitDone)
+                    PUISingleTon<UI_MainAR>.GetIns.StartInit();
                 mLoadStep += 1;
                 mTargetRate = (float)(mLoadStep) / (float)(mTotalStep) * 100;
             }
 
-                if (mLoadStep == 4 && PUISingleTon<UI_MainAR>.GetIns.mIsInitDone && !PUISingleTon<UI_MainUI>.GetIns.mIsInitDone)
+                if (mLoadStep == 4 && PUISingleTon<UI_MainAR>.GetIns.mIsInitDone)
                 {
-                    PUISingleTon<UI_MainUI>.GetIns.StartInit();
+                    if (!PUISingleTon<UI_MainUI>.GetIns.mIsInitDone)
+                        PUISingleTon<UI_MainUI>.GetIns.StartInit();
                     mLoadStep += 1;
                     mTargetRate = (float)(mLoadStep) / (float)(mTotalStep) * 100;
                 }
@@ -114,9 +119,10 @@ public class LoginLoadCtrl : PCompSingleTon<LoginLoadCtrl>
                 mTargetRate = (float)(mLoadStep) / (float)(mTotalStep) * 100;
             }
 
-            if (mLoadStep == 7 && mIsInitGame && !PCompSingleTon<MainMap>.GetIns.mIsInitDone)
+            if (mLoadStep == 7 && mIsInitGame)
             {
-                PCompSingleTon<MainMap>.GetIns.StartInit();
+                if (!PCompSingleTon<MainMap>.GetIns.mIsInitDone)
+                    PCompSingleTon<MainMap>.GetIns.StartInit();
                 mLoadStep += 1;
                 mTargetRate = (float)(mLoadStep) / (float)(mTotalStep) * 100;
             }
