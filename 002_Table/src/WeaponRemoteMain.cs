@@ -126,6 +126,7 @@ public class WeaponRemoteMain : PCompSingleTon<WeaponRemoteMain>
 
     public void ShowWeapon()
     {
+        CancelInvoke(CloseWeaponEnd);
         DATA_ARCopyinfo.GetIns.mARCurWeaponData = mEquipTbData;
         mWeaponBaseObj.GSetActive(true);
         InitWeaponObj();
@@ -142,6 +143,7 @@ public class WeaponRemoteMain : PCompSingleTon<WeaponRemoteMain>
 
     public void CloseWeapon()
     {
+        CancelInvoke(ShowWeaponEnd);
         isEnable = false;
         mGunAnim.Play("ar_wq_004_end");
         Invoke(CloseWeaponEnd, 1.17f);
