@@ -188,6 +188,7 @@ public class WeaponRemoteSecondary : PCompSingleTon<WeaponRemoteSecondary>
 
     public void ShowWeapon()
     {
+        CancelInvoke(CloseWeaponEnd);
         DATA_ARCopyinfo.GetIns.mARCurWeaponData = mEquipTbData;
         mWeaponBaseObj.GSetActive(true);
         InitWeaponObj();
@@ -207,6 +208,7 @@ public class WeaponRemoteSecondary : PCompSingleTon<WeaponRemoteSecondary>
         // animations.
         CancelInvoke(PlayShoot);
         CancelInvoke(PlayShootEnd);
+        CancelInvoke(ShowWeaponEnd);
         isEnable = false;
         mWeaponAntor.Play("ar_wq_005_stop");
         Invoke(CloseWeaponEnd, 1f);
