@@ -211,6 +211,7 @@ public class UI_TestGUICtrl : PMonoBase
         tex.Compress(false);
 
         File.WriteAllBytes(Application.persistentDataPath + "/screencapture.png", imagebytes);
+        Destroy(tex);
     }
 
     void OnGetInputClk()
