@@ -11,6 +11,11 @@ class StreeMapBuildingPolygon : MonoBehaviour {
         MeshFilter.mesh = CreateMesh( verts );
     }
 	
+    void OnDestroy()
+    {
+        Destroy(GetComponent<MeshFilter>().sharedMesh);
+    }
+	
 	public void setMaterial( Material material ){
 		var meshRenderer = GetComponent<MeshRenderer>();
 		meshRenderer.material = material;
