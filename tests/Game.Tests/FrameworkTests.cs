@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -86,5 +87,36 @@ public class FrameworkTests
         Assert.Equal(new[] { "changed update 3", "new add 4.5" },
             PResUpdateMgr.GetIns.mUpdateAbList.Select(b => b.strAssetName + " " + b.states + " " + b.iSizeKB.ToString(System.Globalization.CultureInfo.InvariantCulture)));
         Assert.Equal(7.5f, PResUpdateMgr.GetIns.mNeedDownLoadSize);
+    }
+
+    [Fact]
+    public void TimesShowWholeHoursMinutesAndSeconds()
+    {
+        // Half an hour is still hour 0, and just under ten hours keeps two hour digits.
+        Assert.Equal("00:30:00", Global.SecondToHMS(1800f));
+        Assert.Equal("09:59:59", Global.SecondToHMS(35999f));
+        Assert.Equal("00:30:00", Global.SecondToHMS(1800));
+        Assert.Equal("09:59:59", Global.SecondToHMS(35999));
+    }
+
+    [Fact]
+    public void NumbersReadTheSameOnADeviceWithADecimalComma()
+    {
+        CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo before = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = comma;
+        try
+        {
+            // A table's dotted text, and a server number as JsonData writes it in this culture.
+            Assert.Equal(0.5f, "0.5".ToFloat());
+            Assert.Equal(116.34988, "116.34988".ToDouble());
+            Assert.Equal(39.95, new LitJson.JsonData(39.95).ToString().ToDouble());
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = before;
+        }
     }
 }

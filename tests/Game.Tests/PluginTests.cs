@@ -97,6 +97,36 @@ public class PluginTests
         TileClient.GetIns.Close();
     }
 
+    [Fact]
+    public void TileClientTurnedAwayAsNotLoggedInDoesNotConnectAgain()
+    {
+        Engine.Init();
+        int port = FreePort();
+        using HttpListener listener = Listen(port);
+        MemoryStream frame = new MemoryStream();
+        ProtoBuf.Serializer.Serialize(frame, new Response { id = 0, error = "UserNotLogin" });
+        int connections = 0;
+        Task serve = Task.Run(async () =>
+        {
+            while (true)
+            {
+                HttpListenerContext ctx = await listener.GetContextAsync();
+                Interlocked.Increment(ref connections);
+                HttpListenerWebSocketContext ws = await ctx.AcceptWebSocketAsync("echo-protocol");
+                await ws.WebSocket.SendAsync(frame.ToArray(), WebSocketMessageType.Binary, true, CancellationToken.None);
+                await ws.WebSocket.CloseAsync(WebSocketCloseStatus.NormalClosure, "UserNotLogin", CancellationToken.None);
+            }
+        });
+        DATA_PlayerInfo.GetIns.mData = new PlayerData();
+        TileClient.GetIns.Token = "rejected";
+
+        TileClient.GetIns.Open("127.0.0.1", port, Vector2.zero);
+
+        // Reconnecting is tried every 6 s; 20 s would see three more tries.
+        EngineHost.RunUntil(() => false, 20);
+        Assert.Equal(1, connections);
+    }
+
     static int FreePort()
     {
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);

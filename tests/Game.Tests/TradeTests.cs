@@ -184,6 +184,30 @@ public class TradeTests
     }
 
     [Fact]
+    public void APieceTakenBackFromTheOfferReturnsToTheBagOnce()
+    {
+        const int weapon = 1000001;
+        Player me;
+        OtherPlayer bee = EnterWithBee(out me);
+        lock (GameServerHost.State.Lock)
+        {
+            me.Bag.Clear();
+            GameServerHost.State.AddItem(me, weapon, 3);
+        }
+        GameObject window = OpenTrade(me, bee);
+
+        Offer(weapon, 1);
+        Assert.Equal(2, InBag(weapon));
+        Play.Click(Play.Find(Play.Find(window, "me"), "gezi01"), "icon");
+        BoxText();
+        Play.Click(UI_MessageBox.GetIns.gameObject, "queren_botton");
+        Play.Frames(0.1f);
+
+        Assert.Empty(Slots(window, "me"));
+        Assert.Equal(3, InBag(weapon));
+    }
+
+    [Fact]
     public void ConfirmedOnBothSidesTheGoodsAndGoldChangeHands()
     {
         Player me;
