@@ -265,7 +265,7 @@ namespace GameServer
             JsonArray lines = new JsonArray();
             foreach (Line l in S.Lines)
             {
-                lines.Add(new JsonObject { ["start"] = Point(S.FindFortress(l.S), "id"), ["end"] = Point(S.FindFortress(l.E), "id"), ["camp"] = l.Camp });
+                lines.Add(new JsonObject { ["start"] = Point(S.FindFortress(l.Start), "id"), ["end"] = Point(S.FindFortress(l.End), "id"), ["camp"] = l.Camp });
             }
             JsonArray areas = new JsonArray();
             foreach (Area a in S.Areas)
@@ -592,7 +592,7 @@ namespace GameServer
             {
                 return new JsonObject { ["linkStatus"] = 4 };
             }
-            S.Lines.Add(new Line { S = s.Id, E = e.Id, Camp = p.Camp });
+            S.Lines.Add(new Line { Start = s.Id, End = e.Id, Camp = p.Camp });
             List<Area> made = new List<Area>();
             foreach (Fortress c in S.Fortresses)
             {
@@ -878,7 +878,7 @@ namespace GameServer
             int areaExp = 0;
             if (f.Energy == 0)
             {
-                linkExp = 10 * S.Lines.RemoveAll(l => l.S == f.Id || l.E == f.Id);
+                linkExp = 10 * S.Lines.RemoveAll(l => l.Start == f.Id || l.End == f.Id);
                 areaExp = 20 * S.Areas.RemoveAll(a => a.A == f.Id || a.B == f.Id || a.C == f.Id);
                 f.Camp = 3;
                 f.Controller = 0;
@@ -1633,8 +1633,8 @@ namespace GameServer
                 ["electricEnergy"] = f.Energy,
                 ["latitude"] = f.Lat,
                 ["longitude"] = f.Lng,
-                ["linkOutNum"] = S.Lines.Count(l => l.S == f.Id),
-                ["linkInNum"] = S.Lines.Count(l => l.E == f.Id),
+                ["linkOutNum"] = S.Lines.Count(l => l.Start == f.Id),
+                ["linkInNum"] = S.Lines.Count(l => l.End == f.Id),
                 ["camp"] = f.Camp,
                 ["timeStamp"] = f.TimeStamp,
                 ["creatorName"] = f.CreatorName,

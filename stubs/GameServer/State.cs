@@ -105,8 +105,8 @@ namespace GameServer
 
     public class Line
     {
-        public int S;
-        public int E;
+        public int Start;
+        public int End;
         public int Camp;
     }
 
@@ -361,7 +361,7 @@ namespace GameServer
 
         public bool HasLine(int a, int b)
         {
-            return Lines.Any(l => (l.S == a && l.E == b) || (l.S == b && l.E == a));
+            return Lines.Any(l => (l.Start == a && l.End == b) || (l.Start == b && l.End == a));
         }
 
         /// <summary>

@@ -255,7 +255,7 @@ public class FortressCopyTests
             Fortress a = new Fortress { Id = s.NextFortressId++, Name = "A", Lat = 0.003, Camp = 1, Energy = 100 };
             Fortress b = new Fortress { Id = s.NextFortressId++, Name = "B", Lat = 0.003, Lng = 0.003, Camp = 1, Energy = 100 };
             s.Fortresses.AddRange(new[] { a, b });
-            s.Lines.AddRange(new[] { new Line { S = f.Id, E = a.Id, Camp = 1 }, new Line { S = a.Id, E = b.Id, Camp = 1 }, new Line { S = b.Id, E = f.Id, Camp = 1 } });
+            s.Lines.AddRange(new[] { new Line { Start = f.Id, End = a.Id, Camp = 1 }, new Line { Start = a.Id, End = b.Id, Camp = 1 }, new Line { Start = b.Id, End = f.Id, Camp = 1 } });
             s.Areas.Add(new Area { A = f.Id, B = a.Id, C = b.Id, Camp = 1 });
         });
         GameObject copy = EnterCopy(f.Id);

@@ -261,8 +261,8 @@ public class FortressLinkTests
             tower = AddFortress(s, p, "Tower", 0.0001, 0);
             gate = AddFortress(s, p, "Gate", 0.0001, 0.0008);
             well = AddFortress(s, p, "Well", 0.0008, 0.0004);
-            s.Lines.Add(new Line { S = tower.Id, E = well.Id, Camp = p.Camp });
-            s.Lines.Add(new Line { S = gate.Id, E = well.Id, Camp = p.Camp });
+            s.Lines.Add(new Line { Start = tower.Id, End = well.Id, Camp = p.Camp });
+            s.Lines.Add(new Line { Start = gate.Id, End = well.Id, Camp = p.Camp });
             s.AddKey(p, gate, 1);
         });
         FortressRole role = null;

@@ -155,9 +155,9 @@ public class MapTests
             a = AddFortress(0.0010, 0.0000, 2);
             b = AddFortress(0.0010, 0.0010, 2);
             c = AddFortress(0.0000, 0.0010, 2);
-            GameServerHost.State.Lines.Add(new Line { S = a.Id, E = b.Id, Camp = 2 });
-            GameServerHost.State.Lines.Add(new Line { S = b.Id, E = c.Id, Camp = 2 });
-            GameServerHost.State.Lines.Add(new Line { S = c.Id, E = a.Id, Camp = 2 });
+            GameServerHost.State.Lines.Add(new Line { Start = a.Id, End = b.Id, Camp = 2 });
+            GameServerHost.State.Lines.Add(new Line { Start = b.Id, End = c.Id, Camp = 2 });
+            GameServerHost.State.Lines.Add(new Line { Start = c.Id, End = a.Id, Camp = 2 });
             GameServerHost.State.Areas.Add(new Area { A = a.Id, B = b.Id, C = c.Id, Camp = 2 });
         });
 
