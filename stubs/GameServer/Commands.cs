@@ -25,12 +25,12 @@ namespace GameServer
         /// <summary>Commands whose body carries the login token; every other one is told by header, cookie or the last login.</summary>
         public static readonly int[] TokenCmds = { 1, 101, 102, 103, 104, 105 };
 
-        readonly ServerState S;
+        readonly ServerState State;
         readonly PushHub Hub;
 
         public Commands(ServerState state, PushHub hub)
         {
-            S = state;
+            State = state;
             Hub = hub;
         }
 
@@ -78,15 +78,15 @@ namespace GameServer
                 case 56: return ApplyFriend(p, q);
                 case 57: p.Applicants.Remove(Int(q, "applyPlayerId")); return new JsonObject();
                 case 58: return AcceptFriend(p, q);
-                case 59: return new JsonObject { ["applyFriendList"] = new JsonArray(p.Applicants.Select(id => S.FindById(id)).Where(o => o != null).Select(ContactJson).ToArray()) };
-                case 60: return new JsonObject { ["friendList"] = new JsonArray(p.Friends.Select(id => S.FindById(id)).Where(o => o != null).Select(ContactJson).ToArray()) };
+                case 59: return new JsonObject { ["applyFriendList"] = new JsonArray(p.Applicants.Select(id => State.FindById(id)).Where(o => o != null).Select(ContactJson).ToArray()) };
+                case 60: return new JsonObject { ["friendList"] = new JsonArray(p.Friends.Select(id => State.FindById(id)).Where(o => o != null).Select(ContactJson).ToArray()) };
                 case 61: return Collect(p, q);
                 case 62: return EnterCopy(p, q);
                 case 63: return Build(p, q);
                 case 65: return CopyResult(p, q);
                 case 66: return UpgradeBuilding(p, q);
                 case 67: return RepairBuilding(p, q);
-                case 68: S.AddItem(p, Int(q, "itemId"), Math.Max(1, Int(q, "itemNum"))); return new JsonObject();
+                case 68: State.AddItem(p, Int(q, "itemId"), Math.Max(1, Int(q, "itemNum"))); return new JsonObject();
                 case 69:
                 case 119: return CarryEquip(cmd, p, q);
                 case 70: return TakeOffEquip(p, q);
@@ -101,7 +101,7 @@ namespace GameServer
                 case 79: return ConfirmTrade(p);
                 case 80: return CloseTrade(p);
                 case 81: return Heal(p, Int(q, "equipmentId"));
-                case 82: return new JsonObject { ["useStatus"] = S.TakeItem(p, Int(q, "equipmentId"), 1) ? 200 : 1 };
+                case 82: return new JsonObject { ["useStatus"] = State.TakeItem(p, Int(q, "equipmentId"), 1) ? 200 : 1 };
                 case 83: p.Energy = Math.Max(0, Int(q, "terminalEnergy")); return new JsonObject { ["terminalEnergy"] = p.Energy };
                 case 84: return OtherInfo(q);
                 case 85: return ConnectKeys(p, q);
@@ -138,8 +138,8 @@ namespace GameServer
                 case 121: return CheckAddCore(p, q);
                 case 122: p.Exp += Int(q, "exp"); return new JsonObject { ["exp"] = p.Exp };
                 case 123: p.Money += Int(q, "money"); return new JsonObject { ["money"] = p.Money };
-                case 124: return new JsonObject { ["applyStatus"] = 200, ["key"] = "review" + (S.NextUid++), ["putToken"] = "put-" + p.Token, ["infoToken"] = "info-" + p.Token };
-                case 125: S.StationReviews.Add(q.ToJsonString()); return new JsonObject { ["applyStatus"] = 200 };
+                case 124: return new JsonObject { ["applyStatus"] = 200, ["key"] = "review" + (State.NextUid++), ["putToken"] = "put-" + p.Token, ["infoToken"] = "info-" + p.Token };
+                case 125: State.StationReviews.Add(q.ToJsonString()); return new JsonObject { ["applyStatus"] = 200 };
                 default: return new JsonObject();
             }
         }
@@ -162,10 +162,10 @@ namespace GameServer
                     ["whetherHaveCamp"] = p.Camp != 3 ? 1 : 0,
                     ["campInfo"] = new JsonObject
                     {
-                        ["GuardianNum"] = S.Players.Count(o => o.Camp == 1),
-                        ["PioneerNum"] = S.Players.Count(o => o.Camp == 2),
-                        ["GuardianAreaSize"] = S.Areas.Count(a => a.Camp == 1),
-                        ["PioneerAreaSize"] = S.Areas.Count(a => a.Camp == 2),
+                        ["GuardianNum"] = State.Players.Count(o => o.Camp == 1),
+                        ["PioneerNum"] = State.Players.Count(o => o.Camp == 2),
+                        ["GuardianAreaSize"] = State.Areas.Count(a => a.Camp == 1),
+                        ["PioneerAreaSize"] = State.Areas.Count(a => a.Camp == 2),
                     },
                     ["playerId"] = p.Id,
                     ["playerName"] = p.Name,
@@ -180,7 +180,7 @@ namespace GameServer
         JsonObject FirstName(Player p, JsonObject q)
         {
             string name = Str(q, "name");
-            if (S.Players.Any(o => o != p && o.Name == name))
+            if (State.Players.Any(o => o != p && o.Name == name))
             {
                 return new JsonObject { ["createStatus"] = 3 };
             }
@@ -225,7 +225,7 @@ namespace GameServer
         {
             p.Lat = Dbl(q, "latitude");
             p.Lng = Dbl(q, "longitude");
-            S.SeedWorld(p.Lat, p.Lng);
+            State.SeedWorld(p.Lat, p.Lng);
             return new JsonObject { ["playerInfo"] = PlayerDataJson(p) };
         }
 
@@ -263,21 +263,21 @@ namespace GameServer
         JsonObject Around(Player p, JsonObject q)
         {
             JsonArray lines = new JsonArray();
-            foreach (Line l in S.Lines)
+            foreach (Line l in State.Lines)
             {
-                lines.Add(new JsonObject { ["start"] = Point(S.FindFortress(l.Start), "id"), ["end"] = Point(S.FindFortress(l.End), "id"), ["camp"] = l.Camp });
+                lines.Add(new JsonObject { ["start"] = Point(State.FindFortress(l.Start), "id"), ["end"] = Point(State.FindFortress(l.End), "id"), ["camp"] = l.Camp });
             }
             JsonArray areas = new JsonArray();
-            foreach (Area a in S.Areas)
+            foreach (Area a in State.Areas)
             {
                 areas.Add(AreaJson(a, "id"));
             }
             JsonArray objs = new JsonArray();
-            foreach (Fortress f in S.Fortresses)
+            foreach (Fortress f in State.Fortresses)
             {
                 objs.Add(new JsonObject { ["type"] = 2, ["id"] = f.Id, ["latitude"] = f.Lat, ["longitude"] = f.Lng, ["camp"] = f.Camp });
             }
-            foreach (MapObj o in S.MapObjects)
+            foreach (MapObj o in State.MapObjects)
             {
                 objs.Add(MapObjJson(o));
             }
@@ -310,7 +310,7 @@ namespace GameServer
             p.Energy -= (int)battle["PerDetectEnergyUse"];
             double reach = (int)battle["ViewRadius"] / 111000.0;
             JsonObject data = new JsonObject { ["energy"] = p.Energy, ["items"] = new JsonArray(), ["copys"] = new JsonArray(), ["fortressKeys"] = new JsonArray() };
-            foreach (MapObj o in S.MapObjects.Where(o => Math.Abs(o.Lat - Dbl(q, "latitude")) <= reach && Math.Abs(o.Lng - Dbl(q, "longitude")) <= reach))
+            foreach (MapObj o in State.MapObjects.Where(o => Math.Abs(o.Lat - Dbl(q, "latitude")) <= reach && Math.Abs(o.Lng - Dbl(q, "longitude")) <= reach))
             {
                 ((JsonArray)data[o.Type == 3 ? "items" : o.Type == 7 ? "copys" : "fortressKeys"]).Add(MapObjJson(o));
             }
@@ -321,17 +321,17 @@ namespace GameServer
         {
             int detection = Int(q, "detectionIndex");
             int pos = Int(q, "posIndex");
-            MapObj o = S.MapObjects.FirstOrDefault(m => m.DetectionIndex == detection && m.PosIndex == pos && m.Id == Int(q, "itemId"));
+            MapObj o = State.MapObjects.FirstOrDefault(m => m.DetectionIndex == detection && m.PosIndex == pos && m.Id == Int(q, "itemId"));
             if (o == null)
             {
                 return new JsonObject { ["pickStatus"] = 1, ["addEnergy"] = 0, ["addMoney"] = 0 };
             }
-            S.MapObjects.Remove(o);
+            State.MapObjects.Remove(o);
             int addEnergy = 0;
             int addMoney = 0;
             if (o.Type == 6)
             {
-                S.AddKey(p, S.FindFortress(o.FortressId), 1);
+                State.AddKey(p, State.FindFortress(o.FortressId), 1);
             }
             else if (o.Id == ServerState.GoldItem)
             {
@@ -343,7 +343,7 @@ namespace GameServer
             }
             else
             {
-                S.AddItem(p, o.Id, 1);
+                State.AddItem(p, o.Id, 1);
             }
             p.Money += addMoney;
             p.Energy += addEnergy;
@@ -369,7 +369,7 @@ namespace GameServer
             }
             if (Int(q, "copyType") == 1)
             {
-                S.MapObjects.RemoveAll(m => m.Type == 7 && m.DetectionIndex == Int(q, "detectionIndex") && m.PosIndex == Int(q, "posIndex"));
+                State.MapObjects.RemoveAll(m => m.Type == 7 && m.DetectionIndex == Int(q, "detectionIndex") && m.PosIndex == Int(q, "posIndex"));
             }
             // The battle's length in seconds since its arBattleFlag (cmd 41's start time); the first
             // rating row (S to C) the fight meets grades it, else C.
@@ -382,7 +382,7 @@ namespace GameServer
             p.Exp += reward;
             foreach (int id in CopyAwards.Concat(trophies))
             {
-                S.AddItem(p, id, 1);
+                State.AddItem(p, id, 1);
             }
             return new JsonObject
             {
@@ -411,7 +411,7 @@ namespace GameServer
 
         Fortress Fortress(JsonObject q)
         {
-            Fortress f = S.FindFortress(Int(q, "fortressId"));
+            Fortress f = State.FindFortress(Int(q, "fortressId"));
             if (f == null)
             {
                 throw new Fail(1);
@@ -422,13 +422,13 @@ namespace GameServer
         JsonObject CreateFortress(Player p, JsonObject q)
         {
             int core = q["bagItemId"] != null ? Int(q, "bagItemId") : ServerState.FortressCoreItem;
-            if (!S.TakeItem(p, core, 1))
+            if (!State.TakeItem(p, core, 1))
             {
                 return new JsonObject { ["createStatus"] = 5 };
             }
             Fortress f = new Fortress
             {
-                Id = S.NextFortressId++,
+                Id = State.NextFortressId++,
                 Name = Str(q, "fortressName"),
                 Description = Str(q, "description"),
                 RequestInfo = Str(q, "requestInfo"),
@@ -445,8 +445,8 @@ namespace GameServer
                 ControlTimeStamp = ServerState.Now(),
             };
             f.Image = "f" + f.Id;
-            S.Fortresses.Add(f);
-            S.AddKey(p, f, 1);
+            State.Fortresses.Add(f);
+            State.AddKey(p, f, 1);
             p.Exp += 10;
             p.Records["createFortressNum"]++;
             p.Records["controlFortressNum"]++;
@@ -465,7 +465,7 @@ namespace GameServer
 
         JsonObject Recharge(Player p, JsonObject q)
         {
-            Fortress f = S.FindFortress(Int(q, "fortressId"));
+            Fortress f = State.FindFortress(Int(q, "fortressId"));
             if (f == null)
             {
                 return new JsonObject { ["rechargeStatus"] = 2, ["terminalEnergy"] = p.Energy };
@@ -493,7 +493,7 @@ namespace GameServer
 
         JsonObject CheckCollect(Player p, JsonObject q)
         {
-            Fortress f = S.FindFortress(Int(q, "fortressId"));
+            Fortress f = State.FindFortress(Int(q, "fortressId"));
             int wait = f == null ? 0 : CollectWait(f, p);
             int status = f == null ? 1 : f.Camp == 3 ? 5 : wait > 0 ? 10 : 200;
             return new JsonObject { ["checkStatus"] = status, ["timeStamp"] = wait };
@@ -501,7 +501,7 @@ namespace GameServer
 
         JsonObject Collect(Player p, JsonObject q)
         {
-            Fortress f = S.FindFortress(Int(q, "fortressId"));
+            Fortress f = State.FindFortress(Int(q, "fortressId"));
             if (f == null || f.Camp == 3)
             {
                 return new JsonObject { ["collectStatus"] = f == null ? 1 : 2, ["timeStamp"] = 0 };
@@ -514,8 +514,8 @@ namespace GameServer
             // All the fortress holds is paid out: its resource item (FortressRes row 301, crystal).
             int num = f.ResourceNum;
             f.ResourceNum = 0;
-            S.AddKey(p, f, 1);
-            S.AddItem(p, ServerState.CrystalItem, num);
+            State.AddKey(p, f, 1);
+            State.AddItem(p, ServerState.CrystalItem, num);
             return new JsonObject
             {
                 ["collectStatus"] = 200,
@@ -529,13 +529,13 @@ namespace GameServer
 
         JsonObject CheckOccupy(JsonObject q)
         {
-            Fortress f = S.FindFortress(Int(q, "fortressId"));
+            Fortress f = State.FindFortress(Int(q, "fortressId"));
             return new JsonObject { ["checkStatus"] = f == null ? 2 : f.Camp != 3 ? 20 : 200 };
         }
 
         JsonObject Occupy(Player p, JsonObject q)
         {
-            Fortress f = S.FindFortress(Int(q, "fortressId"));
+            Fortress f = State.FindFortress(Int(q, "fortressId"));
             if (f == null)
             {
                 return new JsonObject { ["occupationStatus"] = 2 };
@@ -548,7 +548,7 @@ namespace GameServer
             f.Controller = p.Id;
             f.ControllerName = p.Name;
             f.ControlTimeStamp = ServerState.Now();
-            S.AddKey(p, f, 1);
+            State.AddKey(p, f, 1);
             p.Exp += 10;
             p.Records["controlFortressNum"]++;
             Hub.SendAll(1021, new JsonObject { ["fortressId"] = f.Id, ["camp"] = f.Camp, ["playerId"] = p.Id }, p.Id);
@@ -558,15 +558,15 @@ namespace GameServer
 
         JsonObject CheckAddCore(Player p, JsonObject q)
         {
-            Fortress f = S.FindFortress(Int(q, "fortressId"));
-            int status = f == null ? 1 : S.Count(p, ServerState.AddCoreItem) == 0 ? 1 : f.Level >= ServerState.MaxFortressLevel ? 4 : 200;
+            Fortress f = State.FindFortress(Int(q, "fortressId"));
+            int status = f == null ? 1 : State.Count(p, ServerState.AddCoreItem) == 0 ? 1 : f.Level >= ServerState.MaxFortressLevel ? 4 : 200;
             return new JsonObject { ["checkStatus"] = status };
         }
 
         JsonObject AddCore(Player p, JsonObject q)
         {
-            Fortress f = S.FindFortress(Int(q, "fortressId"));
-            if (f == null || f.Level >= ServerState.MaxFortressLevel || !S.TakeItem(p, ServerState.AddCoreItem, 1))
+            Fortress f = State.FindFortress(Int(q, "fortressId"));
+            if (f == null || f.Level >= ServerState.MaxFortressLevel || !State.TakeItem(p, ServerState.AddCoreItem, 1))
             {
                 return new JsonObject { ["addStatus"] = f == null || f.Level < ServerState.MaxFortressLevel ? 1 : 4, ["fortressLevel"] = f == null ? 0 : f.Level, ["itemId"] = ServerState.AddCoreItem };
             }
@@ -578,28 +578,28 @@ namespace GameServer
 
         JsonObject Link(Player p, JsonObject q)
         {
-            Fortress s = S.FindFortress(Int(q, "sFortressId"));
-            Fortress e = S.FindFortress(Int(q, "eFortressId"));
+            Fortress s = State.FindFortress(Int(q, "sFortressId"));
+            Fortress e = State.FindFortress(Int(q, "eFortressId"));
             if (s == null || e == null || s == e)
             {
                 return new JsonObject { ["linkStatus"] = 1 };
             }
-            if (S.HasLine(s.Id, e.Id))
+            if (State.HasLine(s.Id, e.Id))
             {
                 return new JsonObject { ["linkStatus"] = 12 };
             }
-            if (!S.TakeKey(p, e.Id, 1))
+            if (!State.TakeKey(p, e.Id, 1))
             {
                 return new JsonObject { ["linkStatus"] = 4 };
             }
-            S.Lines.Add(new Line { Start = s.Id, End = e.Id, Camp = p.Camp });
+            State.Lines.Add(new Line { Start = s.Id, End = e.Id, Camp = p.Camp });
             List<Area> made = new List<Area>();
-            foreach (Fortress c in S.Fortresses)
+            foreach (Fortress c in State.Fortresses)
             {
-                if (c != s && c != e && S.HasLine(s.Id, c.Id) && S.HasLine(e.Id, c.Id))
+                if (c != s && c != e && State.HasLine(s.Id, c.Id) && State.HasLine(e.Id, c.Id))
                 {
                     Area a = new Area { A = s.Id, B = e.Id, C = c.Id, Camp = p.Camp };
-                    S.Areas.Add(a);
+                    State.Areas.Add(a);
                     made.Add(a);
                 }
             }
@@ -648,14 +648,14 @@ namespace GameServer
             Hub.SendAll(pushId, msg);
             JsonObject stored = new JsonObject
             {
-                ["uid"] = S.NextUid++,
+                ["uid"] = State.NextUid++,
                 ["toPlayerCamp"] = p.Camp,
                 ["fromFortressId"] = from.Id,
                 ["toFortressId"] = to.Id,
                 ["msgType"] = msgType,
                 ["msgContent"] = content,
             };
-            S.Situation.Add(new JsonMsg { Channel = 3, Camp = p.Camp, Json = stored.ToJsonString() });
+            State.Situation.Add(new JsonMsg { Channel = 3, Camp = p.Camp, Json = stored.ToJsonString() });
         }
 
         JsonObject ConnectKeys(Player p, JsonObject q)
@@ -664,7 +664,7 @@ namespace GameServer
             JsonArray keys = new JsonArray();
             foreach (BagItem k in p.Bag.Where(b => b.TbId == ServerState.KeyItem && b.FortressId != self))
             {
-                Fortress f = S.FindFortress(k.FortressId);
+                Fortress f = State.FindFortress(k.FortressId);
                 if (f != null)
                 {
                     keys.Add(new JsonObject
@@ -686,11 +686,11 @@ namespace GameServer
         JsonObject ExtractKeys(Player p, JsonObject q)
         {
             int num = Int(q, "num");
-            if (!S.TakeKey(p, Int(q, "fortressId"), num))
+            if (!State.TakeKey(p, Int(q, "fortressId"), num))
             {
                 return new JsonObject { ["extractItemNum"] = 0, ["extractItemId"] = 0 };
             }
-            S.AddItem(p, ServerState.CrystalItem, num);
+            State.AddItem(p, ServerState.CrystalItem, num);
             return new JsonObject { ["extractItemNum"] = num, ["extractItemId"] = ServerState.CrystalItem };
         }
 
@@ -698,7 +698,7 @@ namespace GameServer
 
         JsonObject EnterCopy(Player p, JsonObject q)
         {
-            Fortress f = S.FindFortress(Int(q, "fortressId"));
+            Fortress f = State.FindFortress(Int(q, "fortressId"));
             if (f == null)
             {
                 return new JsonObject { ["enterStatus"] = 2, ["tmpCD"] = 0 };
@@ -725,7 +725,7 @@ namespace GameServer
             {
                 return new JsonObject { ["createStatus"] = f.Camp == 3 ? 1 : 2 };
             }
-            if (!S.TakeItem(p, Int(q, "itemId"), 1))
+            if (!State.TakeItem(p, Int(q, "itemId"), 1))
             {
                 throw new Fail(1);
             }
@@ -778,12 +778,12 @@ namespace GameServer
             }
             // Building rows (id, level): upgrading to level n costs 100 * n gold and n crystals.
             int next = b.Level + 1;
-            if (b.Level >= ServerState.MaxBuildingLevel || p.Money < 100 * next || S.Count(p, ServerState.CrystalItem) < next)
+            if (b.Level >= ServerState.MaxBuildingLevel || p.Money < 100 * next || State.Count(p, ServerState.CrystalItem) < next)
             {
                 return new JsonObject { ["upgradeStatus"] = 5 };
             }
             p.Money -= 100 * next;
-            S.TakeItem(p, ServerState.CrystalItem, next);
+            State.TakeItem(p, ServerState.CrystalItem, next);
             b.Level++;
             b.Hp = BuildingHp(b.Level);
             b.TimeStamp = ServerState.Now() + BuildingTime(b.Level);
@@ -842,14 +842,14 @@ namespace GameServer
         {
             Fortress f = Fortress(q);
             Building b = FindBuilding(f, q["buildInfo"] as JsonObject);
-            if (b == null || b.PlayerId == p.Id || S.FindById(b.PlayerId)?.Camp == p.Camp)
+            if (b == null || b.PlayerId == p.Id || State.FindById(b.PlayerId)?.Camp == p.Camp)
             {
                 return new JsonObject { ["item"] = new JsonObject { ["itemId"] = -1, ["itemNum"] = 0 } };
             }
             f.Buildings.Remove(b);
             // Building rows: Booty (of the fortress's resource, crystal) is 50 a level, none for the foundation (13).
             int booty = b.BuildId == 13 ? 0 : 50 * b.Level;
-            S.AddItem(p, ServerState.CrystalItem, booty);
+            State.AddItem(p, ServerState.CrystalItem, booty);
             return new JsonObject { ["item"] = new JsonObject { ["itemId"] = booty > 0 ? ServerState.CrystalItem : -1, ["itemNum"] = booty } };
         }
 
@@ -878,8 +878,8 @@ namespace GameServer
             int areaExp = 0;
             if (f.Energy == 0)
             {
-                linkExp = 10 * S.Lines.RemoveAll(l => l.Start == f.Id || l.End == f.Id);
-                areaExp = 20 * S.Areas.RemoveAll(a => a.A == f.Id || a.B == f.Id || a.C == f.Id);
+                linkExp = 10 * State.Lines.RemoveAll(l => l.Start == f.Id || l.End == f.Id);
+                areaExp = 20 * State.Areas.RemoveAll(a => a.A == f.Id || a.B == f.Id || a.C == f.Id);
                 f.Camp = 3;
                 f.Controller = 0;
                 f.ControllerName = string.Empty;
@@ -898,18 +898,18 @@ namespace GameServer
             {
                 return new JsonObject { ["deleteStatus"] = 2, ["extractItemNum"] = 0, ["extractItemId"] = 0 };
             }
-            if (S.IsEquipped(p, item.TbId) && S.Count(p, item.TbId) == 1)
+            if (State.IsEquipped(p, item.TbId) && State.Count(p, item.TbId) == 1)
             {
                 return new JsonObject { ["deleteStatus"] = 1, ["extractItemNum"] = 0, ["extractItemId"] = 0 };
             }
             p.Bag.Remove(item);
-            S.AddItem(p, ServerState.AlloyItem, 1);
+            State.AddItem(p, ServerState.AlloyItem, 1);
             return new JsonObject { ["deleteStatus"] = 200, ["extractItemNum"] = 1, ["extractItemId"] = ServerState.AlloyItem };
         }
 
         JsonObject DeleteStack(Player p, JsonObject q)
         {
-            if (!S.TakeItem(p, Int(q, "itemId"), Int(q, "num")))
+            if (!State.TakeItem(p, Int(q, "itemId"), Int(q, "num")))
             {
                 return new JsonObject { ["deleteStatus"] = 2, ["extractItemNum"] = 0, ["extractItemId"] = 0 };
             }
@@ -919,7 +919,7 @@ namespace GameServer
         /// <summary>A med kit used in a fortress copy adds its Equip.CurEnergy (ARCure rows), up to the terminal's MaxEnergy.</summary>
         JsonObject Heal(Player p, int id)
         {
-            if (!S.TakeItem(p, id, 1))
+            if (!State.TakeItem(p, id, 1))
             {
                 return new JsonObject { ["treatmentStatus"] = 1, ["termianlEnergy"] = p.Energy };
             }
@@ -930,7 +930,7 @@ namespace GameServer
         JsonObject UseItem(Player p, JsonObject q)
         {
             int id = Int(q, "itemId");
-            if (!S.TakeItem(p, id, 1))
+            if (!State.TakeItem(p, id, 1))
             {
                 return new JsonObject { ["useStatus"] = 20, ["lessInfo"] = new JsonObject { ["itemId"] = id, ["num"] = 0 } };
             }
@@ -960,7 +960,7 @@ namespace GameServer
             int id = Int(q, "itemId");
             int recipe;
             JsonObject less = new JsonObject { ["itemId"] = id, ["num"] = 0 };
-            if (!RecipeItems.TryGetValue(id, out recipe) || S.Count(p, id) == 0)
+            if (!RecipeItems.TryGetValue(id, out recipe) || State.Count(p, id) == 0)
             {
                 return new JsonObject { ["addStatus"] = 2, ["lessInfo"] = less };
             }
@@ -968,7 +968,7 @@ namespace GameServer
             {
                 return new JsonObject { ["addStatus"] = 1, ["lessInfo"] = less };
             }
-            S.TakeItem(p, id, 1);
+            State.TakeItem(p, id, 1);
             p.Recipes.Add(recipe);
             less["num"] = 1;
             return new JsonObject { ["addStatus"] = 200, ["lessInfo"] = less };
@@ -983,7 +983,7 @@ namespace GameServer
             }
             for (int i = 1; i < r.Length - 2; i += 2)
             {
-                if (S.Count(p, r[i]) < r[i + 1])
+                if (State.Count(p, r[i]) < r[i + 1])
                 {
                     return new JsonObject { ["synthesizeStatus"] = 1 };
                 }
@@ -991,11 +991,11 @@ namespace GameServer
             JsonArray less = new JsonArray();
             for (int i = 1; i < r.Length - 2; i += 2)
             {
-                S.TakeItem(p, r[i], r[i + 1]);
+                State.TakeItem(p, r[i], r[i + 1]);
                 less.Add(new JsonObject { ["itemId"] = r[i], ["num"] = r[i + 1] });
             }
             p.Money -= r[0];
-            S.AddItem(p, r[r.Length - 2], r[r.Length - 1]);
+            State.AddItem(p, r[r.Length - 2], r[r.Length - 1]);
             return new JsonObject
             {
                 ["synthesizeStatus"] = 200,
@@ -1023,14 +1023,14 @@ namespace GameServer
             {
                 for (int i = 0; i < cost.Length; i += 2)
                 {
-                    if (S.Count(p, cost[i]) < cost[i + 1])
+                    if (State.Count(p, cost[i]) < cost[i + 1])
                     {
                         return new JsonObject { ["updateStatus"] = 3 };
                     }
                 }
                 for (int i = 0; i < cost.Length; i += 2)
                 {
-                    S.TakeItem(p, cost[i], cost[i + 1]);
+                    State.TakeItem(p, cost[i], cost[i + 1]);
                 }
             }
             p.Exp -= need;
@@ -1054,7 +1054,7 @@ namespace GameServer
             int index = Int(q, "equipmentBarIndex");
             int id = Int(q, "equipmentId");
             int[] bar = Bar(p, type);
-            bool ok = index >= 0 && index < bar.Length && S.Count(p, id) > 0;
+            bool ok = index >= 0 && index < bar.Length && State.Count(p, id) > 0;
             if (ok)
             {
                 bar[index] = id;
@@ -1084,7 +1084,7 @@ namespace GameServer
         {
             int index = Int(q, "strengthenIndex");
             int id = Int(q, "strengthenItemId");
-            if (index < 0 || index >= p.Strengthen.Length || S.Count(p, id) == 0)
+            if (index < 0 || index >= p.Strengthen.Length || State.Count(p, id) == 0)
             {
                 return new JsonObject { ["strengthenStatus"] = 3 };
             }
@@ -1124,7 +1124,7 @@ namespace GameServer
             }
             foreach (int id in loot)
             {
-                S.AddItem(p, id, 1);
+                State.AddItem(p, id, 1);
             }
             return new JsonObject { ["openStatus"] = 200, ["openChestInfo"] = new JsonObject { ["itemArr"] = new JsonArray(loot.Select(id => (JsonNode)new JsonObject { ["itemId"] = id, ["num"] = 1 }).ToArray()) } };
         }
@@ -1145,7 +1145,7 @@ namespace GameServer
         JsonObject ChangeName(Player p, JsonObject q)
         {
             string name = Str(q, "name");
-            if (name.Length == 0 || S.Players.Any(o => o != p && o.Name == name))
+            if (name.Length == 0 || State.Players.Any(o => o != p && o.Name == name))
             {
                 return new JsonObject { ["isRepeat"] = "1", ["playerName"] = p.Name };
             }
@@ -1163,7 +1163,7 @@ namespace GameServer
             }
             p.Camp = camp;
             List<int> ids = new List<int>();
-            foreach (Fortress f in S.Fortresses.Where(f => f.Controller == p.Id))
+            foreach (Fortress f in State.Fortresses.Where(f => f.Controller == p.Id))
             {
                 f.Camp = camp;
                 ids.Add(f.Id);
@@ -1174,7 +1174,7 @@ namespace GameServer
 
         JsonObject OtherInfo(JsonObject q)
         {
-            Player o = S.FindById(Int(q, "otherPlayerId"));
+            Player o = State.FindById(Int(q, "otherPlayerId"));
             if (o == null)
             {
                 throw new Fail(1);
@@ -1203,7 +1203,7 @@ namespace GameServer
             switch (rank)
             {
                 case "TerminalLevel": return p.Level;
-                case "ControlFortressNum": return S.Fortresses.Count(f => f.Controller == p.Id);
+                case "ControlFortressNum": return State.Fortresses.Count(f => f.Controller == p.Id);
                 case "ControlAreaSize": return p.Records["createAreaNum"];
                 default: return p.Records["createFortressNum"];
             }
@@ -1211,7 +1211,7 @@ namespace GameServer
 
         List<Player> Ranked(string rank)
         {
-            return S.Players.Where(o => o.Name.Length > 0).OrderByDescending(o => RankValue(o, rank)).ThenBy(o => o.Id).ToList();
+            return State.Players.Where(o => o.Name.Length > 0).OrderByDescending(o => RankValue(o, rank)).ThenBy(o => o.Id).ToList();
         }
 
         JsonObject Ranks(Player p)
@@ -1236,7 +1236,7 @@ namespace GameServer
 
         JsonObject CampAreas()
         {
-            return new JsonObject { ["GuardianAreaSize"] = S.Areas.Count(a => a.Camp == 1), ["PioneerAreaSize"] = S.Areas.Count(a => a.Camp == 2) };
+            return new JsonObject { ["GuardianAreaSize"] = State.Areas.Count(a => a.Camp == 1), ["PioneerAreaSize"] = State.Areas.Count(a => a.Camp == 2) };
         }
 
         // ---------------------------------------------------------------- chat and friends
@@ -1255,20 +1255,20 @@ namespace GameServer
             };
             foreach (int id in Hub.Online())
             {
-                Player o = S.FindById(id);
+                Player o = State.FindById(id);
                 if (o != null && (channel != 2 || o.Camp == p.Camp))
                 {
                     Hub.Send(id, 1000, msg);
                 }
             }
-            msg["uid"] = S.NextUid++;
-            S.Chat.Add(new JsonMsg { Channel = channel, Camp = p.Camp, Json = msg.ToJsonString() });
+            msg["uid"] = State.NextUid++;
+            State.Chat.Add(new JsonMsg { Channel = channel, Camp = p.Camp, Json = msg.ToJsonString() });
             return new JsonObject();
         }
 
         JsonObject PrivateChat(Player p, JsonObject q)
         {
-            Player to = S.FindById(Int(q, "toPlayerId"));
+            Player to = State.FindById(Int(q, "toPlayerId"));
             if (to == null)
             {
                 throw new Fail(1);
@@ -1293,11 +1293,11 @@ namespace GameServer
             IEnumerable<JsonMsg> list;
             if (kind == 1 || kind == 2)
             {
-                list = S.Chat.Where(m => m.Channel == kind && (kind == 1 || m.Camp == p.Camp));
+                list = State.Chat.Where(m => m.Channel == kind && (kind == 1 || m.Camp == p.Camp));
             }
             else if (kind == 3)
             {
-                list = S.Situation;
+                list = State.Situation;
             }
             else if (kind == 6)
             {
@@ -1312,7 +1312,7 @@ namespace GameServer
 
         JsonObject ApplyFriend(Player p, JsonObject q)
         {
-            Player to = S.FindById(Int(q, "applyPlayerId"));
+            Player to = State.FindById(Int(q, "applyPlayerId"));
             if (to == null || to == p)
             {
                 throw new Fail(1);
@@ -1327,7 +1327,7 @@ namespace GameServer
 
         JsonObject AcceptFriend(Player p, JsonObject q)
         {
-            Player o = S.FindById(Int(q, "applyPlayerId"));
+            Player o = State.FindById(Int(q, "applyPlayerId"));
             p.Applicants.Remove(Int(q, "applyPlayerId"));
             if (o == null || p.Friends.Contains(o.Id))
             {
@@ -1343,7 +1343,7 @@ namespace GameServer
 
         JsonObject AskTrade(Player p, JsonObject q)
         {
-            Player b = S.FindById(Int(q, "playerBId"));
+            Player b = State.FindById(Int(q, "playerBId"));
             if (b == null || b == p || !Hub.IsOnline(b.Id))
             {
                 return new JsonObject { ["applyStatus"] = 3, ["playerBId"] = Int(q, "playerBId") };
@@ -1359,7 +1359,7 @@ namespace GameServer
         /// <summary>Sent by the asked player, playerBId naming the one who asked.</summary>
         JsonObject AcceptTrade(Player p, JsonObject q)
         {
-            Player a = S.FindById(Int(q, "playerBId"));
+            Player a = State.FindById(Int(q, "playerBId"));
             if (a == null || a.Trade != null || p.Trade != null)
             {
                 throw new Fail(1);
@@ -1375,7 +1375,7 @@ namespace GameServer
 
         JsonObject RefuseTrade(Player p, JsonObject q)
         {
-            Player a = S.FindById(Int(q, "playerBId"));
+            Player a = State.FindById(Int(q, "playerBId"));
             if (a != null)
             {
                 Hub.Send(a.Id, 1019, new JsonObject { ["playerName"] = p.Name });
@@ -1400,7 +1400,7 @@ namespace GameServer
             {
                 int id = Int(i, "id");
                 int num = Int(i, "num");
-                if (num <= 0 || S.Count(p, id) < num)
+                if (num <= 0 || State.Count(p, id) < num)
                 {
                     return new JsonObject { ["putItemStatus"] = 1 };
                 }
@@ -1412,7 +1412,7 @@ namespace GameServer
             {
                 int id = Int(k, "fortressId");
                 int num = Int(k, "num");
-                if (num <= 0 || S.KeyCount(p, id) < num)
+                if (num <= 0 || State.KeyCount(p, id) < num)
                 {
                     return new JsonObject { ["putItemStatus"] = 5 };
                 }
@@ -1462,17 +1462,17 @@ namespace GameServer
             to.Money += money;
             foreach (int[] i in offer.Items)
             {
-                if (S.TakeItem(from, i[0], i[1]))
+                if (State.TakeItem(from, i[0], i[1]))
                 {
-                    S.AddItem(to, i[0], i[1]);
+                    State.AddItem(to, i[0], i[1]);
                 }
             }
             foreach (BagItem k in offer.Keys)
             {
-                Fortress f = S.FindFortress(k.FortressId);
-                if (f != null && S.TakeKey(from, k.FortressId, k.Num))
+                Fortress f = State.FindFortress(k.FortressId);
+                if (f != null && State.TakeKey(from, k.FortressId, k.Num))
                 {
-                    S.AddKey(to, f, k.Num);
+                    State.AddKey(to, f, k.Num);
                 }
             }
         }
@@ -1633,8 +1633,8 @@ namespace GameServer
                 ["electricEnergy"] = f.Energy,
                 ["latitude"] = f.Lat,
                 ["longitude"] = f.Lng,
-                ["linkOutNum"] = S.Lines.Count(l => l.Start == f.Id),
-                ["linkInNum"] = S.Lines.Count(l => l.End == f.Id),
+                ["linkOutNum"] = State.Lines.Count(l => l.Start == f.Id),
+                ["linkInNum"] = State.Lines.Count(l => l.End == f.Id),
                 ["camp"] = f.Camp,
                 ["timeStamp"] = f.TimeStamp,
                 ["creatorName"] = f.CreatorName,
@@ -1645,7 +1645,7 @@ namespace GameServer
                 ["resourceItemId"] = ServerState.CrystalItem,
                 ["collectTimeStamp"] = 0,
                 ["fortressAddress"] = string.Empty,
-                ["addCorePlayerNames"] = new JsonArray(f.AddCorePlayers.Select(id => S.FindById(id)).Where(o => o != null)
+                ["addCorePlayerNames"] = new JsonArray(f.AddCorePlayers.Select(id => State.FindById(id)).Where(o => o != null)
                     .Select(o => (JsonNode)new JsonObject { ["playerName"] = o.Name, ["playerCamp"] = o.Camp }).ToArray()),
                 ["imageVersion"] = f.ImageVersion,
                 ["addCorePlayerIds"] = IntArray(f.AddCorePlayers),
@@ -1681,9 +1681,9 @@ namespace GameServer
         {
             return new JsonObject
             {
-                ["one"] = Point(S.FindFortress(a.A), idName),
-                ["two"] = Point(S.FindFortress(a.B), idName),
-                ["three"] = Point(S.FindFortress(a.C), idName),
+                ["one"] = Point(State.FindFortress(a.A), idName),
+                ["two"] = Point(State.FindFortress(a.B), idName),
+                ["three"] = Point(State.FindFortress(a.C), idName),
                 ["camp"] = a.Camp,
             };
         }
