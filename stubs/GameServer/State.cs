@@ -228,7 +228,7 @@ namespace GameServer
 
         /// <summary>
         /// The account of a phone number (or device id), made on its first sign-in: no name, head or camp
-        /// yet, and the starting kit of the first rows the tables ship (see /tmp/team/server-ids.md).
+        /// yet, and the starting kit of the first rows the tables ship.
         /// </summary>
         public Player CreatePlayer(string phone)
         {
