@@ -36,8 +36,6 @@ public class WeaponCloseWeapon : PCompSingleTon<WeaponCloseWeapon>
 
     private bool isEnable;
 
-    private bool mIsShown;
-
     public bool IsFiring = false;
     // Use this for initialization
     protected override void AwakeCallback()
@@ -115,22 +113,18 @@ public class WeaponCloseWeapon : PCompSingleTon<WeaponCloseWeapon>
     }
 
     public void ShowWeapon() {
+        CancelInvoke(CloseWeaponEnd);
         PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARCurWeaponData = mEquipTbData;
         mWeaponBaseObj.GSetActive(true);
         InitWeaponObj();
         mWeaponAntor.Play("ar_wq_002_hq01");
         // isEnable stays false until ShowWeaponEnd runs 0.633 s later, so firing is ignored while
         // the weapon is being drawn.
-        mIsShown = true;
         Invoke(ShowWeaponEnd, 0.633F);
     }
 
     void ShowWeaponEnd()
     {
-        if (!mIsShown)
-        {
-            return;
-        }
         isEnable = true;
         mWeaponAntor.Play("ar_wq_002_stop");
     }
@@ -139,9 +133,9 @@ public class WeaponCloseWeapon : PCompSingleTon<WeaponCloseWeapon>
     {
         // This is cleared at once so UpdateCallback stops reacting. The object is hidden 1.167 s
         // later, after the put-away clip.
+        CancelInvoke(ShowWeaponEnd);
         isEnable = false;
         mWeaponAntor.Play("ar_wq_002_hq02");
-        mIsShown = false;
         Invoke(CloseWeaponEnd, 1.167F);
         mPar1.GSetActive(false);
         
@@ -149,10 +143,6 @@ public class WeaponCloseWeapon : PCompSingleTon<WeaponCloseWeapon>
 
     void CloseWeaponEnd()
     {
-        if (mIsShown)
-        {
-            return;
-        }
         mWeaponBaseObj.GSetActive(false);
     }
 	
