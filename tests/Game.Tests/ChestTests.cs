@@ -15,8 +15,7 @@ public class ChestTests
     /// <summary>
     /// A returning player on a spot with nothing else around (no fortress turret takes the kills),
     /// past the epic story that opens after the first login. A hunter of level 10 with a full
-    /// battery, so the monsters that come at him from behind (his gun fires ahead) don't drain him
-    /// before one comes from the front.
+    /// battery, so the monsters that come at him don't drain him before his gun brings one down.
     /// </summary>
     static Player EnterMap()
     {
@@ -52,34 +51,23 @@ public class ChestTests
         return false;
     }
 
-    /// <summary>The right mouse button drags the map round the player a little.</summary>
-    static void TurnMap()
-    {
-        Vector3 at = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
-        Input.SetMouse(at, true, 1);
-        Play.Frames(0.05f);
-        Input.SetMouse(at + Vector3.right * 150, true, 1);
-        Play.Frames(0.05f);
-        Input.SetMouse(at + Vector3.right * 150, false, 1);
-        Play.Frames(0.05f);
-    }
-
     /// <summary>
-    /// A monster the player shoots down leaves its chest; a finger taps it, once the player has
-    /// turned the map so that nothing stands in front of it.
+    /// A monster the player shoots down leaves its chest; a finger taps it, once one lies in view
+    /// with nothing in front of it and no tip on the screen takes the touch.
     /// </summary>
     static GameObject OpenChest()
     {
         ChestRole chest = null;
-        Play.Until(() => (chest = MapCopyCtrl.GetIns.mMapChestList.FirstOrDefault(c => c.mIsLoadObj == 2)) != null, 1800);
-        Vector3 spot;
-        for (int turn = 0; !Tappable(chest, out spot); turn++)
+        Vector3 spot = Vector3.zero;
+        Play.Until(() =>
         {
-            Assert.True(turn < 24, "the chest can't be tapped from any side");
-            TurnMap();
-        }
-        // A tip on the screen takes the touch.
-        Play.Until(() => !PCanvasMgr.GetIns.CheckGuiRaycastObjects(), 10);
+            chest = MapCopyCtrl.GetIns.mMapChestList.FirstOrDefault(c => c.mIsLoadObj == 2 && Tappable(c, out spot));
+            if (chest == null)
+            {
+                Play.FaceMonster();
+            }
+            return chest != null && !PCanvasMgr.GetIns.CheckGuiRaycastObjects();
+        }, 1800);
         Input.SetMouse(spot, true);
         Play.Frames(0.1f);
         Input.SetMouse(spot, false);

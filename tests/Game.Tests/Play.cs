@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 using GameServer;
 using Player = GameServer.Player;
@@ -92,6 +93,25 @@ static class Play
         sErrors.Clear();
         Assert.True(EngineHost.RunUntil(condition, seconds), "not reached within " + seconds + " s of game time (state " + Global.GameState + "); errors logged:\n"
             + string.Join("\n", sErrors.GetRange(0, Math.Min(5, sErrors.Count))));
+    }
+
+    /// <summary>
+    /// The player turns to a monster that comes at him, as he would with the phone, so that his
+    /// gun, which fires ahead, meets it (the desktop has no gyroscope to turn him).
+    /// </summary>
+    public static void FaceMonster()
+    {
+        GameObject player = MainRole.GetIns.gameObject;
+        MonsterBase monster = MapCopyCtrl.GetIns.mMapNPCList.FirstOrDefault(m => m != null && !m.mIsDeath && m.mAI.mTarget == player);
+        if (monster != null)
+        {
+            Vector3 ahead = monster.transform.position - player.transform.position;
+            ahead.y = 0;
+            if (ahead != Vector3.zero)
+            {
+                player.transform.forward = ahead;
+            }
+        }
     }
 
     public static void Frames(float seconds)
