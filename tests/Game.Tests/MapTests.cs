@@ -100,12 +100,41 @@ public class MapTests
         Play.Frames(0.2f);
     }
 
-    /// <summary>A finger tapping the map where a world point shows.</summary>
-    static void Tap(Func<Vector3> world)
+    /// <summary>The right mouse button drags the map round the player a little.</summary>
+    static void TurnMap()
     {
-        Input.SetMouse(CameraCtrl.GetIns.mCamera3D.WorldToScreenPoint(world()), true);
+        Vector3 at = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+        Input.SetMouse(at, true, 1);
+        Play.Frames(0.05f);
+        Input.SetMouse(at + Vector3.right * 150, true, 1);
+        Play.Frames(0.05f);
+        Input.SetMouse(at + Vector3.right * 150, false, 1);
+        Play.Frames(0.05f);
+    }
+
+    /// <summary>
+    /// A finger tapping thing where it shows at world, once no tip takes the touch, on a spot that
+    /// nothing else on the map covers (an AR copy may stand in front); the map is turned round the
+    /// player until one shows. The finger follows a thing that moves.
+    /// </summary>
+    static void Tap(MonoBehaviour thing, Func<Vector3> world)
+    {
+        Camera camera = CameraCtrl.GetIns.mCamera3D;
+        Vector3 spot;
+        for (int turn = 0; ; turn++)
+        {
+            Play.Until(() => !PCanvasMgr.GetIns.CheckGuiRaycastObjects(), 10);
+            if (InSight(thing, world(), out spot))
+            {
+                break;
+            }
+            Assert.True(turn < 24, thing.name + " can't be tapped from any side");
+            TurnMap();
+        }
+        Vector3 offset = spot - camera.WorldToScreenPoint(world());
+        Input.SetMouse(spot, true);
         Play.Frames(0.1f);
-        Input.SetMouse(CameraCtrl.GetIns.mCamera3D.WorldToScreenPoint(world()), false);
+        Input.SetMouse(camera.WorldToScreenPoint(world()) + offset, false);
         Play.Frames(0.2f);
     }
 
@@ -114,16 +143,29 @@ public class MapTests
     {
         SceneRole item = null;
         Play.Until(() => (item = DATA_SceneData.GetIns.mSceneObjList.FirstOrDefault(r => r.mEntityInfo.type == EEntitiesType.Item && r.mEntityInfo.id == id && r.mIsLoadObj == 1)) != null);
-        Tap(() => item.transform.position + Vector3.up * 3f);
+        Tap(item, () => item.transform.position + Vector3.up * 3f);
     }
 
-    /// <summary>Whether the thing shows on the screen with nothing in front of it.</summary>
-    static bool InSight(GameObject body)
+    /// <summary>
+    /// Whether the thing shows on the screen near world with nothing in front of it: a spot where a
+    /// finger meets the click box that answers for it first.
+    /// </summary>
+    static bool InSight(MonoBehaviour thing, Vector3 world, out Vector3 spot)
     {
-        Vector3 screen = CameraCtrl.GetIns.mCamera3D.WorldToScreenPoint(body.transform.position);
+        Camera camera = CameraCtrl.GetIns.mCamera3D;
+        Vector3 centre = camera.WorldToScreenPoint(world);
         RaycastHit hit;
-        return screen.z > 0 && screen.x > 0 && screen.x < Screen.width && screen.y > 0 && screen.y < Screen.height
-            && Physics.Raycast(CameraCtrl.GetIns.mCamera3D.ScreenPointToRay(screen), out hit) && hit.collider.gameObject == body;
+        for (int i = 0; i < 49; i++)
+        {
+            spot = centre + new Vector3(i % 7 - 3, i / 7 - 3, 0) * 10f;
+            if (spot.z > 0 && spot.x > 0 && spot.x < Screen.width && spot.y > 0 && spot.y < Screen.height
+                && Physics.Raycast(camera.ScreenPointToRay(spot), out hit) && hit.transform.GetComponent<ColliderTrigger>()?.OnClickChoseCallBack?.Target == thing)
+            {
+                return true;
+            }
+        }
+        spot = Vector3.zero;
+        return false;
     }
 
     static string Str(int id)
@@ -318,7 +360,11 @@ public class MapTests
     {
         Player player = EnterMap();
 
-        Play.Until(() => player.Money > 1000 && player.Exp > 0, 120);
+        Play.Until(() =>
+        {
+            Play.FaceMonster();
+            return player.Money > 1000 && player.Exp > 0;
+        }, 120);
         Play.Until(() => Money() == player.Money.ToString() && DATA_PlayerInfo.GetIns.mTData.currentExperience == player.Exp, 10);
     }
 
@@ -339,9 +385,9 @@ public class MapTests
         EnterMap();
         TurnMapNorth();
         MonsterMapRole monster = null;
-        Play.Until(() => (monster = MapCopyCtrl.GetIns.mMapNPCList.Cast<MonsterMapRole>().FirstOrDefault(m => m.mIsLoadObj == 2 && !m.mIsDeath && InSight(m.mBattleRoleBase.gameObject))) != null, 60);
+        Play.Until(() => (monster = MapCopyCtrl.GetIns.mMapNPCList.Cast<MonsterMapRole>().FirstOrDefault(m => m.mIsLoadObj == 2 && !m.mIsDeath && InSight(m, m.mBattleRoleBase.transform.position, out _))) != null, 60);
 
-        Tap(() => monster.mBattleRoleBase.transform.position);
+        Tap(monster, () => monster.mBattleRoleBase.transform.position);
 
         Play.Until(() => UI_MapMonsterUI.IsBuild && UI_MapMonsterUI.GetIns.IsShow, 2);
         GameObject window = UI_MapMonsterUI.GetIns.gameObject;
@@ -405,7 +451,7 @@ public class MapTests
         Play.Until(() => (role = DATA_OtherPlayerInfo.GetIns.mPlayerRoleList.FirstOrDefault(r => r.mPlayerInfo.playerId == other.Data.Id)) != null, 5);
         TurnMapNorth();
 
-        Tap(() => role.mPlayerHead.transform.position);
+        Tap(role, () => role.mPlayerHead.transform.position);
 
         Play.Until(() => UI_OtherPlayerInfo.IsBuild && UI_OtherPlayerInfo.GetIns.IsShow && Play.Text(UI_OtherPlayerInfo.GetIns.gameObject, "wanjia_name") == "Scout", 5);
         GameObject card = UI_OtherPlayerInfo.GetIns.gameObject;
