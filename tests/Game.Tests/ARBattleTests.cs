@@ -33,12 +33,8 @@ public class ARBattleTests
     /// </summary>
     static void Tap(Vector3 world, string name)
     {
-        Camera camera = CameraCtrl.GetIns.mCamera3D;
-        Vector3 centre = camera.WorldToScreenPoint(world);
-        RaycastHit hit;
-        Vector3 screen = Enumerable.Range(0, 49).Select(i => centre + new Vector3(i % 7 - 3, i / 7 - 3, 0) * 10f)
-            .OrderBy(v => (v - centre).sqrMagnitude)
-            .FirstOrDefault(v => Physics.Raycast(camera.ScreenPointToRay(v), out hit) && hit.transform.parent != null && hit.transform.parent.name == name);
+        Vector3 screen;
+        Play.SpotOf(world, hit => hit.transform.parent != null && hit.transform.parent.name == name, out screen);
         Input.SetMouse(screen, true);
         Play.Frames(0.15f);
         Input.SetMouse(screen, false);

@@ -152,20 +152,7 @@ public class MapTests
     /// </summary>
     static bool InSight(MonoBehaviour thing, Vector3 world, out Vector3 spot)
     {
-        Camera camera = CameraCtrl.GetIns.mCamera3D;
-        Vector3 centre = camera.WorldToScreenPoint(world);
-        RaycastHit hit;
-        for (int i = 0; i < 49; i++)
-        {
-            spot = centre + new Vector3(i % 7 - 3, i / 7 - 3, 0) * 10f;
-            if (spot.z > 0 && spot.x > 0 && spot.x < Screen.width && spot.y > 0 && spot.y < Screen.height
-                && Physics.Raycast(camera.ScreenPointToRay(spot), out hit) && hit.transform.GetComponent<ColliderTrigger>()?.OnClickChoseCallBack?.Target == thing)
-            {
-                return true;
-            }
-        }
-        spot = Vector3.zero;
-        return false;
+        return Play.SpotOf(world, hit => hit.transform.GetComponent<ColliderTrigger>()?.OnClickChoseCallBack?.Target == thing, out spot);
     }
 
     static string Str(int id)

@@ -114,6 +114,22 @@ static class Play
         }
     }
 
+    /// <summary>
+    /// A spot of the screen within 30 pixels of where world shows, nearest first, where a finger
+    /// meets first what meets accepts; false when there is none.
+    /// </summary>
+    public static bool SpotOf(Vector3 world, Func<RaycastHit, bool> meets, out Vector3 spot)
+    {
+        Camera camera = CameraCtrl.GetIns.mCamera3D;
+        Vector3 centre = camera.WorldToScreenPoint(world);
+        RaycastHit hit;
+        spot = Enumerable.Range(0, 49).Select(i => centre + new Vector3(i % 7 - 3, i / 7 - 3, 0) * 10f)
+            .OrderBy(v => (v - centre).sqrMagnitude)
+            .FirstOrDefault(v => v.z > 0 && v.x > 0 && v.x < Screen.width && v.y > 0 && v.y < Screen.height
+                && Physics.Raycast(camera.ScreenPointToRay(v), out hit) && meets(hit));
+        return spot != Vector3.zero;
+    }
+
     public static void Frames(float seconds)
     {
         EngineHost.RunUntil(() => false, seconds);
