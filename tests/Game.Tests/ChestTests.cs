@@ -76,6 +76,29 @@ public class ChestTests
         return UI_Chest.GetIns.gameObject;
     }
 
+    /// <summary>
+    /// The player turns where no monster stands within reach of his gun (its shots fly ahead and hit
+    /// within 6 units), so that it brings none down and pays no gold for a while; false while every
+    /// way has one.
+    /// </summary>
+    static bool FaceAway()
+    {
+        Transform player = MainRole.GetIns.transform;
+        float reach = DATA_PlayerInfo.GetIns.mTBattleInfo.ViewRadius + 6;
+        Vector3[] monsters = MapCopyCtrl.GetIns.mMapNPCList.Where(m => m != null && !m.mIsDeath)
+            .Select(m => m.transform.position - player.position).Where(v => v.magnitude < reach).ToArray();
+        for (int angle = 0; angle < 360; angle += 15)
+        {
+            Vector3 ahead = Quaternion.Euler(0, angle, 0) * Vector3.forward;
+            if (monsters.All(v => Vector3.Angle(v, ahead) > 45))
+            {
+                player.forward = ahead;
+                return true;
+            }
+        }
+        return false;
+    }
+
     static bool Tipped(string text)
     {
         return UI_SysMsgTip.GetIns.GetComponentsInChildren<UI_SysMsgTipItem>(true).Any(t => t.mIsInUse && t.mTipStr == text);
@@ -198,6 +221,9 @@ public class ChestTests
         Play.Click(window, "yunpj_Button");
         GameObject page = Play.Find(window, "yunpojie");
         Assert.EndsWith(Global.DivideDescription(string.Format(Str(205), chest.ChestInfo.CloudGold)), Play.Text(Play.Find(page, "di_mima"), "Text01"));
+        // No monster shot down meanwhile pays gold; the shots already on their way land first.
+        Play.Until(FaceAway, 30);
+        Play.Frames(1);
         int money;
         lock (GameServerHost.State.Lock)
         {
