@@ -306,6 +306,14 @@ public class PClient
                     continue;
                 }
 
+                // The answer to a request sent with a callback ends its time-out wait.
+                RequestCmd command;
+                if (mCommandMap.TryGetValue(response.id, out command))
+                {
+                    mCommandMap.Remove(response.id);
+                    command.CallBack(response.error, response);
+                }
+
                 List<OnResponse> handlerList;
                 if (mResponseHandlers.TryGetValue(response.id, out handlerList))
                 {
