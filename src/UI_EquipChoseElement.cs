@@ -42,10 +42,7 @@ public class UI_EquipChoseElement
         if(PCompSingleTon<DATA_PlayerInfo>.GetIns.mTEquipedDic.ContainsKey((int)mPackItemData.tbId))
         {
             int _v = (int)mPackItemData.num - PCompSingleTon<DATA_PlayerInfo>.GetIns.mTEquipedDic[(int)mPackItemData.tbId];
-            // With a remainder of 0 SetData is skipped, so the pooled card keeps its previous
-            // contents.
-            if (_v != 0)
-                ui.SetData(mPackItemData, _v);
+            ui.SetData(mPackItemData, _v);
         }
         else
             ui.SetData(mPackItemData);

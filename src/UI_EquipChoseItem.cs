@@ -48,7 +48,7 @@ public class UI_EquipChoseItem : PUIBase
         mIcon = PGetChild(gameObject,"icon").GetComponent<Image>();
     }
 
-    public void SetData(PackItem iteminfo,int num = 0,bool isCanMul = true)
+    public void SetData(PackItem iteminfo,int num = -1,bool isCanMul = true)
     {
         mIsCanMulChose = isCanMul;
         mItemInfo = iteminfo;
@@ -62,8 +62,8 @@ public class UI_EquipChoseItem : PUIBase
         Global.mSb.Length = 0;
         Global.mSb.Append(mEquipTbInfo.Level.ToString());
         Global.mSb.Append("級");
-        // num 0 means no override, so the pack count is shown.
-        if(num == 0)
+        // num -1 means no override, so the pack count is shown.
+        if(num == -1)
             mNum.text = mItemInfo.num.ToString();
         else
         {

@@ -244,17 +244,13 @@ public class UI_EquipChosePanel : PUIBase
             id = (int)PCompSingleTon<DATA_TerminalInfo>.GetIns.mEquipItemDataList[i].tbId;
             if (PCompSingleTon<DATA_PlayerInfo>.GetIns.mTEquipedDic.ContainsKey(id))
             {
-                // Shows the count left after subtracting what is already equipped; an item fully
-                // in use (remainder 0) gets no data set on its cell.
+                // Shows the count left after subtracting what is already equipped.
                 int stnum = (int)PCompSingleTon<DATA_TerminalInfo>.GetIns.mEquipItemDataList[i].num - PCompSingleTon<DATA_PlayerInfo>.GetIns.mTEquipedDic[id];
-                if (stnum != 0)
-                {
-                    mEquipItemUIList[i].SetData(PCompSingleTon<DATA_TerminalInfo>.GetIns.mEquipItemDataList[i], stnum, true);
-                }
+                mEquipItemUIList[i].SetData(PCompSingleTon<DATA_TerminalInfo>.GetIns.mEquipItemDataList[i], stnum, true);
             }
             else
             {
-                mEquipItemUIList[i].SetData(PCompSingleTon<DATA_TerminalInfo>.GetIns.mEquipItemDataList[i], 0, true);
+                mEquipItemUIList[i].SetData(PCompSingleTon<DATA_TerminalInfo>.GetIns.mEquipItemDataList[i], -1, true);
             }
             mPanelWight += 10;
             // Cells are laid out left to right at y -70, with 10 spacing before each and after the
