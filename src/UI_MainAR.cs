@@ -442,7 +442,7 @@ public class UI_MainAR : PUISingleTon<UI_MainAR>
     /// <summary>
     /// Slots 0–6 of arEquipmentBar are main remote, secondary remote, close weapon, Sp01, Sp02,
     /// heal and buff. An empty slot (id 0) hides the icon and disables the button, and a skill with
-    /// no charges shows red.
+    /// no charges shows red and is disabled.
     /// </summary>
     private void InitWeaponUI()
     {
@@ -497,7 +497,7 @@ public class UI_MainAR : PUISingleTon<UI_MainAR>
         if (PCompSingleTon<DATA_PlayerInfo>.GetIns.mTData.arEquipmentBar[3].equipmentId > 0)
         {
             mBtnSp01Image.gameObject.SetActive(true);
-            mBtnSp01.interactable = true;
+            mBtnSp01.interactable = PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARSpe1Num > 0;
             mBtnSp01NumTxt.enabled = true;
             mBtnSp01NumTxt.text = PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARSpe1Num.ToString();
             if (PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARSpe1Num <= 0)
@@ -520,7 +520,7 @@ public class UI_MainAR : PUISingleTon<UI_MainAR>
         if (PCompSingleTon<DATA_PlayerInfo>.GetIns.mTData.arEquipmentBar[4].equipmentId > 0)
         {
             mBtnSp02Image.gameObject.SetActive(true);
-            mBtnSp02.interactable = true;
+            mBtnSp02.interactable = PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARSpe2Num > 0;
             mBtnSp02NumTxt.enabled = true;
             mBtnSp02NumTxt.text = PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARSpe2Num.ToString();
             if (PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARSpe2Num <= 0)
@@ -544,7 +544,7 @@ public class UI_MainAR : PUISingleTon<UI_MainAR>
         if (PCompSingleTon<DATA_PlayerInfo>.GetIns.mTData.arEquipmentBar[5].equipmentId > 0)
         {
             mBtnHealImage.gameObject.SetActive(true);
-            mBtnHeal.interactable = true;
+            mBtnHeal.interactable = PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARHealNum > 0;
             mBtnHealNumTxt.enabled = true;
             mBtnHealNumTxt.text = PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARHealNum.ToString();
             if (PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARHealNum <= 0)
@@ -567,7 +567,7 @@ public class UI_MainAR : PUISingleTon<UI_MainAR>
         if (PCompSingleTon<DATA_PlayerInfo>.GetIns.mTData.arEquipmentBar[6].equipmentId > 0)
         {
             mBtnBuffImage.gameObject.SetActive(true);
-            mBtnBuff.interactable = true;
+            mBtnBuff.interactable = PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARBuffNum > 0;
             mBtnBuffNumTxt.enabled = true;
             mBtnBuffNumTxt.text = PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARBuffNum.ToString();
             if (PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARBuffNum <= 0)

@@ -309,8 +309,12 @@ public class ARBattleTests
         {
             p.Bag.Add(new BagItem { TbId = 1000006, Num = 1, Index = GameServerHost.State.NextIndex++ });
             Equip(p, 1000002, 0, 0, 0, 0, 0, 1000006);
+            // Defend is equipped with no charge left in the bag.
+            p.ArBar[3] = 1000004;
         });
-        GameObject fury = Play.Find(Play.Find(StartBattle(), "zhandou"), "wuqi04");
+        GameObject bar = Play.Find(StartBattle(), "zhandou");
+        Assert.False(Play.Clickable(Play.Find(bar, "wuqi05"), "ditu02"));
+        GameObject fury = Play.Find(bar, "wuqi04");
 
         Play.Click(fury, "ditu02");
         Assert.Equal(2, DATA_ARCopyinfo.GetIns.mBattleHurtRate);
