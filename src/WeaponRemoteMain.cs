@@ -88,7 +88,7 @@ public class WeaponRemoteMain : PCompSingleTon<WeaponRemoteMain>
         if (Screen.orientation == ScreenOrientation.Landscape || Screen.orientation == ScreenOrientation.LandscapeRight)
         {
 
-            string[] posarr = Singleton<EquipManager>.Instance.GetItem(mEquipTbData.ID).ARCopyPortraitPos.Split('|');
+            string[] posarr = Singleton<EquipManager>.Instance.GetItem(mEquipTbData.ID).ARCopyLandscapePos.Split('|');
 
             for (int i = 0; i < posarr.Length; i++)
             {
@@ -107,7 +107,7 @@ public class WeaponRemoteMain : PCompSingleTon<WeaponRemoteMain>
         }
         else
         {
-            string[] posarr = Singleton<EquipManager>.Instance.GetItem(mEquipTbData.ID).ARCopyLandscapePos.Split('|');
+            string[] posarr = Singleton<EquipManager>.Instance.GetItem(mEquipTbData.ID).ARCopyPortraitPos.Split('|');
 
             for (int i = 0; i < posarr.Length; i++)
             {

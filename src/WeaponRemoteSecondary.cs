@@ -146,7 +146,7 @@ public class WeaponRemoteSecondary : PCompSingleTon<WeaponRemoteSecondary>
         if (Screen.orientation == ScreenOrientation.Landscape || Screen.orientation == ScreenOrientation.LandscapeRight)
         {
 
-            string[] posarr = Singleton<EquipManager>.Instance.GetItem(mEquipTbData.ID).ARCopyPortraitPos.Split('|');
+            string[] posarr = Singleton<EquipManager>.Instance.GetItem(mEquipTbData.ID).ARCopyLandscapePos.Split('|');
 
             for (int i = 0; i < posarr.Length; i++)
             {
@@ -163,7 +163,7 @@ public class WeaponRemoteSecondary : PCompSingleTon<WeaponRemoteSecondary>
         }
         else
         {
-            string[] posarr = Singleton<EquipManager>.Instance.GetItem(mEquipTbData.ID).ARCopyLandscapePos.Split('|');
+            string[] posarr = Singleton<EquipManager>.Instance.GetItem(mEquipTbData.ID).ARCopyPortraitPos.Split('|');
 
             for (int i = 0; i < posarr.Length; i++)
             {

@@ -154,22 +154,41 @@ public class ARBattleTests
         EnterWith(p => Equip(p, 1000002, 1000003, 1000001));
         GameObject ar = StartBattle();
         GameObject bar = Play.Find(ar, "zhandou");
+        // A gun shown with the phone held upright sits where its table row places it upright.
+        Table.Equip[] guns = { Table.EquipManager.Instance.GetItem(1000002), Table.EquipManager.Instance.GetItem(1000003) };
+        string[] upright = guns.Select(g => g.ARCopyPortraitPos).ToArray();
+        foreach (Table.Equip gun in guns)
+        {
+            gun.ARCopyPortraitPos = "0.2,-0.4,1|0,0,0|1,1,1";
+        }
+        Screen.orientation = ScreenOrientation.Portrait;
+        GameObject view = CameraCtrl.GetIns.mCamera3DRoot;
+        Vector3 place = new Vector3(0.2f, -0.4f, 1f);
+        try
+        {
+            Play.Until(() => Play.Clickable(Play.Find(bar, "wuqi03"), "ditu02"));
+            Play.Click(Play.Find(bar, "wuqi03"), "ditu02");
+            Assert.Equal(ETermianlItemType.ARRemoteSecondary, ARCopyCtrl.GetIns.mWeaponType);
+            Assert.Equal(place, Play.Find(view, "WeaponCannon").transform.localPosition);
+            Assert.True(Play.Find(Play.Find(bar, "wuqi03"), "ditu").activeSelf);
+            Assert.False(Play.Find(ar, "yuan").activeSelf);
+            Assert.False(Play.Clickable(Play.Find(bar, "wuqi02"), "ditu02"));
 
-        Play.Until(() => Play.Clickable(Play.Find(bar, "wuqi03"), "ditu02"));
-        Play.Click(Play.Find(bar, "wuqi03"), "ditu02");
-        Assert.Equal(ETermianlItemType.ARRemoteSecondary, ARCopyCtrl.GetIns.mWeaponType);
-        Assert.True(Play.Find(Play.Find(bar, "wuqi03"), "ditu").activeSelf);
-        Assert.False(Play.Find(ar, "yuan").activeSelf);
-        Assert.False(Play.Clickable(Play.Find(bar, "wuqi02"), "ditu02"));
-
-        Play.Until(() => Play.Clickable(Play.Find(bar, "wuqi02"), "ditu02"), 5);
-        Play.Click(Play.Find(bar, "wuqi02"), "ditu02");
-        Assert.Equal(ETermianlItemType.ARCloseWeapon, ARCopyCtrl.GetIns.mWeaponType);
-        Assert.True(Play.Find(ar, "yuan").activeSelf);
-        Play.Until(() => Play.Clickable(Play.Find(bar, "wuqi01"), "ditu02"), 5);
-        Play.Click(Play.Find(bar, "wuqi01"), "ditu02");
-        Assert.Equal(ETermianlItemType.ARRemoteMain, ARCopyCtrl.GetIns.mWeaponType);
-        Assert.False(Play.Find(Play.Find(bar, "wuqi02"), "ditu").activeSelf);
+            Play.Until(() => Play.Clickable(Play.Find(bar, "wuqi02"), "ditu02"), 5);
+            Play.Click(Play.Find(bar, "wuqi02"), "ditu02");
+            Assert.Equal(ETermianlItemType.ARCloseWeapon, ARCopyCtrl.GetIns.mWeaponType);
+            Assert.True(Play.Find(ar, "yuan").activeSelf);
+            Play.Until(() => Play.Clickable(Play.Find(bar, "wuqi01"), "ditu02"), 5);
+            Play.Click(Play.Find(bar, "wuqi01"), "ditu02");
+            Assert.Equal(ETermianlItemType.ARRemoteMain, ARCopyCtrl.GetIns.mWeaponType);
+            Assert.Equal(place, Play.Find(view, "WeaponGun").transform.localPosition);
+            Assert.False(Play.Find(Play.Find(bar, "wuqi02"), "ditu").activeSelf);
+        }
+        finally
+        {
+            guns[0].ARCopyPortraitPos = upright[0];
+            guns[1].ARCopyPortraitPos = upright[1];
+        }
 
         int camera = DATA_PlayerInfo.GetIns.mIsUseCamera;
         Play.Click(ar, camera == 1 ? "Button_off_di" : "Button_on_di");
