@@ -896,13 +896,7 @@ public class UI_TerminalEquip : PUIBase
         // on the first open.
         InitEquipUI();
 
-        // With a count of 0, UpdateLock is skipped. Slots first unlocked from zero get no looping
-        // effect here.
-        if (PCompSingleTon<DATA_TerminalInfo>.GetIns.mBoxUnlockNum != 0) {
-
-            UpdateLock();
-
-        }
+        UpdateLock();
 
     }
 
