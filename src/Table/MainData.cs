@@ -899,8 +899,8 @@ namespace Table
             temFortress.MaxOutNum = miracle.MaxOutNum;
             temFortress.MaxInNum = miracle.MaxInNum;
             temFortress.ConsumptionEnergy = miracle.ConsumptionEnergy;
-            temFortress.ProduceResourceNum = miracle.ProduceResourceCycle;              //生产资源数量 = 生产资源周期
-            temFortress.ProduceResourceCycle = miracle.ProduceResourceNum;              //生产资源周期 = 生产资源数量
+            temFortress.ProduceResourceNum = miracle.ProduceResourceNum;                //生产资源数量
+            temFortress.ProduceResourceCycle = miracle.ProduceResourceCycle;            //生产资源周期
             temFortress.MaxStorageNum = miracle.MaxStorageNum;
 			temFortress.FortressAwards = miracle.FortressAwards;
             // Every converted record gets this one model and height whatever its Image holds,
