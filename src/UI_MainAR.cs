@@ -497,12 +497,13 @@ public class UI_MainAR : PUISingleTon<UI_MainAR>
         if (PCompSingleTon<DATA_PlayerInfo>.GetIns.mTData.arEquipmentBar[3].equipmentId > 0)
         {
             mBtnSp01Image.gameObject.SetActive(true);
-            mBtnSp01.interactable = PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARSpe1Num > 0;
+            mBtnSp01.interactable = true;
             mBtnSp01NumTxt.enabled = true;
             mBtnSp01NumTxt.text = PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARSpe1Num.ToString();
             if (PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARSpe1Num <= 0)
             {
                 mBtnSp01Image.color = Global.SetIntRGBAColor(255, 0, 0, 255);
+                mBtnSp01.interactable = false;
 
             }
             else
@@ -520,12 +521,13 @@ public class UI_MainAR : PUISingleTon<UI_MainAR>
         if (PCompSingleTon<DATA_PlayerInfo>.GetIns.mTData.arEquipmentBar[4].equipmentId > 0)
         {
             mBtnSp02Image.gameObject.SetActive(true);
-            mBtnSp02.interactable = PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARSpe2Num > 0;
+            mBtnSp02.interactable = true;
             mBtnSp02NumTxt.enabled = true;
             mBtnSp02NumTxt.text = PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARSpe2Num.ToString();
             if (PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARSpe2Num <= 0)
             {
                 mBtnSp02Image.color = Global.SetIntRGBAColor(255, 0, 0, 255);
+                mBtnSp02.interactable = false;
 
             }
             else
@@ -544,12 +546,13 @@ public class UI_MainAR : PUISingleTon<UI_MainAR>
         if (PCompSingleTon<DATA_PlayerInfo>.GetIns.mTData.arEquipmentBar[5].equipmentId > 0)
         {
             mBtnHealImage.gameObject.SetActive(true);
-            mBtnHeal.interactable = PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARHealNum > 0;
+            mBtnHeal.interactable = true;
             mBtnHealNumTxt.enabled = true;
             mBtnHealNumTxt.text = PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARHealNum.ToString();
             if (PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARHealNum <= 0)
             {
                 mBtnHealImage.color = Global.SetIntRGBAColor(255, 0, 0, 255);
+                mBtnHeal.interactable = false;
 
             }
             else
@@ -567,12 +570,13 @@ public class UI_MainAR : PUISingleTon<UI_MainAR>
         if (PCompSingleTon<DATA_PlayerInfo>.GetIns.mTData.arEquipmentBar[6].equipmentId > 0)
         {
             mBtnBuffImage.gameObject.SetActive(true);
-            mBtnBuff.interactable = PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARBuffNum > 0;
+            mBtnBuff.interactable = true;
             mBtnBuffNumTxt.enabled = true;
             mBtnBuffNumTxt.text = PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARBuffNum.ToString();
             if (PCompSingleTon<DATA_ARCopyinfo>.GetIns.mARBuffNum <= 0)
             {
                 mBtnBuffImage.color = Global.SetIntRGBAColor(255, 0, 0, 255);
+                mBtnBuff.interactable = false;
 
             }
             else
